@@ -1,0 +1,17 @@
+using System.Reflection;
+
+namespace LorvaTia.Controls.Options
+{
+    [Obfuscation(Feature = Features.Obfuscation + "," + Features.ControlFlowAll + "," + Features.Renaming + ","
+                           + Features.RenamingForCecil + ",!ApplyToMembers," + Features.Tamper, Exclude = false, ApplyToMembers = false)]
+    public partial class OutConnOptionsControl
+    {
+        /// <summary>
+        /// Builds the control from its markup; no other setup is done here.
+        /// </summary>
+        public OutConnOptionsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using GalroLio.Client;
+using GalroLio.Common;
+
+namespace LorvaTia
+{
+	/// <summary>
+	/// Tracks all live outgoing sessions keyed by starter id and fans out clipboard, chat and
+	/// window requests.
+	/// </summary>
+	public class OutgoingConnectionStarters
+	{
+		private const string ClsName = "OutgoingConnectionStarters";
+
+		private readonly Dictionary<Guid, OutgoingConnectionStarter> m_starters = new Dictionary<Guid, OutgoingConnectionStarter>();
+
+		public EventHandler OnConnectionsListChanged;
+		public ChatDataEventHandler OnChatData;
+		public ShowChatRequestEventHandler OnShowChatRequest;
+		public EventHandler OnConnectionsDisplayTerminated;
+
+		public void StartNew(OutgoingConnection outgoingConnection)
+		{
+			// Each session is created on its own thread; Start then marshals the window work onto
+			// the UI thread.
+			var thread = new Thread(() =>
+			{
+				try
+				{
+					var starter = new OutgoingConnectionStarter(outgoingConnection);
+					m_starters.Add(starter.Id, starter);
+
+					starter.StateChangedEventHandler += OnStateChanged;
+					starter.TerminateEventHandler += OnTerminate;
+					starter.ChatDataEventHandler += OnChatData;
+					starter.ShowChatRequestEventHandler += OnShowChatRequest;
+
+					starter.Start();
+				}
+				catch (Exception ex)
+				{
+					Logger.Error($"{ClsName}.{nameof(StartNew)}", ex);
+				}
+			});
+			thread.Start();
+		}
+
+		private void OnStateChanged(object sender, EventArgs e)
+		{
+			if(OnConnectionsListChanged != null)
+				OnConnectionsListChanged(this, EventArgs.Empty);
+		}
+
+		private void OnTerminate(object sender, OutgoingConnectionTerminateEventArgs e)
+		{
+			// Removing the entry here is what lets StopAll's loop advance.
+			m_starters.Remove(e.Id);
+			if(OnConnectionsListChanged != null)
+				OnConnectionsListChanged(this, EventArgs.Empty);
+
+			if(OnConnectionsDisplayTerminated != null)
+				OnConnectionsDisplayTerminated(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Terminates one starter per pass and re-reads the table, because Terminate leads to
+		/// OnTerminate removing the entry and a collection cannot change under its enumerator.
+		/// </summary>
+		public void StopAll()
+		{
+			while (m_starters.Count > 0)
+			{
+				foreach (var item in m_starters.Values)
+				{
+					item.Terminate();
+					break;
+				}
+			}
+		}
+
+		public void ActivateWindow(string clientId)
+		{
+			try
+			{
+				// First match by client id only; no match does nothing.
+				var item = m_starters.Values.FirstOrDefault(starterItem => starterItem.GetOutgoingConnection().ClientId == clientId);
+				if(item != null)
+					item.ActivateWindow();
+			}
+			catch (Exception ex)
+			{
+				Logger.Error($"{ClsName}.{nameof(ActivateWindow)}", ex);
+			}
+		}
+
+		public void SendClipboardText(string clipboardText)
+		{
+			try
+			{
+				// Clipboard text goes to every active session, not only the focused one.
+				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active))
+					starter.SendClipboardText(clipboardText);
+			}
+			catch (Exception ex)
+			{
+				Logger.Error($"{ClsName}.{nameof(SendClipboardText)}", ex);
+			}
+		}
+
+		public void SendChatData(RaChatMessage message)
+		{
+			try
+			{
+				// Chat goes only to active sessions whose server id equals the message's server
+				// id.
+				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
+				                                                           starter.GetOutgoingConnection().ServerIdentity.ServerId == message.ServerId))
+				{
+					starter.SendChatText(message.Text);
+				}
+			}
+			catch (Exception ex)
+			{
+				Logger.Error($"{ClsName}.{nameof(SendChatData)}", ex);
+			}
+		}
+
+		/// <summary>
+		/// With activeOnly false, every tracked connection is returned whatever its state; on error
+		/// the list may be partial or empty.
+		/// </summary>
+		public List<OutgoingConnection> GetOutgoingConnections(bool activeOnly)
+		{
+			var list = new List<OutgoingConnection>();
+			try
+			{
+
+				list.AddRange(m_starters.Values.Where(starter => (!activeOnly || starter.GetOutgoingConnection().State == SioState.Active))
+									.Select(starter => starter.GetOutgoingConnection()));
+			}
+			catch (Exception ex)
+			{
+				Logger.Error($"{ClsName}.GetActiveOutgoingConnections", ex);
+			}
+			return list;
+		}
+
+	}
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using System.Linq;
+using System.Reflection;
+
+namespace TorbeRo.Shared
+{
+  [Obfuscation]
+  public class BoolArrayToVisibilityConverter : IMultiValueConverter
+  {
+    public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+      bool result;
+      // No values counts as false, unlike All on an empty list, which would give true.
+      if(values == null || values.Length == 0)
+        result = false;
+      else
+      {
+        result = values.All(value => value is bool && (bool)value);
+      }
+
+      return result ? Visibility.Visible : Visibility.Collapsed;
+    }
+
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+    {
+      throw new NotSupportedException("AndConverterVisibility.ConvertBack");
+    }
+  }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using System.Linq;
+using System.Reflection;
+
+namespace TorbeRo.Shared
+{
+  [Obfuscation]
+  public class InverseBoolArrayToVisibilityConverter : IMultiValueConverter
+  {
+    public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+      bool result;
+      // No values gives Visible, the reverse of the other two converters.
+      if(values == null || values.Length == 0)
+        result = true;
+      else
+      {
+        result = !values.Any(value => value is bool && (bool)value);
+      }
+
+      return result ? Visibility.Visible : Visibility.Collapsed;
+    }
+
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+    {
+      throw new NotSupportedException("InverseBoolArrayToVisibilityConverter.ConvertBack");
+    }
+  }
+}
