@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Web.Services;
 using GalroLio.CommonHelpers.SystemInfo;
 using GalroLio.WinApi;
-using GalroLio.WinApi.VMDetector;
+using static GalroLio.WinApi.VMDetector;
 
 namespace GalroLio.CorpServices.Mbs
 {
