@@ -10,7 +10,7 @@ namespace GalroLio.CorpServices
             byte[] bytes;
             using (var cryptoProvider = new DESCryptoServiceProvider())
             {
-                cryptoProvider.Key = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+                cryptoProvider.Key = new byte[] { 0x4C, 0x6F, 0x72, 0x76, 0x61, 0x54, 0x69, 0x61 };
                 cryptoProvider.IV = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
                 using (var stream = new MemoryStream())

@@ -16,7 +16,7 @@ namespace GalroLio.CorpServices.Activation
         public static ProductInformation GetProductInfo(ProductInfoParameters parameters)
         {
             var stringBuilder = new StringBuilder();
-            stringBuilder.AppendFormat(System.Configuration.ConfigurationManager.AppSettings["ProductInfoUrl"] ?? "https://{0}/api", string.IsNullOrWhiteSpace(parameters.Host)
+            stringBuilder.AppendFormat(GalroLio.CorpServices.ServiceSettings.Get("ProductInfoUrl", "https://{0}/api"), string.IsNullOrWhiteSpace(parameters.Host)
                 ? "foris.products.example" : parameters.Host);
             if (!string.IsNullOrWhiteSpace(parameters.ProductId) && !string.IsNullOrWhiteSpace(parameters.Alias))
             {

@@ -108,7 +108,7 @@ namespace GalroLio.CorpServices.Feedback
                 // base64 log bundles.
                 _reportStandalone = new ReportIssue
                     {
-                        Url = System.Configuration.ConfigurationManager.AppSettings["ReportIssueUrl"] ?? "https://www.reportservice.example/service/reportissue.asmx",
+                        Url = GalroLio.CorpServices.ServiceSettings.Get("ReportIssueUrl", "https://www.reportservice.example/service/reportissue.asmx"),
                         AllowAutoRedirect = true,
                         Timeout = 900000
                     };

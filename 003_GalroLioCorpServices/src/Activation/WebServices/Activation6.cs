@@ -21,7 +21,7 @@ namespace GalroLio.CorpServices.Activation.WebServices {
         private System.Threading.SendOrPostCallback RequestFreewareLicenseOperationCompleted;
         
         public Activation6() {
-            this.Url = System.Configuration.ConfigurationManager.AppSettings["Activation6Url"] ?? "https://www.torbero.com/payment/activation6.asmx";
+            this.Url = GalroLio.CorpServices.ServiceSettings.Get("Activation6Url", "https://www.torbero.com/payment/activation6.asmx");
         }
         
         public event ActivateLicenseCompletedEventHandler ActivateLicenseCompleted;

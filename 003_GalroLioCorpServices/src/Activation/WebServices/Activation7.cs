@@ -13,7 +13,7 @@ namespace GalroLio.CorpServices.Activation.WebServices {
     public class Activation7 : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         public Activation7() {
-            this.Url = System.Configuration.ConfigurationManager.AppSettings["Activation7Url"] ?? "https://www.torbero.com/payment/activation7.asmx";
+            this.Url = GalroLio.CorpServices.ServiceSettings.Get("Activation7Url", "https://www.torbero.com/payment/activation7.asmx");
         }
         
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://torbero.com/ActivateLicense", RequestNamespace="http://torbero.com/", ResponseNamespace="http://torbero.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]

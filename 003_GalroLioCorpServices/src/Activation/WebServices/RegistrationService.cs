@@ -20,7 +20,7 @@ namespace GalroLio.CorpServices.Activation.WebServices
         private System.Threading.SendOrPostCallback RegisterProduct2OperationCompleted;
         
         public WebService1() {
-            this.Url = System.Configuration.ConfigurationManager.AppSettings["RegistrationServiceUrl"] ?? "https://www.registration.example/service/Registration.asmx";
+            this.Url = GalroLio.CorpServices.ServiceSettings.Get("RegistrationServiceUrl", "https://www.registration.example/service/Registration.asmx");
             this.AllowAutoRedirect = true;
         }
         

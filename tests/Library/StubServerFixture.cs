@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using StubServers;
+using Xunit;
+
+namespace GalroLio.Tests.Library
+{
+    /// <summary>Starts the maker's-servers stand-in on the port tests/App.config names.</summary>
+    public class StubServerFixture : IDisposable
+    {
+        public const int Port = 18090;
+
+        public StubServerFixture()
+        {
+            ReceivedFolder = Path.Combine(Path.GetTempPath(), "stub-received-" + Guid.NewGuid().ToString("N"));
+            Server = new StubServer(Port, ReceivedFolder);
+        }
+
+        public StubServer Server { get; private set; }
+
+        public string ReceivedFolder { get; private set; }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    [CollectionDefinition(Name)]
+    public class ServerCollection : ICollectionFixture<StubServerFixture>
+    {
+        public const string Name = "maker's servers stand-in";
+    }
+}
