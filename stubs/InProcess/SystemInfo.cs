@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Management;
 
 namespace GalroLio.CommonHelpers.SystemInfo
 {
@@ -15,8 +14,9 @@ namespace GalroLio.CommonHelpers.SystemInfo
             if (!load)
                 return;
             Caption = Environment.OSVersion.VersionString;
-            LastBootUpTime = ManagementDateTimeConverter.ToDmtfDateTime(
-                DateTime.Now.AddMilliseconds(-(Environment.TickCount & int.MaxValue)));
+            var boot = DateTime.Now.AddMilliseconds(-(Environment.TickCount & int.MaxValue));
+            LastBootUpTime = boot.ToString("yyyyMMddHHmmss.ffffff") +
+                             ((int)TimeZoneInfo.Local.GetUtcOffset(boot).TotalMinutes).ToString("+000;-000");
         }
 
         public string Caption { get; private set; }

@@ -13,6 +13,11 @@ namespace GalroLio.Tests.Library
         public StubServerFixture()
         {
             ReceivedFolder = Path.Combine(Path.GetTempPath(), "stub-received-" + Guid.NewGuid().ToString("N"));
+            Start();
+        }
+
+        public void Start()
+        {
             Server = new StubServer(Port, ReceivedFolder);
         }
 
