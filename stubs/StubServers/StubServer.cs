@@ -1,6 +1,8 @@
 // Stand-in for the maker's servers, on one port of 127.0.0.1:
 // - licence server (activation6/7.asmx, SOAP) and product-info REST API: always refuses, grants nothing;
 // - registration service (Registration.asmx, SOAP): always refuses;
+// - update server (product-info REST API without a licence key): the version information is the file
+//   product.json in the updates folder, and /downloads/NAME serves that folder's files (setups);
 // - problem-report services (reportissue.asmx, reportissue2.asmx, SOAP): accept each report and keep
 //   it under the received folder (request.xml, attachments.zip and its files in attachments/).
 using System;
@@ -23,11 +25,13 @@ namespace StubServers
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private readonly HttpListener m_listener = new HttpListener();
         private readonly string m_receivedFolder;
+        private readonly string m_updatesFolder;
         private int m_reportCount;
 
-        public StubServer(int port, string receivedFolder)
+        public StubServer(int port, string receivedFolder, string updatesFolder = null)
         {
             m_receivedFolder = receivedFolder;
+            m_updatesFolder = updatesFolder;
             m_listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             m_listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -37,9 +41,10 @@ namespace StubServers
         {
             var port = args.Length > 0 ? int.Parse(args[0]) : 18080;
             var folder = args.Length > 1 ? args[1] : Path.Combine(Environment.CurrentDirectory, "received");
-            using (new StubServer(port, folder))
+            var updates = args.Length > 2 ? args[2] : Path.Combine(Environment.CurrentDirectory, "updates");
+            using (new StubServer(port, folder, updates))
             {
-                Console.WriteLine("Stub servers on http://127.0.0.1:{0}/, reports kept in {1}", port, folder);
+                Console.WriteLine("Stub servers on http://127.0.0.1:{0}/, reports kept in {1}, updates from {2}", port, folder, updates);
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
                 stop.WaitOne();
@@ -77,6 +82,17 @@ namespace StubServers
         {
             var path = context.Request.Url.AbsolutePath.ToLowerInvariant();
             Console.WriteLine("{0} {1}", context.Request.HttpMethod, path);
+            var segments = context.Request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (m_updatesFolder != null && segments.Length == 4 && path.StartsWith("/api/products/"))
+            {
+                Serve(context, Path.Combine(m_updatesFolder, "product.json"), "application/json");
+                return;
+            }
+            if (m_updatesFolder != null && segments.Length == 2 && path.StartsWith("/downloads/"))
+            {
+                Serve(context, Path.Combine(m_updatesFolder, Path.GetFileName(segments[1])), "application/octet-stream");
+                return;
+            }
             if (path.StartsWith("/api/"))
             {
                 // No licence key or product is known here.
@@ -140,6 +156,18 @@ namespace StubServers
                 ZipFile.ExtractToDirectory(zipPath, Path.Combine(folder, "attachments"));
             }
             return id;
+        }
+
+        private static void Serve(HttpListenerContext context, string file, string contentType)
+        {
+            if (!File.Exists(file))
+            {
+                Write(context, 404, "text/plain", "not found");
+                return;
+            }
+            context.Response.ContentType = contentType;
+            using (var source = File.OpenRead(file))
+                source.CopyTo(context.Response.OutputStream);
         }
 
         private static void Write(HttpListenerContext context, int status, string contentType, string text)
