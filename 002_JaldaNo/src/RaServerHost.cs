@@ -556,7 +556,7 @@ public class RaServerHost : IMainService, IServiceDelegate
             {
                 if (this.soundBridge != null)
                 {
-                    this.soundBridge.PlayData(buffer);
+                    this.soundBridge.WriteSoundData(buffer);
                 }
             }
             else if (ChannelRequests.IsResponse(text))
@@ -1002,7 +1002,7 @@ public class RaServerHost : IMainService, IServiceDelegate
             }
         }
 
-        this.fileTransferHandlers[clientId].GetService()
+        this.fileTransferHandlers[clientId].GetTransferService()
             .OpenConversation(nullable_isAddToList, ticketIds);
     }
 
@@ -1623,7 +1623,7 @@ public class RaServerHost : IMainService, IServiceDelegate
         if (!this.fileTransferHandlers.TryGetValue(clientId, out events))
         {
             events = new FileTransferHandler(clientId, this.Send);
-            events.SetTransferService(adminToken);
+            events.Attach(adminToken);
 
             this.fileTransferHandlers.Add(clientId, events);
         }

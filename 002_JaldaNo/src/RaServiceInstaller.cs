@@ -84,7 +84,7 @@ public class RaServiceInstaller : Installer
             }
         }
 
-        SafeModeRegistry.OnBeforeUninstall();
+        SafeModeRegistry.Unregister();
     }
 
     private void serviceInstaller_AfterInstall(object sender, InstallEventArgs e)
@@ -103,7 +103,7 @@ public class RaServiceInstaller : Installer
             }
         }
 
-        SafeModeRegistry.OnAfterInstall();
+        SafeModeRegistry.Register();
     }
 
     private void CorrectRegistryValues()

@@ -127,12 +127,11 @@ namespace GalroLio.Common
 
     public enum ExternalRequestType { None = 0, OpenTicketById = 1, ManagedSystemLoggedIn = 10 }
 
-    /// <summary>Requests to the desktop client's processes (window messages): only counted here.</summary>
+    /// <summary>Requests to the desktop client's processes (window messages): none are sent here.</summary>
     public static class ExternalRequests
     {
-        public static int SentCount;
-        public static void Send(ExternalRequestType type, object data) => SentCount++;
-        public static void A(ExternalRequestType type, object data) => SentCount++;
-        public static void A(int processId) => SentCount++;
+        public static void Send(ExternalRequestType type, object data) { }
+        public static void A(ExternalRequestType type, object data) { }
+        public static void A(int processId) { }
     }
 }

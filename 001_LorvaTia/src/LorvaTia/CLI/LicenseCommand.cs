@@ -1,8 +1,6 @@
 using System;
 using TorbeRo.Base.CommandLine;
-using TorbeRo.Base.Helpers;
 using TorbeRo.Base.License;
-using TorbeRo.Base.Security;
 using GalroLio.Common;
 using Microsoft.Win32;
 using System.Windows;

@@ -8,12 +8,9 @@ using System.Windows.Interop;
 using TorbeRo.Shared.WPF.Controls;
 using LorvaTia.Controls;
 using TorbeRo.Shared.WPF;
-using GalroLio.Properties;
 using GalroLio;
 using System.Windows.Media;
-using LorvaTia.Helpers;
 using TorbeRo.Shared.DynamicProxies;
-using LorvaTia.Media;
 
 namespace LorvaTia.ViewModel
 {

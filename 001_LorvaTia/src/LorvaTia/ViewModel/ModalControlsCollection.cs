@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Windows.Controls;
-using LorvaTia.View;
 
 namespace LorvaTia.ViewModel
 {

@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+
+namespace GalroLio.Common
+{
+    /// <summary>Names of processes the service looks for; A() gives the managed-invoke settings.</summary>
+    public static class ProcessNames
+    {
+        public class TokenSettings
+        {
+            /// <summary>The provider this machine is managed by.</summary>
+            public string A => RaConfig.Instance.ManagedSystemConfig.ProviderId;
+        }
+
+        public class ProviderSettings
+        {
+            public readonly TokenSettings fV = new TokenSettings();
+        }
+
+        public class ManagedInvokeSettings
+        {
+            public readonly ProviderSettings fT = new ProviderSettings();
+        }
+
+        public static ManagedInvokeSettings A() => new ManagedInvokeSettings();
+
+        /// <summary>The setup program.</summary>
+        public static string a() => "LorvaTiaSetup";
+
+        /// <summary>The Windows installer.</summary>
+        public static string B() => "msiexec";
+    }
+
+    public static class ProcessChecker
+    {
+        /// <summary>Whether a process of that name runs, other than the one with the given id.</summary>
+        public static bool A(string processName, int exceptProcessId)
+        {
+            foreach (Process process in Process.GetProcessesByName(processName))
+                if (process.Id != exceptProcessId)
+                    return true;
+            return false;
+        }
+    }
+
+    public static class PathValidator
+    {
+        /// <summary>Whether the path names this program.</summary>
+        public static bool IsMe(string path) =>
+            !string.IsNullOrEmpty(path) && string.Equals(Path.GetFullPath(path), Assembly.GetEntryAssembly()?.Location, StringComparison.OrdinalIgnoreCase);
+    }
+
+    public static class AppCommandBuilder
+    {
+        public static string GetCommand(SysCmdApplication application) => application.ToString().ToLowerInvariant();
+    }
+}

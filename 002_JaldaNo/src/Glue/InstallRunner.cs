@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using GalroLio.CorpServices.Activation;
+using GalroLio.CorpServices.Installation;
+using Newtonsoft.Json;
+
+namespace GalroLio.Common
+{
+    public class InstallRequest
+    {
+        public string LinkToSetup { get; set; }
+        public string RaConfigId { get; set; }
+        public string CLIParameters { get; set; }
+        public int HandleFsParent { get; set; }
+
+        public InstallRequest()
+        {
+        }
+
+        public InstallRequest(InstallAppParameters parameters)
+        {
+            LinkToSetup = parameters.LinkToSetup;
+            CLIParameters = parameters.CLIParameters;
+        }
+    }
+
+    /// <summary>Checks for a newer version and runs its setup. Short names are the callers' second naming style.</summary>
+    public class InstallRunner
+    {
+        public class UpdateCheckOptions
+        {
+        }
+
+        public class UpdateCheckResult
+        {
+            public ProductInformation ProductInfo { get; set; }
+
+            /// <summary>Whether product information was had.</summary>
+            public bool hA => ProductInfo != null;
+            public ProductInformation ha => ProductInfo;
+
+            /// <summary>Whether the offered version is newer than this one.</summary>
+            public bool CheckVersion() => Version.TryParse(ProductInfo?.lastVersion, out Version offered) && offered > RaConfigStatic.ProductVersion;
+            public bool a() => CheckVersion();
+        }
+
+        public class InstallContext
+        {
+            public Action PauseService { get; }
+
+            public InstallContext(Action pauseService)
+            {
+                PauseService = pauseService;
+            }
+        }
+
+        /// <summary>Reads the product information (JSON) from the configured update server.</summary>
+        public static UpdateCheckResult A(UpdateCheckOptions options)
+        {
+            using (var web = new WebClient())
+            {
+                string json = web.DownloadString(RaConfig.Instance.AppFeaturesConfig.UpdateConfig.ProductInfoUrl);
+                return new UpdateCheckResult { ProductInfo = JsonConvert.DeserializeObject<ProductInformation>(json) };
+            }
+        }
+
+        /// <summary>Without a request, the setup of the latest version is run.</summary>
+        public void RunInstall(InstallContext context, InstallRequest request = null)
+        {
+            request = request ?? new InstallRequest { LinkToSetup = A(null).ProductInfo.downloadUrl };
+            StartInstall(context, request);
+        }
+
+        public void A(InstallContext context, InstallRequest request) => RunInstall(context, request);
+
+        /// <summary>Downloads the setup, pauses the service's sessions when a context is given, and starts it.</summary>
+        public void StartInstall(InstallContext context, InstallRequest request)
+        {
+            string setup = Path.Combine(Path.GetTempPath(), Path.GetFileName(new Uri(request.LinkToSetup).LocalPath));
+            using (var web = new WebClient())
+                web.DownloadFile(request.LinkToSetup, setup);
+            context?.PauseService?.Invoke();
+            ServiceLog.DebugArgs("Install: {0} {1}", setup, request.CLIParameters);
+            Process.Start(setup, request.CLIParameters ?? string.Empty);
+        }
+    }
+}

@@ -1,0 +1,253 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GalroLio.Common.ManagedSystem
+{
+    public class LoginRequest
+    {
+        public string User { get; }
+        public string Password { get; }
+
+        public LoginRequest(string user, string password)
+        {
+            User = user;
+            Password = password;
+        }
+    }
+
+    public class LoginException : Exception
+    {
+        private readonly bool retryable;
+
+        public LoginException(string message, bool retryable) : base(message)
+        {
+            this.retryable = retryable;
+        }
+
+        public string a() => Message;
+        public bool A() => retryable;
+    }
+
+    /// <summary>
+    /// HTTP client of the managed-system backend (AppConfig.ManagedConfig.ConnectConfig): POST /login
+    /// {user, password} answers {token, systemId}; GET /settings with the token answers the settings body.
+    /// </summary>
+    public class ManagedSystemClient : IDisposable
+    {
+        private readonly HttpClient http = new HttpClient();
+        private event EventHandler LoggedIn;
+        private event EventHandler SettingsChanged;
+        private string token;
+        private string systemId;
+
+        public ManagedSystemClient()
+        {
+            RaConnectConfig config = RaConfig.Instance.AppConfig.ManagedConfig.ConnectConfig;
+            http.BaseAddress = new Uri((config.UseSsl ? "https://" : "http://") + config.Host + ":" + config.Port + "/");
+            http.Timeout = TimeSpan.FromSeconds(config.TimeoutSeconds);
+        }
+
+        public void A(EventHandler handler) => LoggedIn += handler;
+        public void B(EventHandler handler) => SettingsChanged += handler;
+
+        /// <summary>Asks for the settings again after a reconnect.</summary>
+        public void A() => SettingsChanged?.Invoke(this, EventArgs.Empty);
+
+        public string B() => token;
+        public string b() => systemId;
+        public string a() => systemId;
+
+        /// <summary>Forgets the login after the hardware id changed.</summary>
+        public void c() => token = null;
+
+        public async Task<bool> A(LoginRequest request, CancellationToken cancel)
+        {
+            var body = new JObject { ["user"] = request.User, ["password"] = request.Password };
+            HttpResponseMessage response = await http.PostAsync("login", new StringContent(body.ToString(), Encoding.UTF8, "application/json"), cancel);
+            if (!response.IsSuccessStatusCode)
+                throw new LoginException(response.ReasonPhrase, (int)response.StatusCode >= 500);
+            JObject answer = JObject.Parse(await response.Content.ReadAsStringAsync());
+            token = (string)answer["token"];
+            systemId = (string)answer["systemId"];
+            LoggedIn?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        public async Task<string> A(CancellationToken cancel)
+        {
+            if (token == null)
+                throw new LoginException("Not logged in", false);
+            var request = new HttpRequestMessage(HttpMethod.Get, "settings");
+            request.Headers.Add("Authorization", "Bearer " + token);
+            HttpResponseMessage response = await http.SendAsync(request, cancel);
+            return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;
+        }
+
+        public void Dispose() => http.Dispose();
+    }
+
+    public class ConfigLoadException : Exception
+    {
+        public ConfigLoadException(string message) : base(message)
+        {
+        }
+    }
+
+    /// <summary>Keeps the managed system id (file ManagedSystemId beside the configuration).</summary>
+    public class ConfigStore
+    {
+        private static string FilePath => Path.Combine(Path.GetDirectoryName(RaConfig.FilePath), "ManagedSystemId");
+
+        public static Guid? a() => File.Exists(FilePath) && Guid.TryParse(File.ReadAllText(FilePath), out Guid id) ? id : (Guid?)null;
+
+        public void a(string systemId, object unused)
+        {
+            if (!Guid.TryParse(systemId, out Guid id))
+                throw new ConfigLoadException("No managed system id: " + systemId);
+            File.WriteAllText(FilePath, id.ToString());
+        }
+
+        public Task b(string systemId) => Task.Run(() => a(systemId, null));
+    }
+
+    /// <summary>Lets one operation run at a time: a() takes, B() releases, A() tells whether it is taken.</summary>
+    public class ConnectionGate
+    {
+        private int taken;
+
+        public ConnectionGate(bool initiallyTaken)
+        {
+            taken = initiallyTaken ? 1 : 0;
+        }
+
+        public bool A() => Volatile.Read(ref taken) == 1;
+        public void a() => Interlocked.Exchange(ref taken, 1);
+        public void B() => Interlocked.Exchange(ref taken, 0);
+    }
+
+    public class RetryPolicy
+    {
+        public int MaxAttempts { get; }
+        public TimeSpan FirstDelay { get; }
+        public int MaxDelayMs { get; }
+        public bool Jitter { get; }
+
+        public RetryPolicy(int maxAttempts, TimeSpan firstDelay, int maxDelayMs, bool jitter)
+        {
+            MaxAttempts = maxAttempts;
+            FirstDelay = firstDelay;
+            MaxDelayMs = maxDelayMs;
+            Jitter = jitter;
+        }
+
+        /// <summary>Same policy.</summary>
+        public bool A(RetryPolicy other) => ReferenceEquals(this, other);
+    }
+
+    /// <summary>Waits between attempts: 5 s doubling up to the policy's maximum; 0 attempts means no limit.</summary>
+    public class RetryHandler
+    {
+        public class RetryEventArgs
+        {
+            private readonly int delay;
+            public RetryEventArgs(int delay) { this.delay = delay; }
+            public int A() => delay;
+        }
+
+        public delegate void RetryEventHandler(RetryEventArgs args);
+
+        public readonly RetryPolicy BDY;
+        public event RetryEventHandler BDy;
+        private int attempts;
+        private int delay;
+
+        public RetryHandler(RetryPolicy policy)
+        {
+            BDY = policy;
+            delay = Math.Max((int)policy.FirstDelay.TotalMilliseconds, 5000);
+        }
+
+        public async Task<bool> A(CancellationToken cancel)
+        {
+            if (BDY.MaxAttempts > 0 && ++attempts > BDY.MaxAttempts)
+                return false;
+            BDy?.Invoke(new RetryEventArgs(delay));
+            try { await Task.Delay(delay, cancel); }
+            catch (TaskCanceledException) { return false; }
+            delay = Math.Min(delay * 2, BDY.MaxDelayMs);
+            return true;
+        }
+    }
+
+    /// <summary>Calls its handler every 10 minutes so the session is made again if it dropped.</summary>
+    public class ReconnectTimer
+    {
+        public delegate void ReconnectHandler();
+
+        private Timer timer;
+
+        public bool A() => timer != null;
+
+        public void A(ReconnectHandler handler) => timer = new Timer(_ => handler(), null, 600000, 600000);
+
+        public void a()
+        {
+            timer?.Dispose();
+            timer = null;
+        }
+    }
+
+    public class SettingsImportedArgs
+    {
+        public DateTime ImportedAt { get; } = DateTime.UtcNow;
+        public SettingsImportedArgs A() => this;
+    }
+}
+
+namespace GalroLio.Common.ManagedSystem.SettingsService
+{
+    public class MsSettingsResponse
+    {
+        public string Body { get; set; }
+        public string LastModified { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class HttpApiException : Exception
+    {
+        public HttpStatusCode FM { get; }
+
+        public HttpApiException(HttpStatusCode status, string message) : base(message)
+        {
+            FM = status;
+        }
+
+        public string A() => Message;
+    }
+
+    /// <summary>Reads the settings document the backend's answer names: {name, lastModified, body}.</summary>
+    public class SettingsClient
+    {
+        public Task<MsSettingsResponse> A(string answer, CancellationToken cancel)
+        {
+            JObject json;
+            try { json = JObject.Parse(answer); }
+            catch (JsonException ex) { throw new HttpApiException(HttpStatusCode.BadRequest, ex.Message); }
+            if (json["body"] == null)
+                throw new HttpApiException(HttpStatusCode.NotFound, "No settings");
+            return Task.FromResult(new MsSettingsResponse
+            {
+                Body = json["body"].Type == JTokenType.String ? (string)json["body"] : json["body"].ToString(),
+                LastModified = (string)json["lastModified"],
+                Name = (string)json["name"]
+            });
+        }
+    }
+}

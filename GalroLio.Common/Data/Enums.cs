@@ -1,0 +1,35 @@
+namespace GalroLio.Common
+{
+    public enum SioState { Idle, Disconnected, Offline, Connecting, Registering, Run, OnSioServerConnected }
+
+    public enum SioErrorCode { None, InvalidId, Unknown }
+
+    public enum ScreenState : byte { Normal, Locked }
+
+    public enum RaSoundState : byte { Off, On }
+
+    public enum RaConnectionErrorCode { Accepted, Rejected, WaitTimeEnd, ManagedInvokeFailedNotValid, ManagedInvokeFailedNotConfigured }
+
+    public enum RaClientDisconnectReasonCode { None, InvitationHostRejected }
+
+    public enum InvitationType : byte { Session, Meeting }
+
+    public enum InvitationDirection : byte { Incoming, Outgoing }
+
+    public enum RaSystemId { Windows, Linux64, MacOSX64, NixR64, FreeBsdR64 }
+
+    public enum VersionFeatures { TwoFa, UnattendedAccessOnNix, UnattendedAccessSelection }
+
+    public enum JoinSessionMode : byte { Ask, Join, View }
+
+    public enum SysCmdApplication { None, Fs, PwrShl }
+
+    public enum RaUaErrorCode
+    {
+        NoError, Unknown, EncryptionRequestedButUnsupported, EncryptionNotRequestedButConfigured,
+        VersionDoesNotSupportCustomPasswords, ServerNotAllowedToConnectToMainFrame, BannedAfterFailedLogin,
+        ServerPasswordMismatch, ADAuthenticationFailed, RemoteClientIdentity, ServerCmdLineConnectNotAllowed,
+        ClientSessionNoAuthenticated, ServerUnsupportedClientVersion, ServerUnattendedAccessChangedSinceSignIn,
+        ServerTimeout, ClientSessionIdentityLost
+    }
+}

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace GalroLio.Common
+{
+    public class SioServerIdentity : JsonText
+    {
+        public string Id { get; set; }
+    }
+
+    public class IncomingConnection : JsonText
+    {
+        public string ClientId { get; set; }
+        public string Name { get; set; }
+        public bool ControlEnabled { get; set; }
+    }
+
+    public class Invitation : JsonText
+    {
+        public string Uri { get; set; }
+        public InvitationType Type { get; set; }
+        public InvitationDirection Direction { get; set; }
+        public static Invitation FromString(string text) => Parse<Invitation>(text);
+    }
+
+    public class InvitationSettings : JsonText
+    {
+        public int LifetimeMinutes { get; set; }
+        public static InvitationSettings Parse(string text) => Parse<InvitationSettings>(text);
+    }
+
+    public class ScreenConfig : JsonText
+    {
+        public int Monitor { get; set; }
+        public static ScreenConfig FromString(string text) => Parse<ScreenConfig>(text);
+    }
+
+    public class PublicPortMapping
+    {
+        public int Port { get; set; }
+        public static PublicPortMapping Parse(string text) => new PublicPortMapping { Port = int.Parse(text) };
+        public override string ToString() => Port.ToString();
+    }
+
+    public class RaAudioParameters : JsonText
+    {
+        public int Volume { get; set; }
+        public bool Muted { get; set; }
+        public static RaAudioParameters FromString(string text) => Parse<RaAudioParameters>(text);
+    }
+
+    public class ChatMessage : JsonText
+    {
+        public string ClientId { get; set; }
+        public string Text { get; set; }
+    }
+
+    public class ChatTypeNotification : JsonText
+    {
+        public string ClientId { get; set; }
+        public bool IsTyping { get; set; }
+    }
+
+    public class ExternalNotification : JsonText
+    {
+        public string Text { get; set; }
+    }
+
+    public class StopScreenOperationsArgs : JsonText
+    {
+        public bool Stop { get; set; }
+    }
+
+    public static class FileDrop
+    {
+        public class DropInfo
+        {
+            public int PointToLeft { get; set; }
+            public int PointToTop { get; set; }
+        }
+    }
+
+    public static class ServiceData
+    {
+        public enum ApplicationKind : byte { Console, Viewer }
+
+        public class ClipboardData
+        {
+            public string Text { get; set; }
+        }
+
+        public static byte[] Serialize(ClipboardData data) => Encoding.UTF8.GetBytes(data?.Text ?? string.Empty);
+    }
+
+    /// <summary>Operating system of a peer.</summary>
+    public class RaSystemInfo : JsonText
+    {
+        public RaSystemId SystemId { get; set; }
+        public string OsVersion { get; set; }
+
+        public RaSystemInfo() { }
+
+        /// <summary>With current true, describes this machine.</summary>
+        public RaSystemInfo(bool current)
+        {
+            if (current)
+            {
+                SystemId = Environment.OSVersion.Platform == PlatformID.Win32NT ? RaSystemId.Windows : RaSystemId.Linux64;
+                OsVersion = Environment.OSVersion.VersionString;
+            }
+        }
+
+        public static RaSystemInfo FromString(string text) => Parse<RaSystemInfo>(text);
+    }
+
+    /// <summary>Program version of a peer and the features it offers.</summary>
+    public class RaVersionInfo : JsonText
+    {
+        public string Version { get; set; }
+        public List<VersionFeatures> Features { get; set; } = new List<VersionFeatures>();
+
+        public bool Supports2Fa => Supports(VersionFeatures.TwoFa);
+
+        public bool Supports(VersionFeatures feature) => Features.Contains(feature);
+
+        public static RaVersionInfo FromString(string text) => Parse<RaVersionInfo>(text);
+
+        /// <summary>Peers other than Windows offer no unattended access to themselves.</summary>
+        public static RaVersionInfo FromStringWithFeaturesResolve(string text, RaSystemId systemId)
+        {
+            RaVersionInfo info = FromString(text);
+            if (systemId != RaSystemId.Windows)
+                info.Features.Remove(VersionFeatures.UnattendedAccessSelection);
+            return info;
+        }
+    }
+
+    public class MibeLorUserIdentity : JsonText
+    {
+        public string HardwareId { get; set; }
+        public string EMail { get; set; }
+        public static MibeLorUserIdentity FromString(string text) => Parse<MibeLorUserIdentity>(text);
+    }
+
+    public class ProviderInfo : JsonText
+    {
+        public class ProviderConfig
+        {
+            public bool JoinSessionWithoutConfirmation { get; set; }
+        }
+
+        public string ProviderId { get; set; }
+        public string Token { get; set; }
+        public ProviderConfig Config { get; set; } = new ProviderConfig();
+
+        public bool IsSet => !string.IsNullOrEmpty(ProviderId);
+
+        public static ProviderInfo FromString(string text) => Parse<ProviderInfo>(text);
+    }
+
+    /// <summary>Who a connecting client is.</summary>
+    public class SioClientIdentity
+    {
+        public RaSystemInfo SystemInfo { get; set; }
+        public RaVersionInfo VersionInfo { get; set; }
+        public MibeLorUserIdentity MibeLorUserIdentity { get; set; }
+        public ProviderInfo ProviderInfo { get; set; }
+
+        public SioClientIdentity(bool current)
+        {
+            SystemInfo = new RaSystemInfo(current);
+        }
+
+        /// <summary>A provider's call needs a token, and this machine must be managed.</summary>
+        public RaConnectionErrorCode ValidateManagedInvokeTokenExistence()
+        {
+            if (ProviderInfo == null || string.IsNullOrEmpty(ProviderInfo.Token))
+                return RaConnectionErrorCode.ManagedInvokeFailedNotValid;
+            if (!RaConfig.Instance.ManagedSystemConfig.IsActive)
+                return RaConnectionErrorCode.ManagedInvokeFailedNotConfigured;
+            return RaConnectionErrorCode.Accepted;
+        }
+
+        /// <summary>Only this machine's own provider may join without confirmation.</summary>
+        public void ValidateManagedInvokeTokenConfig(string providerId)
+        {
+            if (!string.Equals(ProviderInfo.ProviderId, providerId, StringComparison.OrdinalIgnoreCase))
+                ProviderInfo.Config.JoinSessionWithoutConfirmation = false;
+        }
+    }
+}
