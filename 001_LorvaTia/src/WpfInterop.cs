@@ -39,6 +39,31 @@ public static class WpfInterop
 	[System.Runtime.InteropServices.DllImport("gdi32.dll")]
 	private static extern bool DeleteObject(IntPtr hObject);
 
+	/// <summary>The first element of the type below the element in the visual tree, or null.</summary>
+	public static T FindDescendant<T>(DependencyObject element) where T : DependencyObject
+	{
+		for (var i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+		{
+			var child = VisualTreeHelper.GetChild(element, i);
+			var found = child as T ?? FindDescendant<T>(child);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>Every element of the type below the element in the visual tree.</summary>
+	public static System.Collections.Generic.IEnumerable<T> EnumerateDescendants<T>(DependencyObject element) where T : DependencyObject
+	{
+		for (var i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+		{
+			var child = VisualTreeHelper.GetChild(element, i);
+			if (child is T) yield return (T)child;
+			foreach (var descendant in EnumerateDescendants<T>(child))
+				yield return descendant;
+		}
+	}
+
 	/// <summary>The window as an owner for WinForms dialogs.</summary>
 	public static System.Windows.Forms.IWin32Window AsWin32Window(this Window window)
 	{

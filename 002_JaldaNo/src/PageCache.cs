@@ -221,6 +221,7 @@ public class PageCache : SioClientBase
         catch (Exception ex)
         {
             ServiceLog.InfoException(String.Format(Messages.Cr(), Messages.cI(), Messages.cQ()), ex);
+            accepted = false;
             errorCode = RaUaErrorCode.Unknown;
         }
 

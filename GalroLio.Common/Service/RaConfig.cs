@@ -48,6 +48,7 @@ namespace GalroLio.Common
         public RaServerConfig ServerConfig { get; set; } = new RaServerConfig();
         public RaAppConfig AppConfig { get; set; } = new RaAppConfig();
         public RaAppFeaturesConfig AppFeaturesConfig { get; set; } = new RaAppFeaturesConfig();
+        public RaNetworkConfig NetworkConfig { get; set; } = new RaNetworkConfig();
 
         [JsonIgnore]
         public bool ManagedSystemConnectCondition => ManagedSystemConfig.IsActive && !ServerConfig.PreventIncomingConnection;
@@ -76,9 +77,10 @@ namespace GalroLio.Common
         /// <summary>Merges settings given as JSON into this configuration and saves it; false when the JSON is bad.</summary>
         public bool ImportFromJson(string json)
         {
+            string connection = ConnectionJson(), managed = JsonConvert.SerializeObject(ManagedSystemConfig);
             try
             {
-                lock (SyncRoot) { JsonConvert.PopulateObject(json, this); }
+                lock (SyncRoot) { JsonConvert.PopulateObject(json, this, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace }); }
                 Save();
             }
             catch (Exception ex)
@@ -86,9 +88,12 @@ namespace GalroLio.Common
                 ServiceLog.InfoException("ImportFromJson", ex);
                 return false;
             }
-            Changed?.Invoke(this, new ConfigChangedArgs { ConnectionChanged = true, ManagedSystemChanged = true });
+            // Only what the import changed is reported: a reconnect re-reads the settings, which must not reconnect again.
+            Changed?.Invoke(this, new ConfigChangedArgs { ConnectionChanged = connection != ConnectionJson(), ManagedSystemChanged = managed != JsonConvert.SerializeObject(ManagedSystemConfig) });
             return true;
         }
+
+        private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
     }
 
     public class RaManagedSystemConfig
@@ -212,7 +217,30 @@ namespace GalroLio.Common
     {
         public bool ModeAuto { get; set; }
         public bool IsDebug { get; set; }
-        /// <summary>Where the product information (latest version, download link) is read from.</summary>
-        public string ProductInfoUrl { get; set; } = "http://127.0.0.1:8445/productinfo";
+    }
+
+    /// <summary>How the programs reach the internet: the proxy settings of the options dialog.</summary>
+    public class RaNetworkConfig
+    {
+        public ProxyServerConfigMode ProxyServerConfigMode { get; set; }
+        public string ProxyServerHost { get; set; }
+        public string ProxyServerPort { get; set; }
+        public bool ProxyServerUseBasicAuth { get; set; }
+        public string ProxyServerUserName { get; set; }
+        public string ProxyServerPassword { get; set; }
+    }
+
+    /// <summary>
+    /// The proxy mode. The client names each mode twice (options page: SystemWideSettings,
+    /// ConfiguredManually; on/off view: Auto, On, Off), so the second names are aliases.
+    /// </summary>
+    public enum ProxyServerConfigMode
+    {
+        SystemWideSettings = 0,
+        ConfiguredManually = 1,
+        NoProxy = 2,
+        Auto = SystemWideSettings,
+        On = ConfiguredManually,
+        Off = NoProxy
     }
 }

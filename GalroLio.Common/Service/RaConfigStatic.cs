@@ -26,6 +26,6 @@ namespace GalroLio.Common
     /// <summary>Build flavour: the quick-support build installs the service for manual start and has no auto-update.</summary>
     public static class GalroLioConfig
     {
-        public static bool IsQuickSupport => System.Configuration.ConfigurationManager.AppSettings["IsQuickSupport"] == "true";
+        public static bool IsQuickSupport => GalroLio.CorpServices.ServiceSettings.Get("IsQuickSupport", null) == "true";
     }
 }

@@ -14,7 +14,7 @@ namespace GalroLio.Tests.Client
     /// </summary>
     public class ClientStubServerFixture : IDisposable
     {
-        public const int Port = 18080;
+        public const int Port = 18091;
         private readonly Process m_server;
 
         public ClientStubServerFixture()

@@ -1,11 +1,73 @@
+using System;
 using System.Windows;
+using LorvaTia.Controls;
+using LorvaTia.Utils;
+using LorvaTia.ViewModel.Activation;
 
 namespace LorvaTia
 {
 	/// <summary>
-	/// The WPF application: licence gate, home window, session services and the clean-up at exit.
+	/// The WPF application (started by Program.RunGui): the licence gate first; only a passed gate
+	/// opens the home window (App.Home.cs) with the session services, and the exit cleans them up.
 	/// </summary>
-	public class App : Application
+	public partial class App : Application
 	{
+		protected override void OnStartup(StartupEventArgs e)
+		{
+			base.OnStartup(e);
+			ShutdownMode = ShutdownMode.OnExplicitShutdown;
+			Resources.MergedDictionaries.Add(BaseDialog.ButtonTemplatesDictionary);
+			Resources.MergedDictionaries.Add(BaseDialog.WindowTemplatesDictionary);
+
+			if (!PassLicenceGate())
+			{
+				Logger.Info("Licence gate not passed; exiting");
+				Shutdown();
+				return;
+			}
+
+			ShutdownMode = ShutdownMode.OnMainWindowClose;
+			ShowHomeWindow();
+			if (MainWindow == null || !MainWindow.IsVisible)
+			{
+				Logger.Error("No home window in this build; exiting");
+				Shutdown();
+			}
+		}
+
+		/// <summary>
+		/// The licence screens the program needs now, each by its own rule: first the WinForms dialog
+		/// (Helper.GetLicensingForm: activation on the first run, registration when unregistered),
+		/// which must end with a completed activation or registration; then, while the product is
+		/// neither licensed nor free, the WPF activation screen (ActivationPanelFactory), which must end
+		/// with an activation or a continued trial.
+		/// </summary>
+		private static bool PassLicenceGate()
+		{
+			var form = Helper.GetLicensingForm();
+			if (form != null)
+				using (form)
+					if (form.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+						return false;
+
+			var view = ActivationPanelFactory.GetActivationView();
+			if (view == null)
+				return true;
+			var vm = (SelectActivationControlVM)view.DataContext;
+			new BaseDialog { UserControl = view }.ShowDialog();
+			return vm.IsActivated || vm.IsTrialContinued;
+		}
+
+		protected override void OnExit(ExitEventArgs e)
+		{
+			StopSessionServices();
+			base.OnExit(e);
+		}
+
+		/// <summary>Opens the home window and starts the session services (App.Home.cs).</summary>
+		partial void ShowHomeWindow();
+
+		/// <summary>Stops the session services at exit (App.Home.cs).</summary>
+		partial void StopSessionServices();
 	}
 }

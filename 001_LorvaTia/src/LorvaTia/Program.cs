@@ -16,6 +16,8 @@ namespace LorvaTia
 		[STAThread]
 		public static int Main(string[] args)
 		{
+			log4net.Config.XmlConfigurator.Configure();
+
 			// A WinExe has no console of its own: print to the console it was started from.
 			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
 				AttachConsole(-1);

@@ -71,8 +71,9 @@ namespace GalroLio.Common
         public void ReadEntries(ClientSession session, out List<string> targets, out int index, out bool selected)
         {
             targets = ProcessHelper.GetAllSessions().Where(s => !s.Disconnected).Select(s => s.SessionId.ToString()).ToList();
+            // A single session is offered preselected; the client still confirms it, so password and 2FA are asked.
             index = targets.Count == 1 ? 0 : -1;
-            selected = targets.Count == 1;
+            selected = false;
         }
 
         public RaUaErrorCode ValidateRequest(bool commandLine, bool joinModeSet, string target, string credentials) =>

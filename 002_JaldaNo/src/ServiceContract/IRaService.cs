@@ -38,7 +38,7 @@ namespace GalroLio.ServiceContract
     /// <summary>Where the service offers IRaService: net.tcp on loopback, port from the app settings (default 8780).</summary>
     public static class RaServiceEndpoint
     {
-        public static Uri Address => new Uri("net.tcp://127.0.0.1:" + (System.Configuration.ConfigurationManager.AppSettings["RaServicePort"] ?? "8780") + "/RaService");
+        public static Uri Address => new Uri("net.tcp://127.0.0.1:" + GalroLio.CorpServices.ServiceSettings.Get("RaServicePort", "8780") + "/RaService");
 
         public static NetTcpBinding Binding() => new NetTcpBinding(SecurityMode.None);
 

@@ -52,9 +52,11 @@ namespace GalroLio.Common
 
         public void StartSioClient()
         {
-            var options = new IO.Options { Timeout = (long)RequestTimeout.TotalMilliseconds, Reconnection = false, ForceNew = true };
+            var options = new IO.Options { Timeout = (long)RequestTimeout.TotalMilliseconds, Reconnection = false, ForceNew = true,
+                Transports = System.Collections.Immutable.ImmutableList.Create(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME) };
             Socket = IO.Socket(serverUri.ToString(), options);
-            Socket.On(Socket.EVENT_CONNECT, () => { OnOpened(); OnSessionClosed(); });
+            // Emits made inside the library's connect callback are held back for up to a minute: run them after it.
+            Socket.On(Socket.EVENT_CONNECT, () => System.Threading.Tasks.Task.Run(() => { OnOpened(); OnSessionClosed(); }));
             Socket.On(Socket.EVENT_DISCONNECT, reason => { OnSocketClosed(reason); OnRegistered(reason); });
             Socket.On(Socket.EVENT_CONNECT_ERROR, error => { OnSocketError(error); OnError(error); });
         }

@@ -24,7 +24,23 @@ namespace LorvaTia.Controls
 			Loaded += (s, e) => DialogWindowVM?.OnLoaded(this, e);
 			ContentRendered += (s, e) => DialogWindowVM?.OnContentRendered(this, e);
 			Closing += (s, e) => DialogWindowVM?.Closing(this, e);
-			Closed += (s, e) => DialogWindowVM?.OnClosed();
+			Closed += (s, e) =>
+			{
+				m_closed = true;
+				if (!m_closedByViewModel)
+					DialogWindowVM?.OnClosed();
+			};
+		}
+
+		private bool m_closed;
+		private bool m_closedByViewModel;
+
+		/// <summary>The view model ended the dialog (its Closed event): close the window.</summary>
+		private void ViewModelClosed(object sender, EventArgs e)
+		{
+			if (m_closed) return;
+			m_closedByViewModel = true;
+			Close();
 		}
 
 		private static ResourceDictionary Load(string path)
@@ -44,6 +60,7 @@ namespace LorvaTia.Controls
 				Content = value;
 				var vm = DialogWindowVM;
 				if (vm == null) return;
+				vm.Closed += ViewModelClosed;
 				Template = vm.WindowControlTemplate as ControlTemplate;
 				Bind(TitleProperty, "Title");
 				Bind(IconProperty, "Icon");

@@ -1,17 +1,61 @@
+using System.ComponentModel;
+using System.Windows;
+
 namespace LorvaTia.ViewModel
 {
 	/// <summary>A window view model that shows dialogs inside itself, as modal controls over its content.</summary>
 	public interface IModalControls
 	{
-		ModalControlsCollection ModalControls { get; }
+		ModalControls ModalControls { get; }
 	}
 
-	public static class ModalControlsExtensions
+	/// <summary>
+	/// The modal controls of one window (drawn over its content by the window template): a shown
+	/// control's view model gets the window's view model as owner; its Closed event removes it.
+	/// While any is shown the window's own content is disabled.
+	/// </summary>
+	public class ModalControls : INotifyPropertyChanged
 	{
-		/// <summary>Shows the control over the window's content until it is removed.</summary>
-		public static void Show(this ModalControlsCollection controls, ModalControlItem item)
+		private readonly DialogWindowVM m_owner;
+		private bool m_isMainControlEnabled = true;
+
+		public ModalControls(DialogWindowVM owner)
 		{
-			controls.Add(item);
+			m_owner = owner;
 		}
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		public ModalControlsCollection Items { get; } = new ModalControlsCollection();
+
+		public bool IsMainControlEnabled
+		{
+			get { return m_isMainControlEnabled; }
+			set { m_isMainControlEnabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsMainControlEnabled")); }
+		}
+
+		public void Show(ModalControlItem item)
+		{
+			var vm = item.UserControl.DataContext as DialogWindowVM;
+			if (vm != null)
+			{
+				vm.Closed += (s, e) => Close(item);
+				vm.OnLoaded(m_owner, new RoutedEventArgs());
+			}
+			Items.Add(item);
+			IsMainControlEnabled = false;
+		}
+
+		public void Close(ModalControlItem item)
+		{
+			Items.Remove(item);
+			IsMainControlEnabled = Items.Count == 0;
+		}
+	}
+
+	/// <summary>A settings page that saves its edited settings.</summary>
+	public interface IProxySettings
+	{
+		void Save();
 	}
 }

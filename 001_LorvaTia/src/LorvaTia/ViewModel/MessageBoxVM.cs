@@ -35,7 +35,6 @@ namespace LorvaTia.ViewModel
 		{
 			MessageBoxResult = result;
 			m_parameters.MessageBoxResult = result;
-			if (OwnerWindow != null) OwnerWindow.Close();
 			OnClosed();
 			m_parameters.ActionOnClose?.Invoke(m_parameters);
 		}

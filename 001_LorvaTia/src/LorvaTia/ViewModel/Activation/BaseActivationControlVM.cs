@@ -14,7 +14,6 @@ namespace LorvaTia.ViewModel.Activation
     using LorvaTia.Controls.Options;
     using LorvaTia.Properties;
 
-    using TorbeRo.Shared.WebCommon;
     using TorbeRo.Shared.WPF;
 
     #endregion
@@ -674,6 +673,7 @@ namespace LorvaTia.ViewModel.Activation
                 return;
             }
 
+            OfflineActivationType = ActivationType;
             _offlineActivationControl = new OfflineActivationControl();
 
             _offlineActivationControlVm = new OfflineActivationControlVM();

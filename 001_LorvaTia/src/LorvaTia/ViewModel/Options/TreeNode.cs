@@ -3,8 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using TorbeRo.Shared.DynamicProxies;
-using LorvaTia.ViewModel.ExtendedControls;
-using LorvaTia.ViewModel.UserControls.Options;
 
 namespace LorvaTia.ViewModel.Options
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using GalroLio.CorpServices.Activation;
 using GalroLio.CorpServices.Installation;
-using Newtonsoft.Json;
 
 namespace GalroLio.Common
 {
@@ -56,15 +55,11 @@ namespace GalroLio.Common
             }
         }
 
-        /// <summary>Reads the product information (JSON) from the configured update server.</summary>
-        public static UpdateCheckResult A(UpdateCheckOptions options)
+        /// <summary>Asks the update service (setting ProductInfoUrl) for the product's latest version; no answer gives no product information.</summary>
+        public static UpdateCheckResult A(UpdateCheckOptions options) => new UpdateCheckResult
         {
-            using (var web = new WebClient())
-            {
-                string json = web.DownloadString(RaConfig.Instance.AppFeaturesConfig.UpdateConfig.ProductInfoUrl);
-                return new UpdateCheckResult { ProductInfo = JsonConvert.DeserializeObject<ProductInformation>(json) };
-            }
-        }
+            ProductInfo = ProductInformation.GetProductInfo(new ProductInfoParameters { ProductId = RaLicenseActivation.ProductId, Alias = LicenseProvider.Get().GetProductAlias() })
+        };
 
         /// <summary>Without a request, the setup of the latest version is run.</summary>
         public void RunInstall(InstallContext context, InstallRequest request = null)

@@ -1,0 +1,45 @@
+using System;
+using LorvaTia.Controls;
+using LorvaTia.ViewModel;
+
+namespace LorvaTia
+{
+	/// <summary>
+	/// The home window (own ID and password, partner ID, tile menu: MainControlQS with its
+	/// ConnectionControlVM in a BaseDialog) and the session services it drives. Not yet in the build:
+	/// it waits for ConnectionControlVM and MainControlQS.xaml (C3) and the chat handlers (C11).
+	/// </summary>
+	public partial class App
+	{
+		private OutgoingConnectionStarters m_starters;
+
+		partial void ShowHomeWindow()
+		{
+			// Every handler is set before the first StartNew can run.
+			m_starters = new OutgoingConnectionStarters();
+			m_starters.OnConnectionsListChanged = (s, e) => OnOutgoingConnectionsChanged();
+			m_starters.OnConnectionsDisplayTerminated = (s, e) => OnOutgoingConnectionsChanged();
+
+			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = new ConnectionControlVM(m_starters) } };
+			MainWindow = home;
+			home.Show();
+		}
+
+		private void OnOutgoingConnectionsChanged()
+		{
+			var active = m_starters.GetOutgoingConnections(true).Count > 0;
+			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(active, !active);
+		}
+
+		partial void StopSessionServices()
+		{
+			if (m_starters != null)
+				m_starters.StopAll();
+			VideoPlayerRegistry.GetInstance().CloseAll();
+			FileTransferUiClient.OnCloseApplication();
+			FileTransferUiServer.OnCloseApplication();
+			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(false, true);
+			RaPowerSaveBlockControl.OnIncomingConnectionsChange(false, true);
+		}
+	}
+}

@@ -1,0 +1,183 @@
+//------------------------------------------------------------------------------
+// Strongly typed access to Resources.resx (the form Visual Studio's ResXFileCodeGenerator writes).
+//------------------------------------------------------------------------------
+namespace LorvaTia.Properties
+{
+	internal class Resources
+	{
+		private static global::System.Resources.ResourceManager resourceMan;
+
+		internal static global::System.Resources.ResourceManager ResourceManager
+		{
+			get { return resourceMan ?? (resourceMan = new global::System.Resources.ResourceManager("LorvaTia.Properties.Resources", typeof(Resources).Assembly)); }
+		}
+
+		internal static global::System.Globalization.CultureInfo Culture { get; set; }
+
+		internal static string AddressBookFileDialog_Filter { get { return ResourceManager.GetString("AddressBookFileDialog_Filter", Culture); } }
+		internal static string EnterCustomPasswordDialog_Title { get { return ResourceManager.GetString("EnterCustomPasswordDialog_Title", Culture); } }
+		internal static string LoginAttemptsInfoDialog_Title { get { return ResourceManager.GetString("LoginAttemptsInfoDialog_Title", Culture); } }
+		internal static string OptionsDialog_Title { get { return ResourceManager.GetString("OptionsDialog_Title", Culture); } }
+		internal static string ReadAddressBookFileDialog_Title { get { return ResourceManager.GetString("ReadAddressBookFileDialog_Title", Culture); } }
+		internal static string SaveAddressBookFileDialog_Title { get { return ResourceManager.GetString("SaveAddressBookFileDialog_Title", Culture); } }
+		internal static string SavePublicKeyFileDialog_Filter { get { return ResourceManager.GetString("SavePublicKeyFileDialog_Filter", Culture); } }
+		internal static string SavePublicKeyFileDialog_Title { get { return ResourceManager.GetString("SavePublicKeyFileDialog_Title", Culture); } }
+		internal static string btnActivateLicense_Text { get { return ResourceManager.GetString("btnActivateLicense_Text", Culture); } }
+		internal static string btnApply_Text { get { return ResourceManager.GetString("btnApply_Text", Culture); } }
+		internal static string btnAuthorize_Text { get { return ResourceManager.GetString("btnAuthorize_Text", Culture); } }
+		internal static string btnBuyOnline_Text { get { return ResourceManager.GetString("btnBuyOnline_Text", Culture); } }
+		internal static string btnCancel_NoShortcut_Text { get { return ResourceManager.GetString("btnCancel_NoShortcut_Text", Culture); } }
+		internal static string btnCancel_Text { get { return ResourceManager.GetString("btnCancel_Text", Culture); } }
+		internal static string btnClose_Text { get { return ResourceManager.GetString("btnClose_Text", Culture); } }
+		internal static string btnEnable_Text { get { return ResourceManager.GetString("btnEnable_Text", Culture); } }
+		internal static string btnExit_Text { get { return ResourceManager.GetString("btnExit_Text", Culture); } }
+		internal static string btnNext_Text { get { return ResourceManager.GetString("btnNext_Text", Culture); } }
+		internal static string btnOk_NoShortcut_Text { get { return ResourceManager.GetString("btnOk_NoShortcut_Text", Culture); } }
+		internal static string btnOk_Text { get { return ResourceManager.GetString("btnOk_Text", Culture); } }
+		internal static string btnStartFreeware_Text { get { return ResourceManager.GetString("btnStartFreeware_Text", Culture); } }
+		internal static string btnUnblockConnections_Text { get { return ResourceManager.GetString("btnUnblockConnections_Text", Culture); } }
+		internal static string lblBuild_Text { get { return ResourceManager.GetString("lblBuild_Text", Culture); } }
+		internal static string mnuMultipleMonitorsInOneWindow { get { return ResourceManager.GetString("mnuMultipleMonitorsInOneWindow", Culture); } }
+		internal static string mnuMultipleMonitorsInSeparateWindows { get { return ResourceManager.GetString("mnuMultipleMonitorsInSeparateWindows", Culture); } }
+		internal static string mnuMute { get { return ResourceManager.GetString("mnuMute", Culture); } }
+		internal static string mnuSwitchRoles { get { return ResourceManager.GetString("mnuSwitchRoles", Culture); } }
+		internal static string mnuUnmute { get { return ResourceManager.GetString("mnuUnmute", Culture); } }
+		internal static string strAUTO { get { return ResourceManager.GetString("strAUTO", Culture); } }
+		internal static string strActivateLicenseDialog_Title { get { return ResourceManager.GetString("strActivateLicenseDialog_Title", Culture); } }
+		internal static string strActivationFreeRestriction { get { return ResourceManager.GetString("strActivationFreeRestriction", Culture); } }
+		internal static string strActiveMonitorDsc { get { return ResourceManager.GetString("strActiveMonitorDsc", Culture); } }
+		internal static string strAddressBookFilePrefix { get { return ResourceManager.GetString("strAddressBookFilePrefix", Culture); } }
+		internal static string strAddressBookItemAlreadyExists { get { return ResourceManager.GetString("strAddressBookItemAlreadyExists", Culture); } }
+		internal static string strAddressBookNotSaved { get { return ResourceManager.GetString("strAddressBookNotSaved", Culture); } }
+		internal static string strAddressBookTitle { get { return ResourceManager.GetString("strAddressBookTitle", Culture); } }
+		internal static string strAddressCannotBeEmpty { get { return ResourceManager.GetString("strAddressCannotBeEmpty", Culture); } }
+		internal static string strAllowRemoteControl_Menu { get { return ResourceManager.GetString("strAllowRemoteControl_Menu", Culture); } }
+		internal static string strCantAddActiveVideoPlayer { get { return ResourceManager.GetString("strCantAddActiveVideoPlayer", Culture); } }
+		internal static string strCantCloseActiveVideoPlayers { get { return ResourceManager.GetString("strCantCloseActiveVideoPlayers", Culture); } }
+		internal static string strCantRemoveActiveVideoPlayer { get { return ResourceManager.GetString("strCantRemoveActiveVideoPlayer", Culture); } }
+		internal static string strClickToCopy { get { return ResourceManager.GetString("strClickToCopy", Culture); } }
+		internal static string strClickToMute { get { return ResourceManager.GetString("strClickToMute", Culture); } }
+		internal static string strClickToUnmute { get { return ResourceManager.GetString("strClickToUnmute", Culture); } }
+		internal static string strConnectToRemoteComputerDialogTitle { get { return ResourceManager.GetString("strConnectToRemoteComputerDialogTitle", Culture); } }
+		internal static string strControlMyMeetings_Menu { get { return ResourceManager.GetString("strControlMyMeetings_Menu", Culture); } }
+		internal static string strControlRemoteComputer_Menu { get { return ResourceManager.GetString("strControlRemoteComputer_Menu", Culture); } }
+		internal static string strCopied { get { return ResourceManager.GetString("strCopied", Culture); } }
+		internal static string strCurrentPasswordDoNotMatch { get { return ResourceManager.GetString("strCurrentPasswordDoNotMatch", Culture); } }
+		internal static string strDirectInternet { get { return ResourceManager.GetString("strDirectInternet", Culture); } }
+		internal static string strDirectLAN { get { return ResourceManager.GetString("strDirectLAN", Culture); } }
+		internal static string strDirectWebRtc { get { return ResourceManager.GetString("strDirectWebRtc", Culture); } }
+		internal static string strDoYouWantToDeleteAddressBookItem { get { return ResourceManager.GetString("strDoYouWantToDeleteAddressBookItem", Culture); } }
+		internal static string strEmptyFileOnReadAddressBook { get { return ResourceManager.GetString("strEmptyFileOnReadAddressBook", Culture); } }
+		internal static string strErrorOnReadAddressBook { get { return ResourceManager.GetString("strErrorOnReadAddressBook", Culture); } }
+		internal static string strErrorPortRange { get { return ResourceManager.GetString("strErrorPortRange", Culture); } }
+		internal static string strExternalMaintenanceNotification { get { return ResourceManager.GetString("strExternalMaintenanceNotification", Culture); } }
+		internal static string strExternalNotificationsCaption { get { return ResourceManager.GetString("strExternalNotificationsCaption", Culture); } }
+		internal static string strFileTransferManagerDialog_Title { get { return ResourceManager.GetString("strFileTransferManagerDialog_Title", Culture); } }
+		internal static string strFileTransferManagerMiniDialog_Title { get { return ResourceManager.GetString("strFileTransferManagerMiniDialog_Title", Culture); } }
+		internal static string strFileTransferRequiresFullControl { get { return ResourceManager.GetString("strFileTransferRequiresFullControl", Culture); } }
+		internal static string strGeneral { get { return ResourceManager.GetString("strGeneral", Culture); } }
+		internal static string strGenerateNewKeypairDialog_Title { get { return ResourceManager.GetString("strGenerateNewKeypairDialog_Title", Culture); } }
+		internal static string strGenerateNewKeypairWarningMessage { get { return ResourceManager.GetString("strGenerateNewKeypairWarningMessage", Culture); } }
+		internal static string strInactivityIntervalMustBeSpecified { get { return ResourceManager.GetString("strInactivityIntervalMustBeSpecified", Culture); } }
+		internal static string strIncomingCommandLineTitle { get { return ResourceManager.GetString("strIncomingCommandLineTitle", Culture); } }
+		internal static string strIncomingConnectionsSecurityConfigurationDialog_Title { get { return ResourceManager.GetString("strIncomingConnectionsSecurityConfigurationDialog_Title", Culture); } }
+		internal static string strInvalidPathSpecified { get { return ResourceManager.GetString("strInvalidPathSpecified", Culture); } }
+		internal static string strInvitationFrom { get { return ResourceManager.GetString("strInvitationFrom", Culture); } }
+		internal static string strInvitationLifetimeMustBeSpecified { get { return ResourceManager.GetString("strInvitationLifetimeMustBeSpecified", Culture); } }
+		internal static string strJoinMBSSessionLinkIsInClipboard { get { return ResourceManager.GetString("strJoinMBSSessionLinkIsInClipboard", Culture); } }
+		internal static string strLabelTrialExpiresOn { get { return ResourceManager.GetString("strLabelTrialExpiresOn", Culture); } }
+		internal static string strLicensing_ActivateLicenseKey { get { return ResourceManager.GetString("strLicensing_ActivateLicenseKey", Culture); } }
+		internal static string strLicensing_ActivateLicenseKeyDescription { get { return ResourceManager.GetString("strLicensing_ActivateLicenseKeyDescription", Culture); } }
+		internal static string strLicensing_ActivationFailed { get { return ResourceManager.GetString("strLicensing_ActivationFailed", Culture); } }
+		internal static string strLicensing_ActivationLicenseExpired { get { return ResourceManager.GetString("strLicensing_ActivationLicenseExpired", Culture); } }
+		internal static string strLicensing_ContinueFreeware { get { return ResourceManager.GetString("strLicensing_ContinueFreeware", Culture); } }
+		internal static string strLicensing_ContinueTrial { get { return ResourceManager.GetString("strLicensing_ContinueTrial", Culture); } }
+		internal static string strLicensing_ContinueUsingFreeTrial { get { return ResourceManager.GetString("strLicensing_ContinueUsingFreeTrial", Culture); } }
+		internal static string strLicensing_EmailHasInvalidFormat { get { return ResourceManager.GetString("strLicensing_EmailHasInvalidFormat", Culture); } }
+		internal static string strLicensing_EmailIsNotSpecified { get { return ResourceManager.GetString("strLicensing_EmailIsNotSpecified", Culture); } }
+		internal static string strLicensing_EnterCodeStartFreeware { get { return ResourceManager.GetString("strLicensing_EnterCodeStartFreeware", Culture); } }
+		internal static string strLicensing_EnterEmailAndLicenseKeyAndClickActivate { get { return ResourceManager.GetString("strLicensing_EnterEmailAndLicenseKeyAndClickActivate", Culture); } }
+		internal static string strLicensing_EnterEmailClickStartFreeware { get { return ResourceManager.GetString("strLicensing_EnterEmailClickStartFreeware", Culture); } }
+		internal static string strLicensing_ErrorOccurredOnGettingLicense { get { return ResourceManager.GetString("strLicensing_ErrorOccurredOnGettingLicense", Culture); } }
+		internal static string strLicensing_ErrorOnGettingEnvironmentDetails { get { return ResourceManager.GetString("strLicensing_ErrorOnGettingEnvironmentDetails", Culture); } }
+		internal static string strLicensing_FailedActivateLicense { get { return ResourceManager.GetString("strLicensing_FailedActivateLicense", Culture); } }
+		internal static string strLicensing_FailedActivateTrial { get { return ResourceManager.GetString("strLicensing_FailedActivateTrial", Culture); } }
+		internal static string strLicensing_Free { get { return ResourceManager.GetString("strLicensing_Free", Culture); } }
+		internal static string strLicensing_FreeDescription { get { return ResourceManager.GetString("strLicensing_FreeDescription", Culture); } }
+		internal static string strLicensing_FreewareRequestFailed { get { return ResourceManager.GetString("strLicensing_FreewareRequestFailed", Culture); } }
+		internal static string strLicensing_LabelEmail { get { return ResourceManager.GetString("strLicensing_LabelEmail", Culture); } }
+		internal static string strLicensing_LicenseCheckFailed { get { return ResourceManager.GetString("strLicensing_LicenseCheckFailed", Culture); } }
+		internal static string strLicensing_LicenseKeyHasInvalidFormat { get { return ResourceManager.GetString("strLicensing_LicenseKeyHasInvalidFormat", Culture); } }
+		internal static string strLicensing_LicenseKeyIsNotSpecified { get { return ResourceManager.GetString("strLicensing_LicenseKeyIsNotSpecified", Culture); } }
+		internal static string strLicensing_LinkActivationCode { get { return ResourceManager.GetString("strLicensing_LinkActivationCode", Culture); } }
+		internal static string strLicensing_LinkDontHaveTrialActivationCode { get { return ResourceManager.GetString("strLicensing_LinkDontHaveTrialActivationCode", Culture); } }
+		internal static string strLicensing_LinkHaveTrialActivationCode { get { return ResourceManager.GetString("strLicensing_LinkHaveTrialActivationCode", Culture); } }
+		internal static string strLicensing_ProductActivated { get { return ResourceManager.GetString("strLicensing_ProductActivated", Culture); } }
+		internal static string strLicensing_Trial { get { return ResourceManager.GetString("strLicensing_Trial", Culture); } }
+		internal static string strLicensing_TrialActivationCodeIsNotSpecified { get { return ResourceManager.GetString("strLicensing_TrialActivationCodeIsNotSpecified", Culture); } }
+		internal static string strLicensing_TrialPeriodExpired { get { return ResourceManager.GetString("strLicensing_TrialPeriodExpired", Culture); } }
+		internal static string strManagedSystemDeactivatedOnPreventInConnSet { get { return ResourceManager.GetString("strManagedSystemDeactivatedOnPreventInConnSet", Culture); } }
+		internal static string strMaxItemsMustBeSpecified { get { return ResourceManager.GetString("strMaxItemsMustBeSpecified", Culture); } }
+		internal static string strMaximumAvailableContacts { get { return ResourceManager.GetString("strMaximumAvailableContacts", Culture); } }
+		internal static string strMaximumAvailableContacts_Pro { get { return ResourceManager.GetString("strMaximumAvailableContacts_Pro", Culture); } }
+		internal static string strNotFound { get { return ResourceManager.GetString("strNotFound", Culture); } }
+		internal static string strOFF { get { return ResourceManager.GetString("strOFF", Culture); } }
+		internal static string strON { get { return ResourceManager.GetString("strON", Culture); } }
+		internal static string strOfflineActivationDialog_Title { get { return ResourceManager.GetString("strOfflineActivationDialog_Title", Culture); } }
+		internal static string strOfflineActivation_Activate { get { return ResourceManager.GetString("strOfflineActivation_Activate", Culture); } }
+		internal static string strOfflineActivation_SendRequest { get { return ResourceManager.GetString("strOfflineActivation_SendRequest", Culture); } }
+		internal static string strOptionsTitle_FileTransfer { get { return ResourceManager.GetString("strOptionsTitle_FileTransfer", Culture); } }
+		internal static string strOptionsTitle_Logging { get { return ResourceManager.GetString("strOptionsTitle_Logging", Culture); } }
+		internal static string strOptionsTitle_Miscellaneous { get { return ResourceManager.GetString("strOptionsTitle_Miscellaneous", Culture); } }
+		internal static string strOptionsTitle_Security { get { return ResourceManager.GetString("strOptionsTitle_Security", Culture); } }
+		internal static string strPasswordAndConfirmDoNotMatch { get { return ResourceManager.GetString("strPasswordAndConfirmDoNotMatch", Culture); } }
+		internal static string strPasswordCannotBeEmpty { get { return ResourceManager.GetString("strPasswordCannotBeEmpty", Culture); } }
+		internal static string strPortCannotBeEmpty { get { return ResourceManager.GetString("strPortCannotBeEmpty", Culture); } }
+		internal static string strPressEnterToCopy { get { return ResourceManager.GetString("strPressEnterToCopy", Culture); } }
+		internal static string strProxySetting_Menu { get { return ResourceManager.GetString("strProxySetting_Menu", Culture); } }
+		internal static string strProxySetting_Title { get { return ResourceManager.GetString("strProxySetting_Title", Culture); } }
+		internal static string strProxySetting_Tittle { get { return ResourceManager.GetString("strProxySetting_Tittle", Culture); } }
+		internal static string strRecordingON { get { return ResourceManager.GetString("strRecordingON", Culture); } }
+		internal static string strRemoteControlAllowed { get { return ResourceManager.GetString("strRemoteControlAllowed", Culture); } }
+		internal static string strResetUaEnabledOnPreventInConnSet { get { return ResourceManager.GetString("strResetUaEnabledOnPreventInConnSet", Culture); } }
+		internal static string strStartFreewareDialog_Title { get { return ResourceManager.GetString("strStartFreewareDialog_Title", Culture); } }
+		internal static string strStartNewOutConnection { get { return ResourceManager.GetString("strStartNewOutConnection", Culture); } }
+		internal static string strStateClientCommandLineAccess { get { return ResourceManager.GetString("strStateClientCommandLineAccess", Culture); } }
+		internal static string strStateClientCommandLineAccessRequestInProgress { get { return ResourceManager.GetString("strStateClientCommandLineAccessRequestInProgress", Culture); } }
+		internal static string strStateClientCommandLineAccessStarted { get { return ResourceManager.GetString("strStateClientCommandLineAccessStarted", Culture); } }
+		internal static string strStateClientConnected { get { return ResourceManager.GetString("strStateClientConnected", Culture); } }
+		internal static string strStateClientConnectionInProgress { get { return ResourceManager.GetString("strStateClientConnectionInProgress", Culture); } }
+		internal static string strStateClientControlStateConnectionInProgress { get { return ResourceManager.GetString("strStateClientControlStateConnectionInProgress", Culture); } }
+		internal static string strStateClientControlStateConnectionPaused { get { return ResourceManager.GetString("strStateClientControlStateConnectionPaused", Culture); } }
+		internal static string strStateClientControlStateDisconnected { get { return ResourceManager.GetString("strStateClientControlStateDisconnected", Culture); } }
+		internal static string strStateClientControlStateFullControl { get { return ResourceManager.GetString("strStateClientControlStateFullControl", Culture); } }
+		internal static string strStateClientControlStateViewOnly { get { return ResourceManager.GetString("strStateClientControlStateViewOnly", Culture); } }
+		internal static string strStateClientKeyAccepted { get { return ResourceManager.GetString("strStateClientKeyAccepted", Culture); } }
+		internal static string strStateClientKeyRequestInProgress { get { return ResourceManager.GetString("strStateClientKeyRequestInProgress", Culture); } }
+		internal static string strStateClientLoggedIn { get { return ResourceManager.GetString("strStateClientLoggedIn", Culture); } }
+		internal static string strStateClientLoginInProgress { get { return ResourceManager.GetString("strStateClientLoginInProgress", Culture); } }
+		internal static string strStateClientPaused { get { return ResourceManager.GetString("strStateClientPaused", Culture); } }
+		internal static string strStateClientRedirectionInProgress { get { return ResourceManager.GetString("strStateClientRedirectionInProgress", Culture); } }
+		internal static string strStateClientRegistered { get { return ResourceManager.GetString("strStateClientRegistered", Culture); } }
+		internal static string strStateClientStarted { get { return ResourceManager.GetString("strStateClientStarted", Culture); } }
+		internal static string strStateClientUnattendedAccessRemoteStartInProgress { get { return ResourceManager.GetString("strStateClientUnattendedAccessRemoteStartInProgress", Culture); } }
+		internal static string strStateClientUnattendedAccessRemoteStarted { get { return ResourceManager.GetString("strStateClientUnattendedAccessRemoteStarted", Culture); } }
+		internal static string strStateClientUnattendedAccessRequestInProgress { get { return ResourceManager.GetString("strStateClientUnattendedAccessRequestInProgress", Culture); } }
+		internal static string strStateClientUnattendedRegisterAfterSrvShutdownInProgress { get { return ResourceManager.GetString("strStateClientUnattendedRegisterAfterSrvShutdownInProgress", Culture); } }
+		internal static string strStateClientWaitingForDirectConnection { get { return ResourceManager.GetString("strStateClientWaitingForDirectConnection", Culture); } }
+		internal static string strStateConnected { get { return ResourceManager.GetString("strStateConnected", Culture); } }
+		internal static string strStateConnectionInProgress { get { return ResourceManager.GetString("strStateConnectionInProgress", Culture); } }
+		internal static string strStateDisconnected { get { return ResourceManager.GetString("strStateDisconnected", Culture); } }
+		internal static string strStateRegistering { get { return ResourceManager.GetString("strStateRegistering", Culture); } }
+		internal static string strThis { get { return ResourceManager.GetString("strThis", Culture); } }
+		internal static string strThisPC { get { return ResourceManager.GetString("strThisPC", Culture); } }
+		internal static string strTogglePlaybackDeviceMenuTitle { get { return ResourceManager.GetString("strTogglePlaybackDeviceMenuTitle", Culture); } }
+		internal static string strToggleRecordingDeviceMenuTitle { get { return ResourceManager.GetString("strToggleRecordingDeviceMenuTitle", Culture); } }
+		internal static string strTurnOnCustomPassword { get { return ResourceManager.GetString("strTurnOnCustomPassword", Culture); } }
+		internal static string strTyping { get { return ResourceManager.GetString("strTyping", Culture); } }
+		internal static string strUaDisconnCnf_ConfigPreface { get { return ResourceManager.GetString("strUaDisconnCnf_ConfigPreface", Culture); } }
+		internal static string strUaDisconnCnf_ConfirmPreface { get { return ResourceManager.GetString("strUaDisconnCnf_ConfirmPreface", Culture); } }
+		internal static string strUserNameCannotBeEmpty { get { return ResourceManager.GetString("strUserNameCannotBeEmpty", Culture); } }
+		internal static string wincmdText { get { return ResourceManager.GetString("wincmdText", Culture); } }
+	}
+}
