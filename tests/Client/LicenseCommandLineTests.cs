@@ -14,7 +14,7 @@ namespace GalroLio.Tests.Client
     /// </summary>
     public class ClientStubServerFixture : IDisposable
     {
-        public const int Port = 18091;
+        public const int Port = 18080;
         private readonly Process m_server;
 
         public ClientStubServerFixture()
