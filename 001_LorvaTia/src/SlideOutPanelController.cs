@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using System;
 using System.Windows.Controls.Primitives;
+using PlacementHost = DockHost;
 
 /// <summary>
 /// LOGIC for AutoHide containers

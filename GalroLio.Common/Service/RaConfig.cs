@@ -94,6 +94,9 @@ namespace GalroLio.Common
         }
 
         private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+
+        /// <summary>Saved places of the client's windows, by WindowConfig.Name (the dialog's WindowConfigName).</summary>
+        public List<WindowConfig> WindowsSettings { get; set; } = new List<WindowConfig>();
     }
 
     public class RaManagedSystemConfig
@@ -242,5 +245,17 @@ namespace GalroLio.Common
         Auto = SystemWideSettings,
         On = ConfiguredManually,
         Off = NoProxy
+    }
+
+    /// <summary>A client window's saved place (BaseDialogExtension.SaveWindowLocation).</summary>
+    public class WindowConfig
+    {
+        public string Name { get; set; }
+        public double Left { get; set; }
+        public double Top { get; set; }
+        /// <summary>0 horizontal, 1 vertical (the values of the WPF Orientation; the service has no WPF).</summary>
+        public int Orientation { get; set; }
+        public bool IsPinned { get; set; }
+        public bool Topmost { get; set; }
     }
 }

@@ -79,5 +79,15 @@ namespace LorvaTia.Controls
 		{
 			SetBinding(property, new Binding(path) { Mode = property == TopmostProperty ? BindingMode.TwoWay : BindingMode.OneWay });
 		}
+
+		/// <summary>The dialog is being shown modally (ShowDialog); its shadow (Helper.CreateShadow) then follows the owner's topmost state.</summary>
+		public bool IsDialog { get; private set; }
+
+		public new bool? ShowDialog()
+		{
+			IsDialog = true;
+			try { return base.ShowDialog(); }
+			finally { IsDialog = false; }
+		}
 	}
 }

@@ -5,6 +5,8 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using LorvaTia.ViewModel;
+using LorvaTia.Controls;
+using LorvaTia.Shared.WPF.Controls;
 
 namespace LorvaTia.Utils
 {
@@ -161,7 +163,7 @@ namespace LorvaTia.Utils
 				dse.ShadowDepth = 3;
 				pan.BitmapEffect = dse;
 
-				var wndShadow = new ShadowWindow();
+				var wndShadow = new ShadowWindow(wnd, shadowSize);
 				
 				// Starts off-screen so the shadow does not flash at the default position before it
 				// is placed.
@@ -176,7 +178,7 @@ namespace LorvaTia.Utils
 				wndShadow.Focusable = false;
 				wndShadow.Topmost = wnd.Topmost;
 				
-				wndShadow.Parent = wnd;
+				wndShadow.ParentShadow = wnd;
 
 				var txt = new TextBlock();
 				txt.Foreground = new SolidColorBrush(Colors.Black);
@@ -482,7 +484,7 @@ namespace LorvaTia.Utils
 						{
 							return;
 						}
-						if (wndShadow.IsClose)
+						if (wndShadow.IsClosed)
 						{
 							return;
 						}
@@ -503,10 +505,10 @@ namespace LorvaTia.Utils
 
 				wnd.Closed += (sender, e) =>
 											{
-												// IsClose stops IsVisibleChanged from touching the
+												// IsClosed stops IsVisibleChanged from touching the
 												// closed shadow.
 												wndShadow.Close();
-												wndShadow.IsClose = true;
+												wndShadow.IsClosed = true;
 											};
 
 				return wndShadow;

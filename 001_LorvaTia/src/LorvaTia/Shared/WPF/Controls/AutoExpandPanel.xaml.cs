@@ -20,7 +20,7 @@ using Rectangle = System.Drawing.Rectangle;
 namespace LorvaTia.Shared.WPF.Controls
 {
     [Obfuscation]
-    public partial class AutoExpandPanel : Window, INotifyPropertyChanged
+    public partial class AutoExpandPanel : Window, INotifyPropertyChanged, LorvaTia.Utils.IWindowOrientation
     {
         private const string ClsName = "AutoExpanPanel";
         private readonly DialogWindowVM m_dataContextDialog;
@@ -324,7 +324,7 @@ namespace LorvaTia.Shared.WPF.Controls
                 {
                     // The saved orientation is applied before the location is restored, so the
                     // restore and UpdateLayout work on the size that orientation produces.
-                    if (windowConfig.Orientation == Orientation.Vertical)
+                    if (windowConfig.Orientation == (int)Orientation.Vertical)
                     {
                         VerticalOrientation();
                     }
