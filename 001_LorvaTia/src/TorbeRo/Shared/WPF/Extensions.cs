@@ -8,7 +8,7 @@ namespace TorbeRo.Shared.WPF {
   using System.Windows.Media.Animation;
 
   [System.Reflection.Obfuscation(Exclude = true)]
-  public class Extensions {
+  public static class Extensions {
     /// <summary>
     /// These attached properties are registered as object, so the getters return object and callers
     /// must cast. The typed setters only narrow what code can pass in.
@@ -148,8 +148,15 @@ namespace TorbeRo.Shared.WPF {
       }
 
       // PreviewMouseWheel tunnels, so the panel sees the wheel before the ScrollViewer can scroll
-      // vertically.
-      vPanel.PreviewMouseWheel += (s, e) => {
+      // vertically. The handler is hooked once while the value is true and unhooked on false.
+      vPanel.PreviewMouseWheel -= ScrollOnShiftWheel;
+      if (true.Equals(dependencyPropertyChangedEventArgs.NewValue)) {
+        vPanel.PreviewMouseWheel += ScrollOnShiftWheel;
+      }
+    }
+
+    private static void ScrollOnShiftWheel(object s, MouseWheelEventArgs e) {
+        var vPanel = (Panel)s;
         var scrollViewer = vPanel.Children.OfType<System.Windows.Controls.ScrollViewer>().FirstOrDefault();
         if (scrollViewer == null) {
           return;
@@ -166,7 +173,6 @@ namespace TorbeRo.Shared.WPF {
           scrollViewer.LineLeft();
         // Marking the event handled keeps the ScrollViewer from also scrolling vertically.
         e.Handled = true;
-      };
     }
 
     public static void SetHorizontalScrollOnShiftWheel(UIElement element, bool value) {
@@ -198,7 +204,7 @@ namespace TorbeRo.Shared.WPF {
     }
 
     public static void OpenButtonContextMenu(
-            object buttonAsObject,
+            this object buttonAsObject,
       System.Windows.Controls.Primitives.PlacementMode placementMode =
         System.Windows.Controls.Primitives.PlacementMode.Bottom
     ) {

@@ -169,10 +169,13 @@ namespace LorvaTia.Shared.WPF.Controls
             }
             else
             {
+                // Reset under the same guard, so the cleared Value is not rewritten as 0.0.0.0.
+                startParseValue = true;
                 SegmentOne = 0;
                 SegmentTwo = 0;
                 SegmentThree = 0;
                 SegmentFour = 0;
+                startParseValue = false;
             }
         }
 

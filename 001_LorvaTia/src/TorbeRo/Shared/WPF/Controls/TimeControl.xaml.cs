@@ -417,12 +417,11 @@ namespace TorbeRo.Shared.WPF.Controls
 			{
 				if (child != null && !child.ValidateHour(child.Hours))
 				{
-					// Restoring the old value and then dropping it to TimeMinimum means a rejected
-					// entry ends at TimeMinimum unless the old value was already at or below it.
-					// For example, typing 99 into minutes with TimeMaximum 60 leaves 0. Each
-					// assignment here re-enters this callback.
+					// A rejected entry keeps the old value, raised to TimeMinimum only if it lies
+					// below it. For example, typing 99 into minutes at 30 with TimeMaximum 60
+					// leaves 30. Each assignment here re-enters this callback.
 					child.Hours = (int)e.OldValue;
-					if (child.Hours > child.TimeMinimum)
+					if (child.Hours < child.TimeMinimum)
 					{
 						child.Hours = child.TimeMinimum;
 					}
@@ -434,22 +433,20 @@ namespace TorbeRo.Shared.WPF.Controls
 				if (child != null && !child.ValidateTime(child.Minutes))
 				{
 					child.Minutes = (int)e.OldValue;
-					if (child.Minutes > child.TimeMinimum)
+					if (child.Minutes < child.TimeMinimum)
 					{
 						child.Minutes = child.TimeMinimum;
 					}
 				}
 
 				// With the default TimeMaximum of 60, only 60 reaches this point, and it becomes
-				// Minutes 0 with one hour added. The hour is added only while Hours is below 24.
-				if (child != null && child.Minutes >= 60)
+				// Minutes 0 with one hour added. It carries only when the hours stay within
+				// HourMaximum; otherwise the minutes stay at 60.
+				if (child != null && child.Minutes >= 60 && child.ValidateHour(child.Hours + child.Minutes / 60))
 				{
 					var hh = child.Minutes / 60;
 					child.Minutes -= hh * 60;
-					if (child.Hours < 24)
-					{
-						child.Hours += hh;
-					}
+					child.Hours += hh;
 				}
 			}
 
@@ -458,7 +455,7 @@ namespace TorbeRo.Shared.WPF.Controls
 				if (child != null && !child.ValidateTime(child.Seconds))
 				{
 					child.Seconds = (int)e.OldValue;
-					if (child.Seconds > child.TimeMinimum)
+					if (child.Seconds < child.TimeMinimum)
 					{
 						child.Seconds = child.TimeMinimum;
 					}
