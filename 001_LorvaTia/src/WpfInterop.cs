@@ -75,6 +75,14 @@ public static class WpfInterop
 		public Win32Window(IntPtr handle) { Handle = handle; }
 		public IntPtr Handle { get; private set; }
 	}
+
+	/// <summary>The nearest element of the type above the element in the visual tree, or null.</summary>
+	public static T GetAncestorByType<T>(this DependencyObject element) where T : DependencyObject
+	{
+		for (var parent = VisualTreeHelper.GetParent(element); parent != null; parent = VisualTreeHelper.GetParent(parent))
+			if (parent is T) return (T)parent;
+		return null;
+	}
 }
 
 /// <summary>The product's name as dialogs show it.</summary>
