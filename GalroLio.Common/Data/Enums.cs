@@ -1,6 +1,11 @@
 namespace GalroLio.Common
 {
-    public enum SioState { Idle, Disconnected, Offline, Connecting, Registering, Run, OnSioServerConnected }
+    public enum SioState { Idle, Disconnected, Offline, Connecting, Registering, Run, OnSioServerConnected,
+        // the client's state texts (StateTextProvider)
+        ConnectionInProgress, Connected, Registered, KeyRequestInProgress, KeyWasAccepted, LoginInProgress, LoggedIn,
+        ConnectionStarted, ClientConnected, Started, Paused, RedirectionInProgress, WaitingForDirectConnection,
+        UnattendedAccessRequestInProgress, UnattendedAccessRemoteStartInProgress, UnattendedAccessRemoteStarted,
+        UnattendedRegisterAfterSrvShutdownInProgress, CommandLineAccessRequestInProgress, CommandLineAccessRemoteStarted }
 
     public enum SioErrorCode { None, InvalidId, Unknown }
 

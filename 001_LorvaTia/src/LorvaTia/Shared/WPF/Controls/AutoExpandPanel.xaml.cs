@@ -312,10 +312,10 @@ namespace LorvaTia.Shared.WPF.Controls
                     Rectangle r = primaryMonitor.GetWorkArea();
                     // Centered horizontally and flush with the work-area bottom, measured from 0
                     // rather than r.Left. Example: a 2880 px width at scale 1.5 is 1920 units;
-                    // with Width 400, Left is 760. A bottom of 1560 at 1.5 is 1040; with Height
-                    // 200, Top is 840.
-                    Left = (((r.Right - r.Left) / primaryMonitor.dpiScaleX) - Width) / 2;
-                    Top = r.Bottom / primaryMonitor.dpiScaleY - Height;
+                    // with ActualWidth 400, Left is 760. A bottom of 1560 at 1.5 is 1040; with
+                    // ActualHeight 200, Top is 840. (Width and Height are NaN: SizeToContent.)
+                    Left = (((r.Right - r.Left) / primaryMonitor.dpiScaleX) - ActualWidth) / 2;
+                    Top = r.Bottom / primaryMonitor.dpiScaleY - ActualHeight;
 
                     // Topmost is set only on a first placement with no saved config.
                     m_dataContextDialog.Topmost = true;
