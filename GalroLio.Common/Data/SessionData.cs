@@ -65,6 +65,13 @@ namespace GalroLio.Common
     public class ExternalNotification : JsonText
     {
         public string Text { get; set; }
+
+        /// <summary>"MNT" (maintenance from StartDate to EndDate) or "COMMON" (DisplayTextAccess).</summary>
+        public string Type { get; set; }
+        public bool ShowInAccessDialog { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
+        public string DisplayTextAccess { get; set; }
     }
 
     public class StopScreenOperationsArgs : JsonText

@@ -43,6 +43,15 @@ namespace GalroLio.Common
             /// <summary>Whether the offered version is newer than this one.</summary>
             public bool CheckVersion() => Version.TryParse(ProductInfo?.lastVersion, out Version offered) && offered > RaConfigStatic.ProductVersion;
             public bool a() => CheckVersion();
+
+            /// <summary>The same result under the update dialog's names (UpdateService).</summary>
+            public bool checkForUpdateResult => hA;
+            public string checkForUpdateErrorMessage { get; set; }
+            public bool isNewVersion => CheckVersion();
+            public ProductInformation _rvInfo => ProductInfo;
+
+            /// <summary>Whether the user may install the new version from the program; the quick-support build has no updates of its own.</summary>
+            public bool ifUpdateEnabled() => !GalroLioConfig.IsQuickSupport;
         }
 
         public class InstallContext

@@ -17,6 +17,9 @@ namespace GalroLio.Common
         /// <summary>The same flags under the second naming style the callers use.</summary>
         public bool kp => ConnectionChanged;
         public bool kQ => ManagedSystemChanged;
+
+        /// <summary>Whether the graphical interface is on after the change (managed installs can turn it off).</summary>
+        public bool guiEnabled => RaConfig.Instance.AppConfig.ManagedConfig.GuiEnabled;
     }
 
     /// <summary>The program's configuration, kept as JSON in <see cref="FilePath"/>.</summary>
@@ -94,6 +97,20 @@ namespace GalroLio.Common
         }
 
         private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+
+        /// <summary>The client's settings (address book, servers connected to).</summary>
+        public RaClientConfig ClientConfig { get; set; } = new RaClientConfig();
+
+        /// <summary>Saves; with notify the listeners are told that the configuration changed.</summary>
+        public void Save(bool notify)
+        {
+            Save();
+            if (notify)
+                Changed?.Invoke(this, new ConfigChangedArgs());
+        }
+
+        /// <summary>The e-mail address the licence was activated with.</summary>
+        public string GetUserEMail() => RaLicenseSettings.Instance.UserEmail;
     }
 
     public class RaManagedSystemConfig
@@ -197,6 +214,9 @@ namespace GalroLio.Common
     public class RaManagedConfig
     {
         public RaConnectConfig ConnectConfig { get; set; } = new RaConnectConfig { Port = 8443 };
+
+        /// <summary>False when the management turned the client's graphical interface off.</summary>
+        public bool GuiEnabled { get; set; } = true;
     }
 
     /// <summary>Address of one of the maker's servers; points at this machine unless set otherwise.</summary>

@@ -21,11 +21,17 @@ namespace GalroLio.Common
         public static Version ProductVersion => Assembly.GetExecutingAssembly().GetName().Version;
 
         public static bool IsDesignTime() => LicenseManager.UsageMode == LicenseUsageMode.Designtime;
+
+        /// <summary>The build label: format ({0} = version) filled with the product's version.</summary>
+        public static string BuildText(string format) => string.Format(format, ProductVersion);
     }
 
     /// <summary>Build flavour: the quick-support build installs the service for manual start and has no auto-update.</summary>
     public static class GalroLioConfig
     {
         public static bool IsQuickSupport => GalroLio.CorpServices.ServiceSettings.Get("IsQuickSupport", null) == "true";
+
+        /// <summary>A managed install: set up by a management console, which may turn the client's interface off.</summary>
+        public static bool IsManaged => GalroLio.CorpServices.ServiceSettings.Get("IsManaged", null) == "true";
     }
 }

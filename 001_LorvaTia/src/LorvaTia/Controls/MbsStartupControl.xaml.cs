@@ -1,9 +1,6 @@
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
-using TorbeRo.Base.Localization;
-using Cloud.Client;
-using Cloud.Common;
 using GalroLio.Common;
 using LorvaTia.Properties;
 

@@ -1,6 +1,7 @@
 namespace LorvaTia.ViewModel
 {
     using System.Reflection;
+    using LorvaTia.Controls;
 
     [Obfuscation]
     public class AboutVMBase : DialogWindowVM

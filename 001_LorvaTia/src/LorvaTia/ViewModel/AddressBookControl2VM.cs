@@ -310,11 +310,11 @@ namespace LorvaTia.ViewModel
                         EditCompleted(addButEdit);
                 };
 
-                // Inside the Hq host the editor is shown as an in-window modal control; otherwise
+                // Inside a host with modal controls the editor is shown as an in-window modal control; otherwise
                 // it opens a separate modal window, and ShowDialog blocks until it closes.
-                if (OwnerWindowVM is Hq)
+                if (OwnerWindowVM is IModalControls)
                 {
-                    ((Hq)OwnerWindowVM).ModalControls.Show(new ModalControlItem { UserControl = control });
+                    ((IModalControls)OwnerWindowVM).ModalControls.Show(new ModalControlItem { UserControl = control });
                 }
                 else
                 {

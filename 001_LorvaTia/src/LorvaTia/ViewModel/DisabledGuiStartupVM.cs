@@ -3,6 +3,7 @@ using System.Windows.Input;
 using LorvaTia.Properties;
 using System;
 using GalroLio.Common;
+using LorvaTia.Controls;
 
 namespace LorvaTia.ViewModel
 {

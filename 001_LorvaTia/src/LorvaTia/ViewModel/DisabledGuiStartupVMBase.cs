@@ -32,7 +32,7 @@ namespace LorvaTia.ViewModel
                 m_externalRequest.AuthRequest += (reqSender, reqArgs) => OnCheckMsAuthRequest();
 
                 m_externalRequest.Start();
-                RaConfig.Changed += new RaConfig.ConfigChangedHandler(ApplyConfigChanges);
+                RaConfig.Changed += (configSender, configChanges) => ApplyConfigChanges(configChanges);
             } catch (Exception ex) {
                 LogHelper.LogInfo(string.Format("{0}.OnLoaded", _clsName), ex);
             }

@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Windows.Input;
+using LorvaTia.Controls;
 using LorvaTia.Dialogs;
 using TorbeRo.Shared.WPF;
 
