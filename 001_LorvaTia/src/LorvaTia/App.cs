@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using GalroLio.Common;
 using LorvaTia.Controls;
 using LorvaTia.Utils;
 using LorvaTia.ViewModel.Activation;
@@ -18,6 +19,16 @@ namespace LorvaTia
 			ShutdownMode = ShutdownMode.OnExplicitShutdown;
 			Resources.MergedDictionaries.Add(BaseDialog.ButtonTemplatesDictionary);
 			Resources.MergedDictionaries.Add(BaseDialog.WindowTemplatesDictionary);
+
+			if (GalroLioConfig.IsManaged && !RaConfig.Instance.AppConfig.ManagedConfig.GuiEnabled)
+			{
+				// The management turned the interface off: only the start window (about, managed-system
+				// sign-in); it ends the program when closed, by Cancel or on a request from outside.
+				Logger.Info("Interface turned off by the management");
+				new BaseDialog { UserControl = new DisabledGuiStartupControl() }.ShowDialog();
+				Shutdown();
+				return;
+			}
 
 			if (!PassLicenceGate())
 			{

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using GalroLio.Common;
 using LorvaTia.Controls;
-using TorbeRo.Shared.WPF;
+using LorvaTia.ViewModel;
 
 namespace LorvaTia.Dialogs
 {
@@ -12,7 +12,8 @@ namespace LorvaTia.Dialogs
 	/// </summary>
 	public class Diagnostic : Form
 	{
-		private readonly DiagnosticVM m_vm = new DiagnosticVM { UserEmail = RaLicenseSettings.Instance.UserEmail, UserEmailLabel = "E-mail" };
+		private readonly DiagnosticControl m_control = new DiagnosticControl();
+		private DiagnosticDialogVM m_vm { get { return (DiagnosticDialogVM)m_control.DataContext; } }
 
 		public Diagnostic()
 		{
@@ -20,7 +21,7 @@ namespace LorvaTia.Dialogs
 			Width = 480;
 			Height = 420;
 			StartPosition = FormStartPosition.CenterParent;
-			var host = new ElementHost { Dock = DockStyle.Fill, Child = new DiagnosticControl { DataContext = m_vm } };
+			var host = new ElementHost { Dock = DockStyle.Fill, Child = m_control };
 			var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
 			var btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
 			var btnSend = new Button { Text = "Send" };
@@ -35,7 +36,7 @@ namespace LorvaTia.Dialogs
 		private void Send()
 		{
 			UseWaitCursor = true;
-			var result = new FeedbackSender().SendReport(m_vm.GetFeedbackConfig());
+			var result = m_vm.Send();
 			UseWaitCursor = false;
 			MessageBox.Show(this, result.ToString(), Text, MessageBoxButtons.OK,
 				result == GalroLio.CorpServices.Feedback.FeedbackHelperBase.SendReportResult.Success ? MessageBoxIcon.Information : MessageBoxIcon.Error);
