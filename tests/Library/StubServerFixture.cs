@@ -18,12 +18,15 @@ namespace GalroLio.Tests.Library
 
         public void Start()
         {
-            Server = new StubServer(Port, ReceivedFolder);
+            Server = new StubServer(Port, ReceivedFolder, UpdatesFolder);
         }
 
         public StubServer Server { get; private set; }
 
         public string ReceivedFolder { get; private set; }
+
+        /// <summary>The update server's folder (product.json and setups); empty unless a test puts files there.</summary>
+        public string UpdatesFolder { get; } = Path.Combine(Path.GetTempPath(), "stub-updates-" + Guid.NewGuid().ToString("N"));
 
         public void Dispose()
         {
