@@ -94,6 +94,29 @@ namespace GalroLio.Common
         }
 
         private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+
+        // Options dialog (client): pages load from and save to these.
+        public const string OptionName_PreventInConnection = "PreventInConnection";
+        public const string OptionName_UnattendedAccessEnabled = "UnattendedAccessEnabled";
+        public const string OptionName_CommandLineAccessEnabled = "CommandLineAccessEnabled";
+        public const string OptionName_JoinSessionModeItem = "JoinSessionModeItem";
+        public const string OptionName_CustomPasswordsEnabled = "CustomPasswordsEnabled";
+        public const string OptionName_TwoFaEnabled = "TwoFaEnabled";
+        public bool ShutdownIfInactive { get; set; }
+        public int InactivityInterval { get; set; } = 30;
+        public TimeUnits.TimeUnitsEnum InactivityIntervalUnits { get; set; }
+        public RaClientConfig ClientConfig { get; set; } = new RaClientConfig();
+        public RaAudioConfig AudioConfig { get; set; } = new RaAudioConfig();
+        public RaLoggerConfig LoggerConfig { get; set; } = new RaLoggerConfig();
+        public RaFileTransferConfig FileTransferConfig { get; set; } = new RaFileTransferConfig();
+
+        /// <summary>Saves; with notify the listeners of <see cref="Changed"/> are told the settings changed.</summary>
+        public void Save(bool notify)
+        {
+            Save();
+            if (notify)
+                Changed?.Invoke(this, new ConfigChangedArgs { ConnectionChanged = true });
+        }
     }
 
     public class RaManagedSystemConfig
@@ -133,6 +156,15 @@ namespace GalroLio.Common
         {
             Id = new Random().Next(100000000, 999999999).ToString();
         }
+        public bool ConfirmIncomingConnection { get; set; } = true;
+        public bool RestartOnSwitchDesktopV2 { get; set; }
+        public bool DefaultShutdownAppOnInConnectionsTerminate { get; set; }
+        public int InvitationLifetime { get; set; } = 1;
+        public TimeUnits.TimeUnitsEnum InvitationLifetimeUnits { get; set; } = TimeUnits.TimeUnitsEnum.Days;
+        public bool DefaultClientControlEnabled { get; set; } = true;
+        public bool CustomPasswordActsAsPin { get; set; }
+        public bool DisconnectIfInactive { get; set; }
+        public int DisconnectIfInactiveMinutes { get; set; } = 30;
     }
 
     /// <summary>Passwords for unattended access, kept as SHA-256 hashes.</summary>
@@ -160,6 +192,18 @@ namespace GalroLio.Common
 
         [JsonIgnore]
         public bool EnabledExt => Enabled && !string.IsNullOrEmpty(Secret);
+
+        /// <summary>The secret under the name the options page uses.</summary>
+        [JsonIgnore]
+        public string SecretCode => Secret;
+        public RaTwoFaAltCodes AlternativeCodes { get; set; } = new RaTwoFaAltCodes();
+
+        /// <summary>Takes the secret set up in the 2FA dialog and turns 2FA on.</summary>
+        public void AcceptParameters(RaTwoFaParameters parameters)
+        {
+            Secret = parameters.Secret;
+            Enabled = true;
+        }
     }
 
     public class RaPasswordConfig
@@ -228,6 +272,7 @@ namespace GalroLio.Common
         public bool ProxyServerUseBasicAuth { get; set; }
         public string ProxyServerUserName { get; set; }
         public string ProxyServerPassword { get; set; }
+        public int DcLanListeningPort { get; set; } = 5650;
     }
 
     /// <summary>
@@ -243,4 +288,87 @@ namespace GalroLio.Common
         On = ConfiguredManually,
         Off = NoProxy
     }
+
+    /// <summary>Client-side settings of the options dialog.</summary>
+    public class RaClientConfig
+    {
+        public ApplyReservedKeyCombinationsMode ApplyReservedKeyCombinationsMode { get; set; }
+    }
+
+    public enum ApplyReservedKeyCombinationsMode { Local, Remote, FullScreenOnly }
+
+    public class RaAudioConfig
+    {
+        public bool DefaultSoundOutEnabled { get; set; } = true;
+    }
+
+    public class RaLoggerConfig
+    {
+        public TorbeRo.Base.LoggingLevel LoggingLevel { get; set; } = TorbeRo.Base.LoggingLevel.Low;
+    }
+
+    public class RaFileTransferConfig
+    {
+        /// <summary>The folder received files go to.</summary>
+        public string DstBaseDirectory { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+    }
+
+    /// <summary>What the 2FA set-up dialog hands to the configuration.</summary>
+    public class RaTwoFaParameters
+    {
+        public string Secret { get; set; }
+    }
+
+    /// <summary>The 2FA backup codes (one-time codes for when the authenticator is not at hand).</summary>
+    public class RaTwoFaAltCodes
+    {
+        public List<string> Codes { get; set; } = new List<string>();
+
+        public bool IsEmpty() => Codes.Count == 0;
+
+        /// <summary>Replaces the codes with ten new random eight-digit ones.</summary>
+        public void Generate()
+        {
+            Codes.Clear();
+            using (var rng = RandomNumberGenerator.Create())
+            {
+                var bytes = new byte[4];
+                for (int i = 0; i < 10; i++)
+                {
+                    rng.GetBytes(bytes);
+                    Codes.Add((BitConverter.ToUInt32(bytes, 0) % 100000000).ToString("D8"));
+                }
+            }
+        }
+    }
+
+    /// <summary>Units of the time spans the options pages set.</summary>
+    public static class TimeUnits
+    {
+        public enum TimeUnitsEnum { Minutes, Hours, Days }
+    }
+
+    /// <summary>A custom password made up for the user (the create-password dialog's "regenerate").</summary>
+    public class RaCustomPassword
+    {
+        public string Password { get; private set; }
+
+        public static RaCustomPassword GenerateNew()
+        {
+            const string chars = "abcdefghijkmnpqrstuvwxyzABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            var bytes = new byte[10];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(bytes);
+            var password = new StringBuilder();
+            foreach (var b in bytes)
+                password.Append(chars[b % chars.Length]);
+            return new RaCustomPassword { Password = password.ToString() };
+        }
+    }
+}
+
+namespace TorbeRo.Base
+{
+    /// <summary>How much the client logs.</summary>
+    public enum LoggingLevel { None, Low, High, Debug }
 }

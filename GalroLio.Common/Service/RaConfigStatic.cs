@@ -27,5 +27,8 @@ namespace GalroLio.Common
     public static class GalroLioConfig
     {
         public static bool IsQuickSupport => GalroLio.CorpServices.ServiceSettings.Get("IsQuickSupport", null) == "true";
+
+        /// <summary>The install is managed by a provider (managed-system sign-in active).</summary>
+        public static bool IsManaged => RaConfig.Instance.ManagedSystemConfig.IsActive;
     }
 }

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using TorbeRo.Shared.DynamicProxies;
 using TorbeRo.Shared.WPF;
 using LorvaTia.Controls;
+using LorvaTia.Controls.Options;
 using LorvaTia.Properties;
 using LorvaTia.ViewModel.Options;
 
@@ -105,10 +106,10 @@ namespace LorvaTia.ViewModel
         {
             UserControl proxySettingsUC = new ProxySettingsControl();
 
-            // The panel is shown only when the owner is a ShesClientWindowVM; with any other
+            // The panel is shown only when the owner shows modal controls; with any other
             // owner, or none, the command does nothing.
-            if (this.OwnerWindowVM is ShesClientWindowVM)
-                ((ShesClientWindowVM)this.OwnerWindowVM).ModalControls.Show(new ModalControlItem() { UserControl = proxySettingsUC });
+            if (this.OwnerWindowVM is IModalControls)
+                ((IModalControls)this.OwnerWindowVM).ModalControls.Show(new ModalControlItem() { UserControl = proxySettingsUC });
         }
 	}
 }

@@ -4,10 +4,10 @@ using LorvaTia.Controls;
 using LorvaTia.Controls.Options;
 using GalroLio.Common;
 using LorvaTia.Properties;
-using LorvaTia.Controls.GlobalMenu.Controller;
+using LorvaTia.ViewModel.Options;
 using System.ComponentModel;
 using System.Windows.Controls;
-using LorvaTia.Controls.GlobalMenu.Model;
+using System.Linq;
 using System.Windows.Threading;
 using System;
 using System.Windows.Markup;
@@ -274,13 +274,13 @@ namespace LorvaTia.ViewModel
             // These indexes depend on the tree order above: [1] is "Incoming Connection", child 0
             // is Security and child 1 is Miscellaneous. After a reorder, `as` yields null and the
             // next line throws NullReferenceException.
-            var securityOptionsControl = optionsCategory[1].Nodes[0].Control as SecurityOptionsControl;
+            var securityOptionsControl = optionsCategory[1].Nodes.ElementAt(0).Control as SecurityOptionsControl;
             var securityOptionsControlVM = (SecurityOptionsControlVM)securityOptionsControl.DataContext;
             securityOptionsControlVM.ConnectionControlVM = m_parameters.ConnectionControl;
 
             // The Miscellaneous page gets the Security page's view model and a command that
             // switches to the Security page.
-            var miscellaneousOptionsControl = optionsCategory[1].Nodes[1].Control as MiscellaneousOptionsControl;
+            var miscellaneousOptionsControl = optionsCategory[1].Nodes.ElementAt(1).Control as MiscellaneousOptionsControl;
 
             ((MiscellaneousOptionsControlVM)miscellaneousOptionsControl.DataContext).SecurityOptionsControlVM = securityOptionsControlVM;
 

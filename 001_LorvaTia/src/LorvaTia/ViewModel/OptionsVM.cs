@@ -158,7 +158,7 @@ namespace LorvaTia.ViewModel
         /// <summary>
         /// Property Image for AccessLevelItem
         /// </summary>
-        public object Image { get { return MainWindow.ResourceDictionary[m_imageName]; } }
+        public object Image { get { return LorvaTia.Controls.BaseDialog.ResourceDictionary[m_imageName]; } }
 
         /// <summary>
         /// Constructor for AccessLevelItem
@@ -210,7 +210,7 @@ namespace LorvaTia.ViewModel
         /// <summary>
         /// Property Image for SoundMuteItem
         /// </summary>
-        public object Image { get { return MainWindow.ResourceDictionary[m_imageName]; } }
+        public object Image { get { return LorvaTia.Controls.BaseDialog.ResourceDictionary[m_imageName]; } }
 
         /// <summary>
         /// Constructor for SoundMuteItem

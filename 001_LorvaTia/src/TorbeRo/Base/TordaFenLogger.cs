@@ -16,6 +16,20 @@ namespace TorbeRo.Base
 			this.LogNotice(message, args);
 		}
 
+		private static LoggingLevel s_loggingLevel = LoggingLevel.Low;
+
+		/// <summary>The client's log level; setting it sets the threshold of the log4net repository.</summary>
+		public static LoggingLevel LoggingLevel
+		{
+			get { return s_loggingLevel; }
+			set
+			{
+				s_loggingLevel = value;
+				var levels = new[] { Level.Off, Level.Info, Level.Debug, Level.All };
+				LogManager.GetRepository(Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Threshold = levels[(int)value];
+			}
+		}
+
 		public static TordaFenLogger GetLogger(string name)
 		{
 			return new TordaFenLogger(LogManager.GetLogger(Assembly.GetCallingAssembly(), name).Logger);

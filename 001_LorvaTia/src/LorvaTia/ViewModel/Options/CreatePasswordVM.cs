@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using GalroLio.Common;
-using GalroLio.Dialogs;
 using TorbeRo.Shared.WPF;
 
 namespace LorvaTia.ViewModel.Options

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using TorbeRo.Shared.WPF;
 using GalroLio.Common;
+using LorvaTia.Controls;
 using LorvaTia.Controls.Options;
 using LorvaTia.Properties;
 using System.ComponentModel;
