@@ -14,7 +14,7 @@ namespace LorvaTia.ViewModel
     /// View model from binding general options
     /// </summary>
     [Obfuscation]
-    public class GeneralOptionsVM : INotifyPropertyChanged
+    public class GeneralOptionsVM : INotifyPropertyChanged, IProxySettings
     {
         #region Properties
 

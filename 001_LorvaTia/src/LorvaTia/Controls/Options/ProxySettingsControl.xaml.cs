@@ -52,14 +52,14 @@ Obfuscation(Exclude = true)
 
         bool ValidatePort(string portAsText)
         {
-            // Accepts only port numbers from 1 to 65535; zero and values above that range are
-            // rejected.
-            return (NumericTextBox.TextIsValid(portAsText, 1, 65535));
+            // The whole text may be empty or a port number from 0 to 65535 (the range the proxy
+            // settings' validation names); a typed key is checked for digits only.
+            return (portAsText.Length == 0 || NumericTextBox.TextIsValid(portAsText, 0, 65535));
         }
 
         private void NumericTextBox_OnPreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            NumericTextBox.OnPreviewTextInput(sender, e, ValidatePort);
+            NumericTextBox.OnPreviewTextInput(sender, e, null);
         }
 
         private void NumericTextBox_OnPasting(object sender, DataObjectPastingEventArgs e)

@@ -10,7 +10,7 @@ namespace LorvaTia.ViewModel.Options
 	/// Holds the received-files folder while the options dialog edits it.
 	/// </summary>
 	[Obfuscation]
-	public class FileTransferOptionsVM : INotifyPropertyChanged
+	public class FileTransferOptionsVM : INotifyPropertyChanged, IProxySettings
 	{
 		#region Public properties
 

@@ -51,10 +51,10 @@ namespace LorvaTia.ViewModel.Options
 		}
 
 		/// <summary>
-		/// Host is required only while the config mode is "Manual"; in other modes an empty host
+		/// Host is required only while the config mode is ConfiguredManually; in other modes an empty host
 		/// passes validation.
 		/// </summary>
-		[RequiredDepend("ProxyServerConfigMode", "Manual",
+		[RequiredDepend("ProxyServerConfigMode", ProxyServerConfigMode.ConfiguredManually,
 			AllowEmptyStrings = false,
 			ErrorMessageResourceType = typeof(Resource),
 			ErrorMessageResourceName = "strAddressCannotBeEmpty")]
@@ -72,7 +72,7 @@ namespace LorvaTia.ViewModel.Options
 		/// Port is held as a string so free text can be validated; it must parse within 0 to 65535.
 		/// </summary>
 		[IntegerRange(0, 65535, ErrorMessageResourceType = typeof(Resource), ErrorMessageResourceName = "strErrorPortRange")]
-		[RequiredDepend("ProxyServerConfigMode", "Manual",
+		[RequiredDepend("ProxyServerConfigMode", ProxyServerConfigMode.ConfiguredManually,
 			AllowEmptyStrings = false,
 			ErrorMessageResourceType = typeof(Resource),
 			ErrorMessageResourceName = "strPortCannotBeEmpty")]

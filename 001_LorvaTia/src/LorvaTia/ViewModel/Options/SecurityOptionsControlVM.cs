@@ -318,13 +318,13 @@ namespace LorvaTia.ViewModel.Options {
 		}
 
 		public void On2FaChecked() {
-			// With no stored secret, this runs the full setup. Otherwise it only calls
-			// CheckTwoFaAltCodes and ignores its result.
+			// With no stored secret, this runs the full setup. Otherwise it only makes sure
+			// backup codes exist.
 			if (string.IsNullOrEmpty(RaConfig.Instance.ServerConfig.TwoFa.SecretCode)) {
 				Setup2Fa(null);
 			}
 			else {
-				CheckTwoFaAltCodes();
+				Ensure2FaAltCodes();
 			}
 		}
 
@@ -371,7 +371,7 @@ namespace LorvaTia.ViewModel.Options {
 		}
 
 		private bool CheckTwoFaAltCodes() {
-			return RaConfig.Instance.ServerConfig.TwoFa.AlternativeCodes.IsEmpty();
+			return !RaConfig.Instance.ServerConfig.TwoFa.AlternativeCodes.IsEmpty();
 		}
 
 		private void Setup2FaAltCodes(object emptyObject) {
