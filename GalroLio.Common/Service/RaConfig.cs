@@ -165,6 +165,8 @@ namespace GalroLio.Common
         public bool CustomPasswordActsAsPin { get; set; }
         public bool DisconnectIfInactive { get; set; }
         public int DisconnectIfInactiveMinutes { get; set; } = 30;
+        /// <summary>The connection mode chosen last: control a remote computer (else allow remote control).</summary>
+        public bool ControlRemoteComputer { get; set; } = true;
     }
 
     /// <summary>Passwords for unattended access, kept as SHA-256 hashes.</summary>
@@ -293,6 +295,7 @@ namespace GalroLio.Common
     public class RaClientConfig
     {
         public ApplyReservedKeyCombinationsMode ApplyReservedKeyCombinationsMode { get; set; }
+        public int ConsoleMaxItems { get; set; } = 100;
     }
 
     public enum ApplyReservedKeyCombinationsMode { Local, Remote, FullScreenOnly }

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using GalroLio.Common;
 using LorvaTia.Properties;
+using LorvaTia.ViewModel.Options;
 
 namespace LorvaTia.ViewModel
 {
@@ -129,6 +130,22 @@ namespace LorvaTia.ViewModel
             lifeTimesItems.Add(new LifeTimeItem(Wpf.Properties.Resources.strHours, TimeUnits.TimeUnitsEnum.Hours));
             lifeTimesItems.Add(new LifeTimeItem(Wpf.Properties.Resources.strDays, TimeUnits.TimeUnitsEnum.Days));
             LifeTimesCollection = lifeTimesItems;
+        }
+
+        private ApplyRkcModesCollection m_applyRkcModesCollection;
+
+        /// <summary>Choices of the "apply reserved key combinations" dialog.</summary>
+        public ApplyRkcModesCollection ApplyRkcModesCollection
+        {
+            get
+            {
+                return m_applyRkcModesCollection ?? (m_applyRkcModesCollection = new ApplyRkcModesCollection
+                {
+                    new ApplyRkcModeItem("On this computer", ApplyReservedKeyCombinationsMode.Local),
+                    new ApplyRkcModeItem("On the remote computer", ApplyReservedKeyCombinationsMode.Remote),
+                    new ApplyRkcModeItem("On the remote computer in full screen only", ApplyReservedKeyCombinationsMode.FullScreenOnly)
+                });
+            }
         }
     }
 
