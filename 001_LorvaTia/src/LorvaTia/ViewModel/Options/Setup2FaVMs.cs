@@ -14,13 +14,13 @@ namespace LorvaTia.ViewModel.Options
 	{
 		public Setup2FaControlVM()
 		{
-			var bytes = new byte[20];
+			var bytes = new byte[32];
 			using (var rng = RandomNumberGenerator.Create())
 				rng.GetBytes(bytes);
 			const string alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ234567";
 			var secret = new char[32];
 			for (int i = 0; i < 32; i++)
-				secret[i] = alphabet[(bytes[i * 5 / 8] >> (i % 8 / 3)) & 31];
+				secret[i] = alphabet[bytes[i] & 31];
 			Parameters = new RaTwoFaParameters { Secret = new string(secret) };
 			OkButtonCommand = new CustomCommand(p => End(true));
 			CancelButtonCommand = new CustomCommand(p => End(false));
