@@ -11,6 +11,8 @@ namespace GalroLio.Common
     {
         public RaClientAddressBook ServersAddressBook { get; set; } = new RaClientAddressBook();
         public RaClientAddressBook ServersList { get; set; } = new RaClientAddressBook();
+        public ApplyReservedKeyCombinationsMode ApplyReservedKeyCombinationsMode { get; set; }
+        public int ConsoleMaxItems { get; set; } = 100;
     }
 
     /// <summary>The address book: contacts by Id (matched without regard to case), at most MaxItems of them when MaxItems is above zero. Exported and imported as XML.</summary>

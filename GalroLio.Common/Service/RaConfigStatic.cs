@@ -31,7 +31,7 @@ namespace GalroLio.Common
     {
         public static bool IsQuickSupport => GalroLio.CorpServices.ServiceSettings.Get("IsQuickSupport", null) == "true";
 
-        /// <summary>A managed install: set up by a management console, which may turn the client's interface off.</summary>
-        public static bool IsManaged => GalroLio.CorpServices.ServiceSettings.Get("IsManaged", null) == "true";
+        /// <summary>The install is managed by a provider (managed-system sign-in active).</summary>
+        public static bool IsManaged => RaConfig.Instance.ManagedSystemConfig.IsActive;
     }
 }
