@@ -1,6 +1,6 @@
 namespace GalroLio.Common
 {
-    public enum SioState { Idle, Disconnected, Offline, Connecting, Registering, Run, OnSioServerConnected }
+    public enum SioState { Idle, Disconnected, Offline, Connecting, Registering, Run, OnSioServerConnected, Active, OutgoingCloudConnected }
 
     public enum SioErrorCode { None, InvalidId, Unknown }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace GalroLio.Common
@@ -34,6 +35,34 @@ namespace GalroLio.Common
     {
         public int Monitor { get; set; }
         public static ScreenConfig FromString(string text) => Parse<ScreenConfig>(text);
+
+        public int MonitorsCount { get; set; }
+        public int PrimaryMonitorIndex { get; set; }
+        public MultiMonitorMode MultiMonitorMode { get; set; } = MultiMonitorMode.ShowAllMonitorsInOneWindow;
+        public List<ActiveMonitor> ActiveMonitors { get; set; } = new List<ActiveMonitor>();
+        public VddState Vdd { get; set; } = new VddState();
+
+        public List<int> GetActiveMonitorIndexes() => ActiveMonitors.Select(monitor => monitor.Index).ToList();
+
+        /// <summary>One monitor shown alone.</summary>
+        public void SelectMonitor(int index)
+        {
+            Monitor = index;
+            ActiveMonitors = new List<ActiveMonitor> { new ActiveMonitor { Index = index } };
+        }
+
+        /// <summary>Every monitor shown (in one window or in separate ones, by MultiMonitorMode).</summary>
+        public void SelectAllMonitors() => ActiveMonitors = Enumerable.Range(0, MonitorsCount).Select(i => new ActiveMonitor { Index = i }).ToList();
+
+        /// <summary>A meeting shows all monitors in one window only.</summary>
+        public static List<MultiMonitorMode> SupportedMultiMonitorModes(bool meeting) => meeting
+            ? new List<MultiMonitorMode> { MultiMonitorMode.ShowAllMonitorsInOneWindow }
+            : new List<MultiMonitorMode> { MultiMonitorMode.ShowAllMonitorsInOneWindow, MultiMonitorMode.ShowEveryMonitorInSeparateWindow };
+
+        public class ActiveMonitor
+        {
+            public int Index { get; set; }
+        }
     }
 
     public class PublicPortMapping

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using GalroLio.Common.ManagedSystem;
@@ -94,6 +95,9 @@ namespace GalroLio.Common
         }
 
         private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+
+        /// <summary>The viewer's settings (full screen, recent partners).</summary>
+        public RaClientConfig ClientConfig { get; set; } = new RaClientConfig();
     }
 
     public class RaManagedSystemConfig
@@ -133,6 +137,35 @@ namespace GalroLio.Common
         {
             Id = new Random().Next(100000000, 999999999).ToString();
         }
+
+        /// <summary>The password a partner gives to connect to this computer (shown on the home panel).</summary>
+        public string SessionPassword { get; set; }
+
+        /// <summary>A new random six-character password.</summary>
+        public void GenerateNewSessionPassword()
+        {
+            const string chars = "abcdefghkmnpqrstuvwxyz23456789";
+            var random = new Random();
+            var text = new char[6];
+            for (int i = 0; i < text.Length; i++)
+                text[i] = chars[random.Next(chars.Length)];
+            SessionPassword = new string(text);
+        }
+
+        /// <summary>An id is nine digits.</summary>
+        public static bool IsValidId(string id) => id != null && id.Length == 9 && id.All(char.IsDigit);
+
+        /// <summary>A piece of typed or pasted text may be part of an id: digits and spaces only.</summary>
+        public static bool IsValidIdFragment(string text) => !string.IsNullOrEmpty(text) && text.All(c => char.IsDigit(c) || c == ' ');
+
+        /// <summary>The id in a formatted text such as "123 456 789" (the spaces and dashes removed).</summary>
+        public static string ExtractIdFromFormattedString(string text) => text == null ? null : new string(text.Where(c => c != ' ' && c != '-').ToArray()).Trim();
+
+        /// <summary>"123456789" as "123 456 789"; other text as it is.</summary>
+        public static string FormatId(string id) => IsValidId(id) ? string.Format("{0} {1} {2}", id.Substring(0, 3), id.Substring(3, 3), id.Substring(6)) : id;
+
+        /// <summary>A partner id is a valid id other than this computer's own.</summary>
+        public bool IsValidRemoteId(string id) => IsValidId(id) && id != Id;
     }
 
     /// <summary>Passwords for unattended access, kept as SHA-256 hashes.</summary>

@@ -63,6 +63,8 @@ namespace GalroLio.FileTransfer
     public static class FileTransferEnums
     {
         public enum ErrorCode { None, Failed }
+
+        public enum TaskCommand { Send, Receive, Cancel }
     }
 
     public class FileSystemItem

@@ -6,12 +6,12 @@ namespace LorvaTia
 {
 	/// <summary>
 	/// The home window (own ID and password, partner ID, tile menu: MainControlQS with its
-	/// ConnectionControlVM in a BaseDialog) and the session services it drives. Not yet in the build:
-	/// it waits for ConnectionControlVM and MainControlQS.xaml (C3) and the chat handlers (C11).
+	/// ConnectionControlVM in a BaseDialog) and the session services it drives.
 	/// </summary>
 	public partial class App
 	{
 		private OutgoingConnectionStarters m_starters;
+		private ConnectionControlVM m_home;
 
 		partial void ShowHomeWindow()
 		{
@@ -20,7 +20,8 @@ namespace LorvaTia
 			m_starters.OnConnectionsListChanged = (s, e) => OnOutgoingConnectionsChanged();
 			m_starters.OnConnectionsDisplayTerminated = (s, e) => OnOutgoingConnectionsChanged();
 
-			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = new ConnectionControlVM(m_starters) } };
+			m_home = new ConnectionControlVM(m_starters);
+			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = m_home } };
 			MainWindow = home;
 			home.Show();
 		}
@@ -29,15 +30,13 @@ namespace LorvaTia
 		{
 			var active = m_starters.GetOutgoingConnections(true).Count > 0;
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(active, !active);
+			m_home.OnOutgoingConnectionsChanged();
 		}
 
 		partial void StopSessionServices()
 		{
 			if (m_starters != null)
 				m_starters.StopAll();
-			VideoPlayerRegistry.GetInstance().CloseAll();
-			FileTransferUiClient.OnCloseApplication();
-			FileTransferUiServer.OnCloseApplication();
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(false, true);
 			RaPowerSaveBlockControl.OnIncomingConnectionsChange(false, true);
 		}

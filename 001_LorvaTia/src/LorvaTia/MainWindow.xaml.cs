@@ -1,3 +1,4 @@
+using MainWindowVM = LorvaTia.ViewModel.RemoteDesktopWindowVM;
 using LorvaTia.ViewModel;
 using System;
 using System.Reflection;

@@ -1,3 +1,4 @@
+using ManagedSystem = GalroLio.Common.ManagedSystem;
 using GalroLio.Common;
 using System;
 using System.Collections.ObjectModel;
@@ -53,7 +54,7 @@ namespace LorvaTia
                     {
                         var monitorParameters = new MonitorParameters(i,                                               // Index
                                                                       i == screenConfig.PrimaryMonitorIndex,           // IsPrimary
-                                                                      screenConfig.MultiMonitorMode == MultiMonitorMode.Separate &&
+                                                                      screenConfig.MultiMonitorMode == MultiMonitorMode.ShowEveryMonitorInSeparateWindow &&
                                                                       screenConfig.GetActiveMonitorIndexes().Contains(i)); // IsChecked
                         list.Add(monitorParameters);
                     }

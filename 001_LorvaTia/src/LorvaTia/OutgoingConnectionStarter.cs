@@ -1,3 +1,4 @@
+using RemoteDesktopWindow = LorvaTia.MainWindow;
 using System;
 using System.Windows;
 using GalroLio.Client;
@@ -113,7 +114,8 @@ namespace LorvaTia
 		}
 
 		/// <summary>
-		/// Closes the window, which runs the Closed handler; does nothing once the window is gone.
+		/// Closes the window, which runs the Closed handler; without a window (gone, or Start failed)
+		/// it reports the termination itself, so the owner drops this starter.
 		/// </summary>
 		internal void Terminate()
 		{
@@ -124,6 +126,8 @@ namespace LorvaTia
 					m_remoteDesktopWindow.Close();
 				});
 			}
+			else if (TerminateEventHandler != null)
+				TerminateEventHandler(this, new OutgoingConnectionTerminateEventArgs(m_id));
 		}
 
 		internal OutgoingConnection GetOutgoingConnection()
@@ -154,16 +158,20 @@ namespace LorvaTia
 		#region [  FileTransfer events handlers  ]
 
 		/// <summary>
-		/// Both file-transfer handlers need the view model, which is null after the window closes.
+		/// Both file-transfer handlers need the view model and its file-transfer UI; without them (the
+		/// window closed) a request is refused and a reject goes nowhere.
 		/// </summary>
 		public bool OnFileTransferRequest(string clientId, string remoteUserInfo, Guid taskId, FileTransferEnums.TaskCommand taskCommand)
 		{
-			return m_remoteDesktopWindowVm.FileTransferUi.OnRequest(clientId, remoteUserInfo, taskId, taskCommand, false);
+			var vm = m_remoteDesktopWindowVm;
+			return vm != null && vm.FileTransferUi != null && vm.FileTransferUi.OnRequest(clientId, remoteUserInfo, taskId, taskCommand, false);
 		}
 
 		public void OnFileTransferReject(string clientId, string remoteUserInfo, Guid taskId, FileTransferEnums.TaskCommand taskCommand)
 		{
-			m_remoteDesktopWindowVm.FileTransferUi.OnReject(clientId, remoteUserInfo, taskId, taskCommand);
+			var vm = m_remoteDesktopWindowVm;
+			if (vm != null && vm.FileTransferUi != null)
+				vm.FileTransferUi.OnReject(clientId, remoteUserInfo, taskId, taskCommand);
 		}
 		#endregion
 	}

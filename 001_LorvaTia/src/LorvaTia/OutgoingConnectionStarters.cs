@@ -35,8 +35,9 @@ namespace LorvaTia
 
 					starter.StateChangedEventHandler += OnStateChanged;
 					starter.TerminateEventHandler += OnTerminate;
-					starter.ChatDataEventHandler += OnChatData;
-					starter.ShowChatRequestEventHandler += OnShowChatRequest;
+					// The owner's fields are read when an event comes, so handlers set later still get it.
+					starter.ChatDataEventHandler += (sender, e) => { if (OnChatData != null) OnChatData(sender, e); };
+					starter.ShowChatRequestEventHandler += (sender, e) => { if (OnShowChatRequest != null) OnShowChatRequest(sender, e); };
 
 					starter.Start();
 				}

@@ -1,3 +1,4 @@
+using RemoteDesktopWindowViewModel = LorvaTia.ViewModel.RemoteDesktopWindowVM;
 using System;
 using System.ComponentModel;
 using System.Reflection;

@@ -8,7 +8,6 @@ using System.Windows.Media.Animation;
 using LorvaTia;
 using LorvaTia.Shared.WPF.Controls;
 using LorvaTia.ViewModel;
-using LorvaTia.ViewModel.Invitations;
 using TorbeRo.Shared.WPF;
 using System.Reflection;
 using TorbeRo.Shared;

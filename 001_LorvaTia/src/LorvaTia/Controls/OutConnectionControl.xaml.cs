@@ -70,7 +70,7 @@ namespace LorvaTia.Controls
             {
                 // The editable part of the ComboBox template; if it is not found the field simply
                 // keeps its default length.
-                var textbox = (TextBox)remoteServerIdComboBox.Template.FindName("PART_EditableTextBox", remoteServerIdComboBox);
+                var textbox = (TextBox)remoteServerIdComboBox.Template.FindName("tbxEdit", remoteServerIdComboBox);
                 if (textbox != null)
                 {
                     // Nine characters is the longest remote ID accepted in the field.

@@ -179,5 +179,7 @@ namespace LorvaTia.Properties
 		internal static string strUaDisconnCnf_ConfirmPreface { get { return ResourceManager.GetString("strUaDisconnCnf_ConfirmPreface", Culture); } }
 		internal static string strUserNameCannotBeEmpty { get { return ResourceManager.GetString("strUserNameCannotBeEmpty", Culture); } }
 		internal static string wincmdText { get { return ResourceManager.GetString("wincmdText", Culture); } }
+		internal static string strCantConnectToYourself { get { return ResourceManager.GetString("strCantConnectToYourself", Culture); } }
+		internal static string strInvalidRemoteServerId { get { return ResourceManager.GetString("strInvalidRemoteServerId", Culture); } }
 	}
 }

@@ -1,3 +1,4 @@
+using RemoteDesktopWindowVMBase = LorvaTia.ViewModel.RemoteDesktopWindowVM;
 using System;
 using System.Reflection;
 using System.Windows;

@@ -1,3 +1,4 @@
+using RemoteDesktopWindow = LorvaTia.MainWindow;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
