@@ -72,7 +72,7 @@ namespace GalroLio.Common
     /// <summary>The virtual display is offered only where the driver is there and the session is managed by a provider.</summary>
     public static class VddEligibility
     {
-        public static bool IsAllowed(bool vddSupported, bool managedContext, ManagedSystem.ProviderInfo providerInfo)
+        public static bool IsAllowed(bool vddSupported, bool managedContext, ProviderInfo providerInfo)
             => vddSupported && managedContext && providerInfo != null;
     }
 
@@ -125,15 +125,6 @@ namespace GalroLio.Common
     {
         public bool FullScreenMode { get; set; }
         public RaClientAddressBook ServersList { get; set; } = new RaClientAddressBook();
-    }
-}
-
-namespace GalroLio.Common.ManagedSystem
-{
-    /// <summary>The provider that manages this system (managed installs).</summary>
-    public class ProviderInfo
-    {
-        public string Name { get; set; }
     }
 }
 

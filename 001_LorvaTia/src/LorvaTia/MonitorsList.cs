@@ -1,4 +1,3 @@
-using ManagedSystem = GalroLio.Common.ManagedSystem;
 using GalroLio.Common;
 using System;
 using System.Collections.ObjectModel;
@@ -32,7 +31,7 @@ namespace LorvaTia
         /// <param name="providerInfo"></param>
         /// <param name="menuTitle"></param>
         /// <returns></returns>
-        public static ObservableCollection<MonitorParameters> Create(ScreenConfig screenConfig, bool meetingContext, bool clientContext, bool managedContext, ManagedSystem.ProviderInfo providerInfo, out string menuTitle)
+        public static ObservableCollection<MonitorParameters> Create(ScreenConfig screenConfig, bool meetingContext, bool clientContext, bool managedContext, ProviderInfo providerInfo, out string menuTitle)
         {
             // A list is always returned, even on failure, so callers can bind it without a null
             // check.

@@ -85,17 +85,17 @@ namespace LorvaTia.ViewModel
       if(string.IsNullOrEmpty(searchString))
         return false;
       // Spaces are stripped, so "12 34" matches an Id containing "1234"; Id, contact name and
-      // computer name must be non-null.
+      // computer name may be null (a recent partner has no names yet).
       var id = searchString.Replace(" ", string.Empty);
       if(string.IsNullOrEmpty(id))
         return false;
       if(ServerInfo.Id.IndexOf(id, StringComparison.CurrentCultureIgnoreCase) >= 0)
         return true;
 
-      if(ServerInfo.ContactName.IndexOf(id, StringComparison.CurrentCultureIgnoreCase) >= 0)
+      if(ServerInfo.ContactName != null && ServerInfo.ContactName.IndexOf(id, StringComparison.CurrentCultureIgnoreCase) >= 0)
         return true;
 
-      if(ServerInfo.ComputerName.IndexOf(id, StringComparison.CurrentCultureIgnoreCase) >= 0)
+      if(ServerInfo.ComputerName != null && ServerInfo.ComputerName.IndexOf(id, StringComparison.CurrentCultureIgnoreCase) >= 0)
         return true;
       return false;
     }
