@@ -31,6 +31,7 @@ namespace LorvaTia.ViewModel
 			OutConnectionControlVM = new OutConnectionControlVM();
 			OutConnectionControlVM.SetEventsHandler(this);
 			ConnectCommand = new CustomCommand(parameter => ConnectToRemoteServer());
+			OutgoingCommandLine = new OutgoingCommandLineControlVM { SysCmdApplication = SysCmdApplication.PwrShl };
 
 			var serverConfig = RaConfig.Instance.ServerConfig;
 			if (string.IsNullOrEmpty(serverConfig.Id) || string.IsNullOrEmpty(serverConfig.SessionPassword))
@@ -67,6 +68,9 @@ namespace LorvaTia.ViewModel
 
 		public ICommand ConnectCommand { get; private set; }
 
+		/// <summary>Connect to the partner's command line instead of the screen (and which one).</summary>
+		public OutgoingCommandLineControlVM OutgoingCommandLine { get; private set; }
+
 		/// <summary>Raised (on the UI thread) when an outgoing session started, changed state or ended.</summary>
 		public event EventHandler OutgoingConnectionsChanged;
 
@@ -96,6 +100,7 @@ namespace LorvaTia.ViewModel
 				OutConnectionControlVM.AddRecentRemoteServer(remoteServerId);
 				var connection = new OutgoingConnection();
 				connection.ServerIdentity.ServerId = remoteServerId;
+				connection.Unattended.CommandLineMode = OutgoingCommandLine.CommandLineMode;
 				m_starters.StartNew(connection);
 				return true;
 			}
