@@ -23,6 +23,12 @@ public class DisplayDriverProbe
         return Read(MonitorHelper.MonitorFromWindow(hwnd, flags));
     }
 
+    /// <summary>The monitors Windows reports.</summary>
+    public int GetMonitorCount()
+    {
+        return System.Windows.Forms.Screen.AllScreens.Length;
+    }
+
     public MonitorInfo GetPrimaryScreenMonitorInfo()
     {
         return Read(MonitorHelper.MonitorFromPoint(new MonitorHelper.POINT(), MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY));
@@ -72,6 +78,11 @@ public static class MonitorHelper
     [DllImport("user32.dll", SetLastError = true)]
     public static extern IntPtr MonitorFromWindow(IntPtr hwnd, MonitorDefault dwFlags);
 
+    public static IntPtr MonitorFromWindow(IntPtr hwnd, GalroLio.Common.MonitorDefault flags)
+    {
+        return MonitorFromWindow(hwnd, (MonitorDefault)flags);
+    }
+
     [DllImport("user32.dll", SetLastError = true)]
     public static extern IntPtr MonitorFromPoint(POINT pt, MonitorDefault dwFlags);
 
@@ -89,4 +100,10 @@ public static class CursorPosition
     {
         return System.Windows.Forms.Cursor.Position;
     }
+}
+
+namespace GalroLio.Common
+{
+    /// <summary>MonitorFromWindow's fallbacks under the session code's names.</summary>
+    public enum MonitorDefault : uint { DefaultToNull, DefaultToPrimary, DefaultToNearest }
 }

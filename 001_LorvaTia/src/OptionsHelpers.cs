@@ -56,11 +56,6 @@ public static class FileDialogHelper
 	}
 }
 
-public static class ClipboardHelper
-{
-	public static void SetText(string text) { System.Windows.Clipboard.SetText(text ?? string.Empty); }
-}
-
 /// <summary>
 /// Sets or changes the custom password of a page: opens the create-password dialog over the page and
 /// writes its result into the page's edit object (new password, "passwords enabled", button text).

@@ -5,7 +5,8 @@ namespace GalroLio.Common
         ConnectionInProgress, Connected, Registered, KeyRequestInProgress, KeyWasAccepted, LoginInProgress, LoggedIn,
         ConnectionStarted, ClientConnected, Started, Paused, RedirectionInProgress, WaitingForDirectConnection,
         UnattendedAccessRequestInProgress, UnattendedAccessRemoteStartInProgress, UnattendedAccessRemoteStarted,
-        UnattendedRegisterAfterSrvShutdownInProgress, CommandLineAccessRequestInProgress, CommandLineAccessRemoteStarted }
+        UnattendedRegisterAfterSrvShutdownInProgress, CommandLineAccessRequestInProgress, CommandLineAccessRemoteStarted,
+        Active, OutgoingCloudConnected }
 
     public enum SioErrorCode { None, InvalidId, Unknown }
 

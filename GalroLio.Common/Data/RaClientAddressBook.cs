@@ -10,7 +10,9 @@ namespace GalroLio.Common
     public class RaClientConfig
     {
         public RaClientAddressBook ServersAddressBook { get; set; } = new RaClientAddressBook();
-        public RaClientAddressBook ServersList { get; set; } = new RaClientAddressBook();
+        /// <summary>The partners connected to, newest first.</summary>
+        public RaClientAddressBook ServersList { get; set; } = new RaClientAddressBook { MaxItems = 20 };
+        public bool FullScreenMode { get; set; }
         public ApplyReservedKeyCombinationsMode ApplyReservedKeyCombinationsMode { get; set; }
         public int ConsoleMaxItems { get; set; } = 100;
     }
@@ -44,6 +46,18 @@ namespace GalroLio.Common
             Items.Add(item);
             return true;
         }
+
+        /// <summary>Puts the id first (keeping what is known of it) and drops what exceeds MaxItems.</summary>
+        public void AddFirst(string id)
+        {
+            var item = GetItem(id) ?? new RaClientAddressBookItem { Id = id };
+            Items.Remove(item);
+            Items.Insert(0, item);
+            if (MaxItems > 0 && Items.Count > MaxItems)
+                Items.RemoveRange(MaxItems, Items.Count - MaxItems);
+        }
+
+        public void Remove(string id) => Items.RemoveAll(item => string.Equals(item.Id, id, StringComparison.CurrentCultureIgnoreCase));
     }
 
     /// <summary>One contact: the remote computer's Id, its computer name, the name the user gave it and a comment.</summary>

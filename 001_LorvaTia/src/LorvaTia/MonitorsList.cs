@@ -31,7 +31,7 @@ namespace LorvaTia
         /// <param name="providerInfo"></param>
         /// <param name="menuTitle"></param>
         /// <returns></returns>
-        public static ObservableCollection<MonitorParameters> Create(ScreenConfig screenConfig, bool meetingContext, bool clientContext, bool managedContext, ManagedSystem.ProviderInfo providerInfo, out string menuTitle)
+        public static ObservableCollection<MonitorParameters> Create(ScreenConfig screenConfig, bool meetingContext, bool clientContext, bool managedContext, ProviderInfo providerInfo, out string menuTitle)
         {
             // A list is always returned, even on failure, so callers can bind it without a null
             // check.
@@ -53,7 +53,7 @@ namespace LorvaTia
                     {
                         var monitorParameters = new MonitorParameters(i,                                               // Index
                                                                       i == screenConfig.PrimaryMonitorIndex,           // IsPrimary
-                                                                      screenConfig.MultiMonitorMode == MultiMonitorMode.Separate &&
+                                                                      screenConfig.MultiMonitorMode == MultiMonitorMode.ShowEveryMonitorInSeparateWindow &&
                                                                       screenConfig.GetActiveMonitorIndexes().Contains(i)); // IsChecked
                         list.Add(monitorParameters);
                     }
