@@ -17,3 +17,12 @@ public static class ProcessLauncher
 		}
 	}
 }
+
+/// <summary>The name the incoming-security dialog uses for ProcessLauncher.StartUrl.</summary>
+public static class BrowserSupport
+{
+	public static void Open(string url, bool throwOnError)
+	{
+		ProcessLauncher.StartUrl(url, throwOnError);
+	}
+}

@@ -6,11 +6,11 @@ namespace GalroLio.Common
 
     public enum ScreenState : byte { Normal, Locked }
 
-    public enum RaSoundState : byte { Off, On }
+    public enum RaSoundState : byte { Off, On, SoundDisabled }
 
     public enum RaConnectionErrorCode { Accepted, Rejected, WaitTimeEnd, ManagedInvokeFailedNotValid, ManagedInvokeFailedNotConfigured }
 
-    public enum RaClientDisconnectReasonCode { None, InvitationHostRejected }
+    public enum RaClientDisconnectReasonCode { None, InvitationHostRejected, CoreClientControllingDisconnect }
 
     public enum InvitationType : byte { Session, Meeting }
 
@@ -32,4 +32,10 @@ namespace GalroLio.Common
         ClientSessionNoAuthenticated, ServerUnsupportedClientVersion, ServerUnattendedAccessChangedSinceSignIn,
         ServerTimeout, ClientSessionIdentityLost
     }
+
+    /// <summary>What a partner may do in a session (the client's state texts and row icons).</summary>
+    public enum ClientControlState { ConnectionInProgress, FullControl, ViewOnly, ConnectionPaused, ClientCommandLineAccessState, Disconnected }
+
+    /// <summary>How the viewer shows a partner with several monitors.</summary>
+    public enum MultiMonitorMode { ShowAllMonitorsInOneWindow, ShowEveryMonitorInSeparateWindow }
 }

@@ -9,11 +9,12 @@ namespace GalroLio.Common
         public string Id { get; set; }
     }
 
-    public class IncomingConnection : JsonText
+    /// <summary>A partner connected to this machine (the service's engine and the client's server side).</summary>
+    public class IncomingConnection : RaConnection
     {
-        public string ClientId { get; set; }
         public string Name { get; set; }
-        public bool ControlEnabled { get; set; }
+        /// <summary>How the partner is connected; null when not known.</summary>
+        public GalroLio.DirectConnection.RaChannelInfo ChannelInfo { get; set; }
     }
 
     public class Invitation : JsonText
@@ -47,6 +48,17 @@ namespace GalroLio.Common
     {
         public int Volume { get; set; }
         public bool Muted { get; set; }
+        public bool CanHear { get; set; } = true;
+        public bool CanSpeak { get; set; } = true;
+
+        public RaAudioParameters() { }
+
+        public RaAudioParameters(bool canHear, bool canSpeak)
+        {
+            CanHear = canHear;
+            CanSpeak = canSpeak;
+        }
+
         public static RaAudioParameters FromString(string text) => Parse<RaAudioParameters>(text);
     }
 
@@ -98,6 +110,7 @@ namespace GalroLio.Common
     {
         public RaSystemId SystemId { get; set; }
         public string OsVersion { get; set; }
+        public string UserName { get; set; }
 
         public RaSystemInfo() { }
 
@@ -155,6 +168,12 @@ namespace GalroLio.Common
         public ProviderConfig Config { get; set; } = new ProviderConfig();
 
         public bool IsSet => !string.IsNullOrEmpty(ProviderId);
+
+        /// <summary>The provider's administrator (the card on the incoming-connection confirmation).</summary>
+        public string AdminFirstName { get; set; }
+        public string AdminLastName { get; set; }
+        public string AdminEMail { get; set; }
+        public string AdminCompanyName { get; set; }
 
         public static ProviderInfo FromString(string text) => Parse<ProviderInfo>(text);
     }

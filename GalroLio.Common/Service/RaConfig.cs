@@ -94,6 +94,17 @@ namespace GalroLio.Common
         }
 
         private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+
+        /// <summary>Saved places of the client's windows, by window name.</summary>
+        public List<RaWindowConfig> WindowsSettings { get; set; } = new List<RaWindowConfig>();
+
+        /// <summary>Saves; with notify, tells the listeners that the configuration changed.</summary>
+        public void Save(bool notify)
+        {
+            Save();
+            if (notify)
+                Changed?.Invoke(this, new ConfigChangedArgs());
+        }
     }
 
     public class RaManagedSystemConfig
@@ -132,6 +143,39 @@ namespace GalroLio.Common
         public void GenerateNewId()
         {
             Id = new Random().Next(100000000, 999999999).ToString();
+        }
+
+        /// <summary>Partners joining through unattended access must still be confirmed here.</summary>
+        public bool UnattendedAccessConfirmation { get; set; }
+        /// <summary>The RSA key pair of incoming encrypted sessions: the public key (CSP blob, base64) and the whole pair (XML).</summary>
+        public string RsaPublicKeyBase64 { get; set; }
+        public string RsaKeyPairXml { get; set; }
+
+        /// <summary>A new RSA key pair replaces the old one.</summary>
+        public void GenerateRsaKeyPair()
+        {
+            using (var rsa = new RSACryptoServiceProvider(2048))
+            {
+                RsaKeyPairXml = rsa.ToXmlString(true);
+                RsaPublicKeyBase64 = Convert.ToBase64String(rsa.ExportCspBlob(false));
+            }
+        }
+
+        /// <summary>Turns unattended access on with a key pair; true when something changed.</summary>
+        public bool ConfigureUnattendedAccess()
+        {
+            bool changed = false;
+            if (!UnattendedAccessEnabled)
+            {
+                UnattendedAccessEnabled = true;
+                changed = true;
+            }
+            if (string.IsNullOrEmpty(RsaPublicKeyBase64))
+            {
+                GenerateRsaKeyPair();
+                changed = true;
+            }
+            return changed;
         }
     }
 
@@ -185,6 +229,19 @@ namespace GalroLio.Common
         }
 
         public bool AreBanned() => Fails >= MaxFails && DateTime.UtcNow - LastFail < TimeSpan.FromMinutes(BanMinutes);
+
+        /// <summary>Raised when the attempts were reset (a login succeeded or the user unblocked).</summary>
+        public event EventHandler OnUpdateEventHandler;
+
+        /// <summary>When the ban ends, in local time.</summary>
+        public string GetUnlockTimeFormatted() => (LastFail + TimeSpan.FromMinutes(BanMinutes)).ToLocalTime().ToString("T");
+
+        /// <summary>Lifts the ban.</summary>
+        public void Unblock()
+        {
+            Fails = 0;
+            OnUpdateEventHandler?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     public class RaAppConfig
@@ -242,5 +299,16 @@ namespace GalroLio.Common
         Auto = SystemWideSettings,
         On = ConfiguredManually,
         Off = NoProxy
+    }
+
+    /// <summary>Where a window of the client was left.</summary>
+    public class RaWindowConfig
+    {
+        public string Name { get; set; }
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public bool Topmost { get; set; }
     }
 }

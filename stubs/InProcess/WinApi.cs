@@ -49,6 +49,13 @@ namespace GalroLio.WinApi
         {
             return 0;
         }
+
+        public enum MonitorOptions : uint
+        {
+            MONITOR_DEFAULTTONULL = 0,
+            MONITOR_DEFAULTTOPRIMARY = 1,
+            MONITOR_DEFAULTTONEAREST = 2
+        }
     }
 
     /// <summary>Virtual-machine detection; this stand-in detects nothing.</summary>

@@ -125,13 +125,13 @@ namespace LorvaTia
       var appScreen = WindowHelper.MonitorInfoFromWindow(m_dataContext.Handle, NativeMethods.MonitorOptions.MONITOR_DEFAULTTOPRIMARY);
       if (appScreen == null)
       {
-        Logger.Error("{0}.FitWindowToScreen: MonitorInfoFromWindow failed, error={1}", ClsName, Marshal.GetLastWin32Error());
+        Logger.ErrorFormat("{0}.FitWindowToScreen: MonitorInfoFromWindow failed, error={1}", ClsName, Marshal.GetLastWin32Error());
         // Falls back to a default monitor so the clamp below still runs.
         appScreen = new WindowHelper().CreateMonitorInfo();
       }
 
-      // Casts truncate fractional positions and sizes.
-      var wndRect = new Rectangle((int)Left, (int)Top, (int)Width, (int)Height);
+      // Casts truncate fractional positions and sizes. The actual size: Width/Height are NaN under SizeToContent.
+      var wndRect = new Rectangle((int)Left, (int)Top, (int)ActualWidth, (int)ActualHeight);
       // Pixel bounds are divided by DpiX/DpiY to match Left/Top units, e.g. 1920 px / 1.5 = 1280.
       var screenWorkingArea = new Rect(appScreen.WorkingArea.Left / appScreen.DpiX,
                                       appScreen.WorkingArea.Top / appScreen.DpiY,
@@ -174,8 +174,8 @@ namespace LorvaTia
         {
           var appScreen = new WindowHelper().CreateMonitorInfo();
           var screenWorkingArea = appScreen.GetFullArea();
-          Left = ((screenWorkingArea.Right - screenWorkingArea.Left) / appScreen.DpiX - Width) / 2;
-          Top = screenWorkingArea.Bottom / appScreen.DpiY - Height;
+          Left = ((screenWorkingArea.Right - screenWorkingArea.Left) / appScreen.DpiX - ActualWidth) / 2;
+          Top = screenWorkingArea.Bottom / appScreen.DpiY - ActualHeight;
           // Only this default placement forces Topmost.
           m_dataContext.Topmost = true;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Cloud.Base;
-using GalroLio.Client;
 using GalroLio.Common;
 using LorvaTia.ViewModel;
 using GalroLio.WinApi;

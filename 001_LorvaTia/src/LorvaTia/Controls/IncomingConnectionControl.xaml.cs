@@ -24,10 +24,8 @@ namespace LorvaTia.Controls
         public IncomingConnectionControl()
         {
             InitializeComponent();
-            // DataContext is read once, right after InitializeComponent, so a view model assigned
-            // or replaced later is never picked up here; the menu handlers use the field without a
-            // null check.
-            m_dataContext = (IncomingConnectionWindowVM)this.DataContext;
+            // The view model comes from the window (inherited), after construction.
+            DataContextChanged += (s, e) => m_dataContext = DataContext as IncomingConnectionWindowVM;
         }
 
         public UserControl ChatControl
@@ -65,7 +63,7 @@ namespace LorvaTia.Controls
             // Keeps the owner window open before the menu appears, so it does not close while the
             // popup takes focus.
             m_dataContext.OwnerWindow.SetKeepWindowOpen(true);
-            sender.OpenButtonContextMenu(PlacementMode.Bottom);
+            Extensions.OpenButtonContextMenu(sender, PlacementMode.Bottom);
         }
 
         private void contextMenu_Opened(object sender, RoutedEventArgs e)

@@ -179,5 +179,8 @@ namespace LorvaTia.Properties
 		internal static string strUaDisconnCnf_ConfirmPreface { get { return ResourceManager.GetString("strUaDisconnCnf_ConfirmPreface", Culture); } }
 		internal static string strUserNameCannotBeEmpty { get { return ResourceManager.GetString("strUserNameCannotBeEmpty", Culture); } }
 		internal static string wincmdText { get { return ResourceManager.GetString("wincmdText", Culture); } }
+		internal static string strInConnectionConfirmationDialog_Title { get { return ResourceManager.GetString("strInConnectionConfirmationDialog_Title", Culture); } }
+		internal static string btnAcceptConnection_Text { get { return ResourceManager.GetString("btnAcceptConnection_Text", Culture); } }
+		internal static string btnRefuseConnection_Text { get { return ResourceManager.GetString("btnRefuseConnection_Text", Culture); } }
 	}
 }

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using TorbeRo.Shared.WPF;
-using Cloud.Logging;
 using GalroLio.Common;
 using LorvaTia.Properties;
 using GalroLio.WinApi;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using GalroLio.Server;
 using GalroLio.Common;
-using GalroLio.Common.Diagnostics;
 
 namespace LorvaTia.ViewModel
 {

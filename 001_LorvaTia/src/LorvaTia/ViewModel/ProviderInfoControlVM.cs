@@ -1,4 +1,5 @@
 using TorbeRo.Shared.WPF;
+using GalroLio.Common;
 using GalroLio.Common.ManagedSystem;
 using System;
 using System.ComponentModel;
