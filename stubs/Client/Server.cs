@@ -18,8 +18,6 @@ namespace GalroLio.Server
 
         /// <summary>A partner came, went or changed.</summary>
         public event EventHandler IncomingConnectionsChanged;
-        /// <summary>A partner opened a command-line session on this machine.</summary>
-        public event EventHandler<IncomingConnection> CommandLineSessionStarted;
         /// <summary>Logins are banned after failed attempts.</summary>
         public event EventHandler LoginsBanned;
 
@@ -67,12 +65,6 @@ namespace GalroLio.Server
             lock (m_connections) m_connections.Add(connection);
             IncomingConnectionsChanged?.Invoke(this, EventArgs.Empty);
             return true;
-        }
-
-        /// <summary>Transport entry: a partner opened a command-line session.</summary>
-        public void OnCommandLineSessionStarted(IncomingConnection connection)
-        {
-            CommandLineSessionStarted?.Invoke(this, connection);
         }
 
         /// <summary>Transport entry: too many failed logins.</summary>

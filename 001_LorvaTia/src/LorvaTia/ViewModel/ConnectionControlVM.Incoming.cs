@@ -11,8 +11,7 @@ namespace LorvaTia.ViewModel
 {
 	/// <summary>
 	/// The incoming side of the home view model: the engine's server side (CoreServer) asks it to
-	/// confirm partners and reports partners, banned logins and command-line sessions; it opens the
-	/// matching windows. Also the incoming-security dialog (public key).
+	/// confirm partners and reports partners and banned logins; it opens the matching windows. Also the incoming-security dialog (public key).
 	/// </summary>
 	public partial class ConnectionControlVM
 	{
@@ -20,6 +19,9 @@ namespace LorvaTia.ViewModel
 		private IncomingConnectionWindow m_incomingConnectionWindow;
 		private ICommand m_getPublicKeyCommand;
 		private bool m_shutdownAppOnDisconnect;
+
+		/// <summary>The chat panel of the incoming toolbar is open.</summary>
+		public bool IsMeetingChatPanelExpanded { get; set; }
 
 		/// <summary>Opens the incoming-security dialog (the lock picture of the home panel).</summary>
 		public ICommand GetPublicKeyCommand
@@ -67,8 +69,12 @@ namespace LorvaTia.ViewModel
 
 		private bool ConfirmIncomingConnection(IncomingConnection connection, out string refusalMessage)
 		{
-			var vm = new InConnectionConfirmationVM(connection);
-			WpfInterop.InvokeOnUiThread(() => new BaseDialog { UserControl = new InConnectionConfirmationControl { DataContext = vm }, Topmost = true }.ShowDialog());
+			InConnectionConfirmationVM vm = null;
+			WpfInterop.InvokeOnUiThread(() =>
+			{
+				vm = new InConnectionConfirmationVM(connection);
+				new BaseDialog { UserControl = new InConnectionConfirmationControl { DataContext = vm }, Topmost = true }.ShowDialog();
+			});
 			if (vm.DialogResult == true)
 			{
 				m_shutdownAppOnDisconnect |= vm.ShutdownAppOnDisconnect;

@@ -19,7 +19,5 @@ namespace LorvaTia.ViewModel
 		{
 			return false;
 		}
-
-		public bool IsMeetingChatPanelExpanded { get; set; }
 	}
 }

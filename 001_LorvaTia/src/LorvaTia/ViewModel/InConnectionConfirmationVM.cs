@@ -19,6 +19,7 @@ namespace LorvaTia.ViewModel
 		public InConnectionConfirmationVM(IncomingConnection connection)
 		{
 			m_connection = connection;
+			OkButtonIsDefault = true;
 			OkButtonCommand = new CustomCommand(parameter => Close(true));
 			CancelButtonCommand = new CustomCommand(parameter => Close(false));
 		}
