@@ -12,11 +12,11 @@ namespace GalroLio.Common
 
     public enum ScreenState : byte { Normal, Locked }
 
-    public enum RaSoundState : byte { Off, On }
+    public enum RaSoundState : byte { Off, On, SoundDisabled }
 
     public enum RaConnectionErrorCode { Accepted, Rejected, WaitTimeEnd, ManagedInvokeFailedNotValid, ManagedInvokeFailedNotConfigured }
 
-    public enum RaClientDisconnectReasonCode { None, InvitationHostRejected }
+    public enum RaClientDisconnectReasonCode { None, InvitationHostRejected, CoreClientControllingDisconnect }
 
     public enum InvitationType : byte { Session, Meeting }
 

@@ -128,7 +128,6 @@ namespace GalroLio.Common
 
         /// <summary>The e-mail address the licence was activated with.</summary>
         public string GetUserEMail() => RaLicenseSettings.Instance.UserEmail;
-        /// <summary>The viewer's settings (full screen, recent partners).</summary>
     }
 
     public class RaManagedSystemConfig
@@ -208,6 +207,39 @@ namespace GalroLio.Common
 
         /// <summary>A partner id is a valid id other than this computer's own.</summary>
         public bool IsValidRemoteId(string id) => IsValidId(id) && id != Id;
+
+        /// <summary>Partners joining through unattended access must still be confirmed here.</summary>
+        public bool UnattendedAccessConfirmation { get; set; }
+        /// <summary>The RSA key pair of incoming encrypted sessions: the public key (CSP blob, base64) and the whole pair (XML).</summary>
+        public string RsaPublicKeyBase64 { get; set; }
+        public string RsaKeyPairXml { get; set; }
+
+        /// <summary>A new RSA key pair replaces the old one.</summary>
+        public void GenerateRsaKeyPair()
+        {
+            using (var rsa = new RSACryptoServiceProvider(2048))
+            {
+                RsaKeyPairXml = rsa.ToXmlString(true);
+                RsaPublicKeyBase64 = Convert.ToBase64String(rsa.ExportCspBlob(false));
+            }
+        }
+
+        /// <summary>Turns unattended access on with a key pair; true when something changed.</summary>
+        public bool ConfigureUnattendedAccess()
+        {
+            bool changed = false;
+            if (!UnattendedAccessEnabled)
+            {
+                UnattendedAccessEnabled = true;
+                changed = true;
+            }
+            if (string.IsNullOrEmpty(RsaPublicKeyBase64))
+            {
+                GenerateRsaKeyPair();
+                changed = true;
+            }
+            return changed;
+        }
     }
 
     /// <summary>Passwords for unattended access, kept as SHA-256 hashes.</summary>
@@ -272,6 +304,19 @@ namespace GalroLio.Common
         }
 
         public bool AreBanned() => Fails >= MaxFails && DateTime.UtcNow - LastFail < TimeSpan.FromMinutes(BanMinutes);
+
+        /// <summary>Raised when the attempts were reset (a login succeeded or the user unblocked).</summary>
+        public event EventHandler OnUpdateEventHandler;
+
+        /// <summary>When the ban ends, in local time.</summary>
+        public string GetUnlockTimeFormatted() => (LastFail + TimeSpan.FromMinutes(BanMinutes)).ToLocalTime().ToString("T");
+
+        /// <summary>Lifts the ban.</summary>
+        public void Unblock()
+        {
+            Fails = 0;
+            OnUpdateEventHandler?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     public class RaAppConfig

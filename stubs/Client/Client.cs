@@ -138,8 +138,3 @@ namespace GalroLio.Client
     }
 }
 
-namespace GalroLio.DirectConnection
-{
-    /// <summary>The way the engine reached the partner.</summary>
-    public enum RaChannelType { General, DirectInternet, DirectLAN, DirectWebRtc }
-}

@@ -181,5 +181,8 @@ namespace LorvaTia.Properties
 		internal static string wincmdText { get { return ResourceManager.GetString("wincmdText", Culture); } }
 		internal static string strCantConnectToYourself { get { return ResourceManager.GetString("strCantConnectToYourself", Culture); } }
 		internal static string strInvalidRemoteServerId { get { return ResourceManager.GetString("strInvalidRemoteServerId", Culture); } }
+		internal static string strInConnectionConfirmationDialog_Title { get { return ResourceManager.GetString("strInConnectionConfirmationDialog_Title", Culture); } }
+		internal static string btnAcceptConnection_Text { get { return ResourceManager.GetString("btnAcceptConnection_Text", Culture); } }
+		internal static string btnRefuseConnection_Text { get { return ResourceManager.GetString("btnRefuseConnection_Text", Culture); } }
 	}
 }
