@@ -19,7 +19,7 @@ namespace GalroLio.Common
 
     public enum InvitationType : byte { Session, Meeting }
 
-    public enum InvitationDirection : byte { Incoming, Outgoing }
+    public enum InvitationDirection : byte { In, RemoteMenuIn, RemoteMenuOut }
 
     public enum RaSystemId { Windows, Linux64, MacOSX64, NixR64, FreeBsdR64 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace GalroLio.Common
@@ -22,11 +23,22 @@ namespace GalroLio.Common
         public InvitationType Type { get; set; }
         public InvitationDirection Direction { get; set; }
         public static Invitation FromString(string text) => Parse<Invitation>(text);
+
+        /// <summary>The id of the computer that made the invitation (the one a session with it reaches).</summary>
+        public string ServerId { get; set; }
+
+        /// <summary>The invitation's id: its link's last part (the whole link when it has no '/').</summary>
+        public static string IdFromText(string text) => text == null ? null : text.Trim().Substring(text.Trim().LastIndexOf('/') + 1);
+
+        /// <summary>A piece of a typed invitation id: letters and digits only.</summary>
+        public static bool IsValidIdFragment(string text) => !string.IsNullOrEmpty(text) && text.All(char.IsLetterOrDigit);
     }
 
     public class InvitationSettings : JsonText
     {
         public int LifetimeMinutes { get; set; }
+        /// <summary>A meeting's shared application (empty: the whole screen).</summary>
+        public string Application { get; set; }
         public static InvitationSettings Parse(string text) => Parse<InvitationSettings>(text);
     }
 
@@ -98,6 +110,7 @@ namespace GalroLio.Common
     {
         public RaSystemId SystemId { get; set; }
         public string OsVersion { get; set; }
+        public string ComputerName { get; set; }
 
         public RaSystemInfo() { }
 
@@ -108,6 +121,7 @@ namespace GalroLio.Common
             {
                 SystemId = Environment.OSVersion.Platform == PlatformID.Win32NT ? RaSystemId.Windows : RaSystemId.Linux64;
                 OsVersion = Environment.OSVersion.VersionString;
+                ComputerName = Environment.MachineName;
             }
         }
 

@@ -136,6 +136,7 @@ namespace GalroLio.Common
         {
             Id = new Random().Next(100000000, 999999999).ToString();
         }
+        public bool DefaultClientControlEnabled { get; set; } = true;
     }
 
     /// <summary>Passwords for unattended access, kept as SHA-256 hashes.</summary>

@@ -119,7 +119,7 @@ namespace GalroLio.Tests.Service
 
                 var invitation = new MessageWriter();
                 invitation.WriteByte((byte)InvitationType.Session);
-                invitation.WriteByte((byte)InvitationDirection.Outgoing);
+                invitation.WriteByte((byte)InvitationDirection.In);
                 invitation.WriteString("{}", typeof(short));
                 Send(stream, Messages.CreateInvitationCommand(), invitation);
                 MessageReader generated = Receive(stream, Messages.GenerateInvitationEvent());

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TorbeRo.Base.Helpers;
 using GalroLio.Common;
 namespace LorvaTia.Controls
 {

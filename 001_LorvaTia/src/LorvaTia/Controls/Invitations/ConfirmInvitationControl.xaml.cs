@@ -2,7 +2,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using LorvaTia.ViewModel.Invitations;
-using LorvaTia.ViewModel.UiChange;
 
 namespace LorvaTia.Controls.Invitations
 {

@@ -3,12 +3,9 @@ namespace LorvaTia.Controls.Meeting
     using System.Windows.Controls;
     using System.ComponentModel;
     using System.Windows;
-    using LorvaTia.Globalization.ExtendedMarkupExtensions;
     using System.Runtime.CompilerServices;
     using System.Reflection;
-    using GalroLio.Common.Diagnostics;
     using GalroLio.CommonHelpers;
-    using LorvaTia.Interop.WindowsWrappers;
 
     [Obfuscation]
     public partial class StartMeetingControl : UserControl, INotifyPropertyChanged

@@ -1,7 +1,6 @@
 using System.Windows;
 using TorbeRo.Shared.WPF;
 using GalroLio.Common;
-using GalroLio.Common._Interface;
 
 namespace LorvaTia.ViewModel.Invitations
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using TorbeRo.Shared.WPF;
 using GalroLio.Common;
-using GalroLio.Common._Interface;
 using LorvaTia.ViewModel.Invitations;
 
 namespace LorvaTia.ViewModel.Meeting

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using TorbeRo.Shared.WPF;
-using GalroLio.Common.Diagnostics;
 
 namespace LorvaTia.ViewModel.Meeting
 {
@@ -58,14 +57,14 @@ namespace LorvaTia.ViewModel.Meeting
 			// toggles the same state rather than keeping its own.
 			ToggleSoundMuteCommand = new CustomCommand(owner =>
 			{
-				Common.RaAudio.Instance.RecordedSoundOutEnabled = !Common.RaAudio.Instance.RecordedSoundOutEnabled;
+				GalroLio.Common.RaAudio.Instance.RecordedSoundOutEnabled = !GalroLio.Common.RaAudio.Instance.RecordedSoundOutEnabled;
 			});
 
 			// The command parameter is passed through unchanged to MainMenuVM together with the
 			// shared audio instance.
 			ShowVolumeControlCommand = new CustomCommand(parameter =>
 			{
-				(MainMenuVM.Instance).ShowVolumeControl(parameter, Common.RaAudio.Instance);
+				(MainMenuVM.Instance).ShowVolumeControl(parameter, GalroLio.Common.RaAudio.Instance);
 			});
 		}
 	}
