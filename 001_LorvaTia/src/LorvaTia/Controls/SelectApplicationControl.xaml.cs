@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Controls;
@@ -11,10 +12,17 @@ namespace LorvaTia.Controls
 		{
 			InitializeComponent();
 			lstApplications.ItemsSource = Process.GetProcesses()
-				.Select(p => p.MainWindowTitle)
+				.Select(WindowTitle)
 				.Where(title => !string.IsNullOrEmpty(title))
 				.OrderBy(title => title)
 				.ToList();
+		}
+
+		/// <summary>A process that ended meanwhile has no title.</summary>
+		private static string WindowTitle(Process process)
+		{
+			try { return process.MainWindowTitle; }
+			catch (InvalidOperationException) { return null; }
 		}
 
 		/// <summary>The chosen window title, or null for the whole screen.</summary>

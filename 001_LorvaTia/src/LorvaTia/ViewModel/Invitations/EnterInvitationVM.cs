@@ -53,9 +53,20 @@ namespace LorvaTia.ViewModel.Invitations
         /// <summary>An empty box takes an invitation link or id found on the clipboard.</summary>
         public void LoadLinkFromClipboard(object sender)
         {
-            if (!string.IsNullOrEmpty(InvitationText) || !Clipboard.ContainsText())
+            string text;
+            try
+            {
+                if (!string.IsNullOrEmpty(InvitationText) || !Clipboard.ContainsText())
+                    return;
+                text = Clipboard.GetText();
+            }
+            catch (System.Runtime.InteropServices.ExternalException ex)
+            {
+                // Another program holds the clipboard open.
+                LogHelper.LogInfo("EnterInvitationVM.LoadLinkFromClipboard", ex);
                 return;
-            string id = Invitation.IdFromText(Clipboard.GetText());
+            }
+            string id = Invitation.IdFromText(text);
             if (Invitation.IsValidIdFragment(id))
             {
                 InvitationText = id;
