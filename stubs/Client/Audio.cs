@@ -15,7 +15,7 @@ namespace GalroLio.Common
         public bool IsSelected { get; set; }
     }
 
-    public class RaAudio
+    public partial class RaAudio
     {
         public static RaAudio Instance { get; } = new RaAudio();
 
