@@ -14,6 +14,22 @@ namespace LorvaTia
 
 		/// <summary>Set when a window ends the program on a request from outside (restart, interface turned on); the start then exits.</summary>
 		public volatile bool exitApplication;
+
+		/// <summary>Helpers of this process (the sidebar's state).</summary>
+		public readonly AppUtilities Utilities = new AppUtilities();
+	}
+
+	public class AppUtilities
+	{
+		public readonly SidebarData SidebarData = new SidebarData();
+	}
+
+	/// <summary>The session sidebar; while it is on line, closing a session asks no disconnect-mode question.</summary>
+	public class SidebarData
+	{
+		public volatile bool onLine;
+
+		public bool IsOnLine() { return onLine; }
 	}
 
 	/// <summary>Where and how this client runs.</summary>

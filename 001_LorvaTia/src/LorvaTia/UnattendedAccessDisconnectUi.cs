@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using GalroLio.Client;
 using GalroLio.Common;
+using LorvaTia.Controls;
 using LorvaTia.ViewModel;
 
 namespace LorvaTia

@@ -42,6 +42,23 @@ namespace LorvaTia.ViewModel
         /// </summary>
         public static OptionsVM Instance { get { return m_instance ?? (m_instance = new OptionsVM()); } }
 
+        private UnattendedAccessDisconnectModesCollection m_uaDisconnModesCollection;
+
+        /// <summary>The modes the unattended disconnect dialog offers, one per mode.</summary>
+        public UnattendedAccessDisconnectModesCollection UaDisconnModesCollection
+        {
+            get
+            {
+                if (m_uaDisconnModesCollection == null)
+                {
+                    m_uaDisconnModesCollection = new UnattendedAccessDisconnectModesCollection();
+                    foreach (UnattendedAccessDisconnect.Mode mode in System.Enum.GetValues(typeof(UnattendedAccessDisconnect.Mode)))
+                        m_uaDisconnModesCollection.Add(new UnattendedAccessDisconnectModeItem(mode));
+                }
+                return m_uaDisconnModesCollection;
+            }
+        }
+
         /// <summary>
         /// Property collection of access levels
         /// </summary>

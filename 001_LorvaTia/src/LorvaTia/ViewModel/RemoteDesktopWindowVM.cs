@@ -56,6 +56,8 @@ namespace LorvaTia.ViewModel
 			SelectMonitorCommand = new CustomCommand(parameter => SelectMonitor(parameter as MonitorParameters));
 			ShowChatCommand = new CustomCommand(parameter => { var handler = ShowChatRequestEventHandler; if (handler != null) handler(this, EventArgs.Empty); });
 			DisconnectCommand = new CustomCommand(parameter => { if (OwnerWindow != null) OwnerWindow.Close(); });
+			UnattendedAccessDisconnect = new UnattendedAccessDisconnectUi(this);
+			UnattendedAccessDisconnectModeCommand = new CustomCommand(parameter => UnattendedAccessDisconnect.SetModeDialog(false));
 		}
 
 		public override string Title
@@ -113,6 +115,10 @@ namespace LorvaTia.ViewModel
 		public ICommand ShowChatCommand { get; private set; }
 		public ICommand DisconnectCommand { get; private set; }
 
+		/// <summary>The mode for the partner's session when this unattended session ends (main menu).</summary>
+		public UnattendedAccessDisconnectUi UnattendedAccessDisconnect { get; private set; }
+		public ICommand UnattendedAccessDisconnectModeCommand { get; private set; }
+
 		public OutgoingConnection GetOutgoingConnection() { return m_connection; }
 		public IClientEventsHandler GetEventsHandler() { return m_eventsHandler; }
 		public Window GetOwnerWindow() { return OwnerWindow; }
@@ -139,6 +145,7 @@ namespace LorvaTia.ViewModel
 					OnPropertyChanged("CommandLineVisibility");
 					CommandLine.SetLayout();
 					UpdateMonitors();
+					UnattendedAccessDisconnect.EvalChangeModeEnabled();
 				}
 				catch (Exception ex)
 				{
@@ -231,6 +238,14 @@ namespace LorvaTia.ViewModel
 		#endregion
 
 		#region Window events
+
+		/// <summary>The window is closing: an unattended session may first ask what happens to the partner's session.</summary>
+		public override void Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (m_connection != null)
+				UnattendedAccessDisconnect.OnClosing();
+			base.Closing(sender, e);
+		}
 
 		/// <summary>The window closed: its extra windows and device subscriptions end with it.</summary>
 		public new void Closed(object sender, EventArgs e)
