@@ -20,6 +20,8 @@ namespace GalroLio.Server
         public event EventHandler IncomingConnectionsChanged;
         /// <summary>Logins are banned after failed attempts.</summary>
         public event EventHandler LoginsBanned;
+        /// <summary>The maker's server sent a notice (maintenance or common) for this machine's users.</summary>
+        public event Action<ExternalNotification> ExternalNotificationEvent;
 
         public ConfirmIncomingConnectionHandler ConfirmIncomingConnection { get; set; }
 
@@ -71,6 +73,12 @@ namespace GalroLio.Server
         public void OnLoginsBanned()
         {
             LoginsBanned?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Transport entry: a notice from the server.</summary>
+        public void OnExternalNotification(ExternalNotification notification)
+        {
+            ExternalNotificationEvent?.Invoke(notification);
         }
 
         private void Update(string clientId, Action<IncomingConnection> change)

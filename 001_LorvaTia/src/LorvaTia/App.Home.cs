@@ -1,4 +1,5 @@
 using System;
+using GalroLio.Server;
 using LorvaTia.Controls;
 using LorvaTia.ViewModel;
 
@@ -12,6 +13,7 @@ namespace LorvaTia
 	{
 		private OutgoingConnectionStarters m_starters;
 		private ConnectionControlVM m_home;
+		private CoreServer m_coreServer;
 
 		partial void ShowHomeWindow()
 		{
@@ -21,6 +23,9 @@ namespace LorvaTia
 			m_starters.OnConnectionsDisplayTerminated = (s, e) => OnOutgoingConnectionsChanged();
 
 			m_home = new ConnectionControlVM(m_starters);
+			// The engine's incoming events (partners, confirmations, banned logins) open the incoming windows.
+			m_coreServer = new CoreServer();
+			m_home.AttachCoreServer(m_coreServer);
 			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = m_home } };
 			MainWindow = home;
 			home.Show();

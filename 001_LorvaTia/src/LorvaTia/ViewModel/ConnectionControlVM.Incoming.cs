@@ -65,6 +65,7 @@ namespace LorvaTia.ViewModel
 			coreServer.ConfirmIncomingConnection = ConfirmIncomingConnection;
 			coreServer.IncomingConnectionsChanged += (s, e) => WpfInterop.InvokeOnUiThread(OnIncomingConnectionsChanged);
 			coreServer.LoginsBanned += (s, e) => WpfInterop.InvokeOnUiThread(ShowLoginAttemptsInfo);
+			coreServer.ExternalNotificationEvent += notification => new ExternalNotificationsVM().OnNotification(notification);
 		}
 
 		private bool ConfirmIncomingConnection(IncomingConnection connection, out string refusalMessage)
@@ -88,6 +89,8 @@ namespace LorvaTia.ViewModel
 		/// <summary>The toolbar window shows while partners are connected, one row each.</summary>
 		private void OnIncomingConnectionsChanged()
 		{
+			var active = m_coreServer.GetIncomingConnectionsCopy().Any();
+			RaPowerSaveBlockControl.OnIncomingConnectionsChange(active, !active);
 			if (m_incomingConnectionWindow == null)
 			{
 				if (!m_coreServer.GetIncomingConnectionsCopy().Any())
