@@ -29,6 +29,8 @@ namespace GalroLio.Client
         void SelectMonitor(int index);
         void SetMultiMonitorMode(MultiMonitorMode mode);
         void SendMousePosition(int monitorIndex, int x, int y);
+        /// <summary>The other partners of this session, as the host reports them.</summary>
+        ClientEventsHandler ClientEventsHandler { get; }
     }
 
     public interface ICoreClientControl
@@ -51,6 +53,8 @@ namespace GalroLio.Client
         public static event Action<string, string, string> Relayed;
 
         public object DisplayClient { get; private set; }
+
+        public ClientEventsHandler ClientEventsHandler { get; } = new ClientEventsHandler();
 
         public void SetConnection(OutgoingConnection connection) => m_connection = connection;
         public void SetDisplayClient(object displayClient)

@@ -44,7 +44,7 @@ namespace LorvaTia.ViewModel
 			ModalControls = new ModalControls(this);
 			Images = new ObservableCollection<RemoteImage>();
 			Monitors = new ObservableCollection<MonitorParameters>();
-			Participants = new ObservableCollection<string>();
+			Participants = new AlienConnectionInfoVMCollection();
 			ImageIndexWithMouse = -1;
 			AudioDevices = new AudioDevicesVM();
 			ManageConnectionsMenu = new ManageConnectionsMenuVM
@@ -85,7 +85,7 @@ namespace LorvaTia.ViewModel
 		public ICommand SelectMonitorCommand { get; private set; }
 
 		/// <summary>The other viewers of the partner's screen.</summary>
-		public ObservableCollection<string> Participants { get; private set; }
+		public AlienConnectionInfoVMCollection Participants { get; private set; }
 
 		public AudioDevicesVM AudioDevices { get; private set; }
 
@@ -130,6 +130,8 @@ namespace LorvaTia.ViewModel
 		{
 			m_connection = connection;
 			m_eventsHandler = eventsHandler;
+			m_clientEventsHandler = eventsHandler.ClientEventsHandler;
+			m_clientEventsHandler.AlienConnectionsChanged += OnAlienConnectionsChanged;
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged += OnOutgoingConnectionsChanged;
 			OnConnectionStateChanged();
@@ -237,6 +239,19 @@ namespace LorvaTia.ViewModel
 
 		#endregion
 
+		private ClientEventsHandler m_clientEventsHandler;
+
+		/// <summary>The host reported its other partners: one row each (control, hear/speak, disconnect).</summary>
+		private void OnAlienConnectionsChanged(object sender, EventArgs e)
+		{
+			WpfInterop.InvokeOnUiThread(() =>
+			{
+				Participants.Clear();
+				Participants.AddRange(m_clientEventsHandler.GetAlienConnectionsCopy().Select(c => new AlienConnectionInfoVM(c, m_clientEventsHandler)));
+				UnattendedAccessDisconnect.EvalChangeModeEnabled();
+			});
+		}
+
 		#region Window events
 
 		/// <summary>The window is closing: an unattended session may first ask what happens to the partner's session.</summary>
@@ -252,6 +267,8 @@ namespace LorvaTia.ViewModel
 		{
 			CloseSubWindows();
 			AudioDevices.Terminate();
+			if (m_clientEventsHandler != null)
+				m_clientEventsHandler.AlienConnectionsChanged -= OnAlienConnectionsChanged;
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged -= OnOutgoingConnectionsChanged;
 			OnClosed();
