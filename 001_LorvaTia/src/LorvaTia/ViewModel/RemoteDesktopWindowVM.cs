@@ -44,7 +44,7 @@ namespace LorvaTia.ViewModel
 			ModalControls = new ModalControls(this);
 			Images = new ObservableCollection<RemoteImage>();
 			Monitors = new ObservableCollection<MonitorParameters>();
-			Participants = new ObservableCollection<string>();
+			Participants = new AlienConnectionInfoVMCollection();
 			ImageIndexWithMouse = -1;
 			AudioDevices = new AudioDevicesVM();
 			ManageConnectionsMenu = new ManageConnectionsMenuVM
@@ -56,6 +56,8 @@ namespace LorvaTia.ViewModel
 			SelectMonitorCommand = new CustomCommand(parameter => SelectMonitor(parameter as MonitorParameters));
 			ShowChatCommand = new CustomCommand(parameter => { var handler = ShowChatRequestEventHandler; if (handler != null) handler(this, EventArgs.Empty); });
 			DisconnectCommand = new CustomCommand(parameter => { if (OwnerWindow != null) OwnerWindow.Close(); });
+			UnattendedAccessDisconnect = new UnattendedAccessDisconnectUi(this);
+			UnattendedAccessDisconnectModeCommand = new CustomCommand(parameter => UnattendedAccessDisconnect.SetModeDialog(false));
 		}
 
 		public override string Title
@@ -83,7 +85,7 @@ namespace LorvaTia.ViewModel
 		public ICommand SelectMonitorCommand { get; private set; }
 
 		/// <summary>The other viewers of the partner's screen.</summary>
-		public ObservableCollection<string> Participants { get; private set; }
+		public AlienConnectionInfoVMCollection Participants { get; private set; }
 
 		public AudioDevicesVM AudioDevices { get; private set; }
 
@@ -113,6 +115,10 @@ namespace LorvaTia.ViewModel
 		public ICommand ShowChatCommand { get; private set; }
 		public ICommand DisconnectCommand { get; private set; }
 
+		/// <summary>The mode for the partner's session when this unattended session ends (main menu).</summary>
+		public UnattendedAccessDisconnectUi UnattendedAccessDisconnect { get; private set; }
+		public ICommand UnattendedAccessDisconnectModeCommand { get; private set; }
+
 		public OutgoingConnection GetOutgoingConnection() { return m_connection; }
 		public IClientEventsHandler GetEventsHandler() { return m_eventsHandler; }
 		public Window GetOwnerWindow() { return OwnerWindow; }
@@ -124,6 +130,8 @@ namespace LorvaTia.ViewModel
 		{
 			m_connection = connection;
 			m_eventsHandler = eventsHandler;
+			m_clientEventsHandler = eventsHandler.ClientEventsHandler;
+			m_clientEventsHandler.AlienConnectionsChanged += OnAlienConnectionsChanged;
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged += OnOutgoingConnectionsChanged;
 			OnConnectionStateChanged();
@@ -139,6 +147,7 @@ namespace LorvaTia.ViewModel
 					OnPropertyChanged("CommandLineVisibility");
 					CommandLine.SetLayout();
 					UpdateMonitors();
+					UnattendedAccessDisconnect.EvalChangeModeEnabled();
 				}
 				catch (Exception ex)
 				{
@@ -230,13 +239,36 @@ namespace LorvaTia.ViewModel
 
 		#endregion
 
+		private ClientEventsHandler m_clientEventsHandler;
+
+		/// <summary>The host reported its other partners: one row each (control, hear/speak, disconnect).</summary>
+		private void OnAlienConnectionsChanged(object sender, EventArgs e)
+		{
+			WpfInterop.InvokeOnUiThread(() =>
+			{
+				Participants.Clear();
+				Participants.AddRange(m_clientEventsHandler.GetAlienConnectionsCopy().Select(c => new AlienConnectionInfoVM(c, m_clientEventsHandler)));
+				UnattendedAccessDisconnect.EvalChangeModeEnabled();
+			});
+		}
+
 		#region Window events
+
+		/// <summary>The window is closing: an unattended session may first ask what happens to the partner's session.</summary>
+		public override void Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (m_connection != null)
+				UnattendedAccessDisconnect.OnClosing();
+			base.Closing(sender, e);
+		}
 
 		/// <summary>The window closed: its extra windows and device subscriptions end with it.</summary>
 		public new void Closed(object sender, EventArgs e)
 		{
 			CloseSubWindows();
 			AudioDevices.Terminate();
+			if (m_clientEventsHandler != null)
+				m_clientEventsHandler.AlienConnectionsChanged -= OnAlienConnectionsChanged;
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged -= OnOutgoingConnectionsChanged;
 			OnClosed();
