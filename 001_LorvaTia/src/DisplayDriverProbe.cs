@@ -12,6 +12,9 @@ public class MonitorInfo
     {
         return System.Drawing.Rectangle.FromLTRB(rcWork.left, rcWork.top, rcWork.right, rcWork.bottom);
     }
+
+    public double DpiScaleX { get { return dpiScaleX; } }
+    public double DpiScaleY { get { return dpiScaleY; } }
 }
 
 /// <summary>Monitor lookups of the window-placement code (user32/shcore).</summary>
@@ -32,6 +35,11 @@ public class DisplayDriverProbe
     public MonitorInfo GetPrimaryScreenMonitorInfo()
     {
         return Read(MonitorHelper.MonitorFromPoint(new MonitorHelper.POINT(), MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY));
+    }
+
+    public MonitorInfo GetPrimaryMonitorInfo()
+    {
+        return GetPrimaryScreenMonitorInfo();
     }
 
     private static MonitorInfo Read(IntPtr monitor)

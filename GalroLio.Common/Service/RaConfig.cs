@@ -402,6 +402,10 @@ namespace GalroLio.Common
     public class RaLoggerConfig
     {
         public TorbeRo.Base.LoggingLevel LoggingLevel { get; set; } = TorbeRo.Base.LoggingLevel.Low;
+
+        /// <summary>The log of the last incoming command-line session, in the Logs folder beside the programs.</summary>
+        public string CommandLineAccessLastSessionFullLogFileName() =>
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "CommandLineAccessLastSession.log");
     }
 
     public class RaFileTransferConfig

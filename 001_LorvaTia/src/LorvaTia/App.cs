@@ -20,6 +20,16 @@ namespace LorvaTia
 			Resources.MergedDictionaries.Add(BaseDialog.ButtonTemplatesDictionary);
 			Resources.MergedDictionaries.Add(BaseDialog.WindowTemplatesDictionary);
 
+			if (ProductInfoProvider.Instance().ReadCommandLineApplication(e.Args))
+			{
+				// The service started this process for an incoming command-line session (AppStarter.GetArgs):
+				// only the session's window; closing it ends the session and the program.
+				Logger.Info("Started for an incoming command-line session");
+				new BaseDialog { UserControl = new IncomingCommandLineConnectionControl() }.ShowDialog();
+				Shutdown();
+				return;
+			}
+
 			if (GalroLioConfig.IsManaged && !RaConfig.Instance.AppConfig.ManagedConfig.GuiEnabled)
 			{
 				// The management turned the interface off: only the start window (about, managed-system

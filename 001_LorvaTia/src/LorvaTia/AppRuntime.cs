@@ -41,10 +41,12 @@ namespace LorvaTia
 			public volatile bool closingApplication;
 		}
 
-		private static readonly ProductInfoProvider Instance = new ProductInfoProvider();
+		private static readonly ProductInfoProvider Provider = new ProductInfoProvider();
 		private static readonly SharedConfig Shared = new SharedConfig();
 
-		public static ProductInfoProvider GetInstance() { return Instance; }
+		public static ProductInfoProvider GetInstance() { return Provider; }
+
+		public static ProductInfoProvider Instance() { return Provider; }
 
 		public static SharedConfig GetSharedConfig() { return Shared; }
 
@@ -52,6 +54,25 @@ namespace LorvaTia
 		public bool IsOnSecureDesktop()
 		{
 			return string.Equals(Environment.UserName, "SYSTEM", StringComparison.OrdinalIgnoreCase);
+		}
+
+		private SysCmdApplication m_commandLineApplication;
+
+		/// <summary>The shell of the incoming command-line session this process was started for, else None.</summary>
+		public SysCmdApplication CommandLineApplication() { return m_commandLineApplication; }
+
+		/// <summary>
+		/// Reads the service's start arguments (AppStarter.GetArgs: base arguments, in-session argument,
+		/// then the application argument followed by the shell's name); true when the application argument is there.
+		/// </summary>
+		public bool ReadCommandLineApplication(string[] args)
+		{
+			string line = string.Join(" ", args);
+			int at = line.IndexOf(Resources2.Messages.ApplicationArgument(), StringComparison.Ordinal);
+			if (at < 0)
+				return false;
+			Enum.TryParse(line.Substring(at + Resources2.Messages.ApplicationArgument().Length).Trim(), true, out m_commandLineApplication);
+			return true;
 		}
 	}
 
