@@ -14,7 +14,9 @@ namespace GalroLio.Common
     /// <summary>How the viewer shows a partner with several monitors (1 and up, so no mode equals monitor 0 in the menu).</summary>
     public enum MultiMonitorMode { ShowAllMonitorsInOneWindow = 1, ShowEveryMonitorInSeparateWindow = 2 }
 
-    public enum ClientControlState { ConnectionInProgress, FullControl, ViewOnly, ConnectionPaused, ClientCommandLineAccessState, Disconnected }
+    public enum ClientControlState { ConnectionInProgress, FullControl, ViewOnly, ConnectionPaused, ClientCommandLineAccessState, Disconnected,
+        // the connection states the state converters show (ConnectionControlStateBrush/ImageConverter)
+        ProtocolError, Error, Connected, Connecting, Edit, Disconnect, Off, VideoOn }
 
     /// <summary>The remote command line asked for with unattended access.</summary>
     public class UnattendedCommandLineMode

@@ -6,7 +6,9 @@ namespace GalroLio.Common
         ConnectionStarted, ClientConnected, Started, Paused, RedirectionInProgress, WaitingForDirectConnection,
         UnattendedAccessRequestInProgress, UnattendedAccessRemoteStartInProgress, UnattendedAccessRemoteStarted,
         UnattendedRegisterAfterSrvShutdownInProgress, CommandLineAccessRequestInProgress, CommandLineAccessRemoteStarted,
-        Active, OutgoingCloudConnected }
+        Active, OutgoingCloudConnected,
+        // the partner's presence (ServerStateColorConverter)
+        Busy, Online, Away, Reverse_Online }
 
     public enum SioErrorCode { None, InvalidId, Unknown }
 

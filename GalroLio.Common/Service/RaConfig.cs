@@ -128,6 +128,8 @@ namespace GalroLio.Common
 
         /// <summary>The e-mail address the licence was activated with.</summary>
         public string GetUserEMail() => RaLicenseSettings.Instance.UserEmail;
+
+        public static Version ProductVersion => RaConfigStatic.ProductVersion;
     }
 
     public class RaManagedSystemConfig

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Data;
 using System.Windows.Media;
 using GalroLio.Common;
+using RemoteDesktopWindow = LorvaTia.MainWindow;
 
 #endregion
 
