@@ -1,6 +1,7 @@
 namespace LorvaTia
 {
     using System.Reflection;
+    using LorvaTia.Controls;
 
     [Obfuscation]
     public class MutedImageConverter : System.Windows.Data.IValueConverter
