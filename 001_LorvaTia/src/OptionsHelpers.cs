@@ -35,6 +35,11 @@ public static class FileDialogHelper
 		public FileDialogFlags Flags { get; set; }
 		public string InitialDirectory { get; set; }
 		public string GetFileName() { return FileName; }
+		/// <summary>The name the chat's save dialog uses for the owner window.</summary>
+		public IntPtr OwnerHandle { get { return OwnerWindowHandle; } set { OwnerWindowHandle = value; } }
+		/// <summary>The user the dialog runs for (the chat's save dialog).</summary>
+		public string Username { get; set; }
+		public string GetSelectedFileName() { return FileName; }
 	}
 
 	public static FileDialogFlags GetDefaultFlags() { return FileDialogFlags.OverwritePrompt; }
@@ -54,6 +59,15 @@ public static class FileDialogHelper
 		options.FileName = dialog.FileName;
 		return true;
 	}
+
+	/// <summary>A save dialog that asks before overwriting.</summary>
+	public static bool ShowSaveDialog(FileDialogOptions options)
+	{
+		options.Flags = GetDefaultFlags() | FileDialogFlags.SaveFileDlg;
+		return ShowDialog(options);
+	}
+
+	public static string GetUserName() { return Environment.UserName; }
 }
 
 /// <summary>

@@ -24,7 +24,7 @@ namespace GalroLio.Common
 
     public enum RaSystemId { Windows, Linux64, MacOSX64, NixR64, FreeBsdR64 }
 
-    public enum VersionFeatures { TwoFa, UnattendedAccessOnNix, UnattendedAccessSelection }
+    public enum VersionFeatures { TwoFa, UnattendedAccessOnNix, UnattendedAccessSelection, FileTransfer_V2 }
 
     public enum JoinSessionMode : byte { Ask, Join, View }
 

@@ -128,6 +128,11 @@ namespace GalroLio.Common
 
         /// <summary>The e-mail address the licence was activated with.</summary>
         public string GetUserEMail() => RaLicenseSettings.Instance.UserEmail;
+        /// <summary>The folder chat files are kept in.</summary>
+        public string ChatFilesDirectory { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorvaTia", "Chats");
+
+        /// <summary>Opens functions meant for managed systems (remote print) for debugging.</summary>
+        public bool DebugOpenManagedFunctions { get; set; }
     }
 
     public class RaManagedSystemConfig
@@ -408,6 +413,15 @@ namespace GalroLio.Common
     {
         /// <summary>The folder received files go to.</summary>
         public string DstBaseDirectory { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        /// <summary>The folders last shown in the transfer dialog, by name (a partner's name, or "Local").</summary>
+        public RaFileTransferDirectories LastDirectories { get; set; } = new RaFileTransferDirectories();
+
+        /// <summary>Shows the received-files folder in the file manager.</summary>
+        public void OpenDstBaseDirectory(bool topmost)
+        {
+            System.IO.Directory.CreateDirectory(DstBaseDirectory);
+            System.Diagnostics.Process.Start(DstBaseDirectory);
+        }
     }
 
     /// <summary>What the 2FA set-up dialog hands to the configuration.</summary>
@@ -468,4 +482,29 @@ namespace TorbeRo.Base
 {
     /// <summary>How much the client logs.</summary>
     public enum LoggingLevel { None, Low, High, Debug }
+}
+
+namespace GalroLio.Common
+{
+    public class RaFileTransferDirectory
+    {
+        public RaFileTransferDirectory() { }
+        public RaFileTransferDirectory(string name, string directory) { Name = name; Directory = directory; }
+        public string Name { get; set; }
+        public string Directory { get; set; }
+    }
+
+    public class RaFileTransferDirectories
+    {
+        public List<RaFileTransferDirectory> Items { get; set; } = new List<RaFileTransferDirectory>();
+
+        /// <summary>The folder last used under this name; null when none.</summary>
+        public string GetDirectory(string name) => Items.FirstOrDefault(item => item.Name == name)?.Directory;
+
+        public void Update(RaFileTransferDirectory directory)
+        {
+            Items.RemoveAll(item => item.Name == directory.Name);
+            Items.Add(directory);
+        }
+    }
 }

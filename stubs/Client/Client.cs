@@ -40,6 +40,7 @@ namespace GalroLio.Client
         void Disconnect();
         void SendClipboardText(string text);
         void SendChatText(string text);
+        void SendChatTypeNotification(bool started);
     }
 
     public class CoreClient : ICoreClientControl, IClientEventsHandler
@@ -71,6 +72,17 @@ namespace GalroLio.Client
         public void SendClipboardText(string text) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "clipboard", text);
 
         public void SendChatText(string text) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "chat", text);
+
+        /// <summary>The user started (true) or stopped typing in the chat with the partner.</summary>
+        public void SendChatTypeNotification(bool started) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "typing", started.ToString());
+
+        /// <summary>The partner asks to send or receive files; the events handler asks the user.</summary>
+        public bool ReceiveFileTransferRequest(string remoteUserInfo, Guid taskId, GalroLio.FileTransfer.FileTransferEnums.TaskCommand command) =>
+            m_handler is GalroLio.FileTransfer.IFileTransferEventsHandlerBase handler && handler.OnFileTransferRequest(m_connection.ClientId, remoteUserInfo, taskId, command);
+
+        /// <summary>The partner refused a transfer this side asked for.</summary>
+        public void ReceiveFileTransferReject(string remoteUserInfo, Guid taskId, GalroLio.FileTransfer.FileTransferEnums.TaskCommand command) =>
+            (m_handler as GalroLio.FileTransfer.IFileTransferEventsHandlerBase)?.OnFileTransferReject(m_connection.ClientId, remoteUserInfo, taskId, command);
 
         /// <summary>A chat message from the partner, handed to the events handler.</summary>
         public void ReceiveChat(string text) => m_handler?.OnChatData(new RaChatMessage { ServerId = m_connection.ServerIdentity.ServerId, Text = text });

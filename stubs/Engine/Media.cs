@@ -65,11 +65,17 @@ namespace GalroLio.FileTransfer
         public enum ErrorCode { None, Failed }
 
         public enum TaskCommand { Send, Receive, Cancel }
+
+        /// <summary>Where one file of a task stands: Created when it is complete.</summary>
+        public enum ItemState { Created, Calculating, Send, Cancelled, Failed }
     }
 
     public class FileSystemItem
     {
         public string Path { get; set; }
+        public string Name { get; set; }
+        public bool IsDirectory { get; set; }
+        public long Size { get; set; }
     }
 
     public interface IFileItemInfo
@@ -80,19 +86,52 @@ namespace GalroLio.FileTransfer
     {
         public string Path { get; set; }
         public long Transferred { get; set; }
+        public bool IsIncoming { get; set; }
+        public FileSystemItemsRequest.RequestType RequestType { get; set; }
+        public bool InProgress { get; set; }
+        public string DstDirectoryName { get; set; }
+        public string SubdirectoryName { get; set; }
+        public string Name { get; set; }
+        public string FullName { get; set; }
     }
 
     public class TransferTask
     {
         public Guid Id { get; set; }
         public Guid E() => Id;
+        public bool Cancelled { get; set; }
+        /// <summary>Percent of the task's bytes done.</summary>
+        public int Progress { get; set; }
+        public List<TransferFileItemInfo> TransferFileItems { get; set; } = new List<TransferFileItemInfo>();
     }
 
-    public class TransferFileItem
+    /// <summary>The task as an item's events carry it.</summary>
+    public class TransferJob
     {
-        public TransferTask Task { get; set; } = new TransferTask();
-        public TransferFileItemInfo Info { get; set; } = new TransferFileItemInfo();
-        public TransferFileItemInfo ToTransferFileItemInfo() => Info;
+        public TransferTask TransferTask { get; set; } = new TransferTask();
+        public Guid E() => TransferTask.Id;
+    }
+
+    /// <summary>One file of a task, with its progress.</summary>
+    public class TransferFileItem : TransferFileItemInfo
+    {
+        public TransferJob Task { get; set; } = new TransferJob();
+        public TransferFileItemInfo ToTransferFileItemInfo() => this;
+        public Guid Id { get; set; } = Guid.NewGuid();
+        public FileTransferEnums.ItemState State { get; set; }
+        /// <summary>Percent of this file done.</summary>
+        public int Progress { get; set; }
+    }
+
+    /// <summary>Files to send (or to ask the partner for) into DstDirectory.</summary>
+    public class FileSystemItemsRequest
+    {
+        public enum RequestType { SendItems, SendClipboardItems, Print }
+
+        public RequestType Type { get; set; }
+        public List<string> Items { get; set; } = new List<string>();
+        public string DstDirectory { get; set; }
+        public bool IsGeneratedLocally { get; set; }
     }
 
     public interface IFileTransferListener

@@ -19,11 +19,13 @@ namespace LorvaTia
 			m_starters = new OutgoingConnectionStarters();
 			m_starters.OnConnectionsListChanged = (s, e) => OnOutgoingConnectionsChanged();
 			m_starters.OnConnectionsDisplayTerminated = (s, e) => OnOutgoingConnectionsChanged();
+			AttachChat(m_starters);
 
 			m_home = new ConnectionControlVM(m_starters);
 			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = m_home } };
 			MainWindow = home;
 			home.Show();
+			OpenVideoPlayers();
 		}
 
 		private void OnOutgoingConnectionsChanged()
@@ -37,6 +39,9 @@ namespace LorvaTia
 		{
 			if (m_starters != null)
 				m_starters.StopAll();
+			VideoPlayerRegistry.GetInstance().CloseAll();
+			FileTransferUiClient.OnCloseApplication();
+			FileTransferUiServer.OnCloseApplication();
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(false, true);
 			RaPowerSaveBlockControl.OnIncomingConnectionsChange(false, true);
 		}

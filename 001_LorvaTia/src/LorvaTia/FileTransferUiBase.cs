@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using GalroLio.FileTransfer;
+using LorvaTia.Controls;
 using LorvaTia.Controls.FileTransfer;
 using LorvaTia.ViewModel.FileTransfer;
 using GalroLio.WinApi;
@@ -346,6 +347,50 @@ namespace LorvaTia
 
         public virtual void OnFileTransferSendRequestError(string clientId, string error)
         {
+        }
+
+        /// <summary>
+        /// The partner asks to send or receive files: only this UI's session is answered, a silent
+        /// request is granted, any other is put to the user.
+        /// </summary>
+        public bool OnRequest(string clientId, string remoteUserInfo, Guid taskId, FileTransferEnums.TaskCommand taskCommand, bool silent)
+        {
+            if (!string.Equals(clientId, ClientId, StringComparison.CurrentCultureIgnoreCase))
+            {
+                return false;
+            }
+
+            if (silent)
+            {
+                return true;
+            }
+
+            MessageBoxResult result = MessageBoxResult.No;
+            WpfInterop.InvokeOnUiThread(new Action(() =>
+            {
+                result = ViewModel.DialogWindowVM.ShowMessageBoxAsDialog(new MessageBoxParameters
+                {
+                    MessageText = string.Format(Properties.Resources.strFileTransferRequest, remoteUserInfo, taskCommand),
+                    MessageBoxButton = MessageBoxButton.YesNo,
+                    MessageBoxImage = MessageBoxImage.Question
+                });
+            }));
+            return result == MessageBoxResult.Yes;
+        }
+
+        /// <summary>The partner refused a transfer this side asked for.</summary>
+        public void OnReject(string clientId, string remoteUserInfo, Guid taskId, FileTransferEnums.TaskCommand taskCommand)
+        {
+            if (!string.Equals(clientId, ClientId, StringComparison.CurrentCultureIgnoreCase))
+            {
+                return;
+            }
+
+            WpfInterop.InvokeOnUiThread(new Action(() => ViewModel.DialogWindowVM.ShowMessageBoxAsDialog(new MessageBoxParameters
+            {
+                MessageText = string.Format(Properties.Resources.strFileTransferRejected, remoteUserInfo, taskCommand),
+                MessageBoxImage = MessageBoxImage.Information
+            })));
         }
 
         #endregion

@@ -11,6 +11,7 @@ using System.Windows.Input;
 using TorbeRo.Shared.WPF;
 
 using GalroLio.Common;
+using LorvaTia.Controls;
 using LorvaTia.Controls.FileTransfer;
 using LorvaTia.ViewModel;
 using GalroLio.FileTransfer;

@@ -153,6 +153,8 @@ namespace LorvaTia
 
 		public void SendChatText(string text) { m_coreClient.SendChatText(text); }
 
+		public void SendChatTypeNotification(bool started) { m_coreClient.SendChatTypeNotification(started); }
+
 		#endregion
 
 		#region [  FileTransfer events handlers  ]

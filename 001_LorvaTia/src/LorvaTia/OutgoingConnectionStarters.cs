@@ -129,6 +129,21 @@ namespace LorvaTia
 			}
 		}
 
+		/// <summary>Tells the active session with this server id that the user started or stopped typing in its chat.</summary>
+		public void SendChatTypeNotification(string serverId, bool started)
+		{
+			try
+			{
+				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
+				                                                           starter.GetOutgoingConnection().ServerIdentity.ServerId == serverId))
+					starter.SendChatTypeNotification(started);
+			}
+			catch (Exception ex)
+			{
+				Logger.Error($"{ClsName}.{nameof(SendChatTypeNotification)}", ex);
+			}
+		}
+
 		/// <summary>
 		/// With activeOnly false, every tracked connection is returned whatever its state; on error
 		/// the list may be partial or empty.

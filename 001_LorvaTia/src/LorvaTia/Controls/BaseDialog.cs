@@ -35,6 +35,9 @@ namespace LorvaTia.Controls
 		private bool m_closed;
 		private bool m_closedByViewModel;
 
+		/// <summary>Shown or about to be, and not closed (a closed window cannot be shown again).</summary>
+		public bool IsWindowLoaded { get { return !m_closed; } }
+
 		/// <summary>The view model ended the dialog (its Closed event): close the window.</summary>
 		private void ViewModelClosed(object sender, EventArgs e)
 		{

@@ -184,5 +184,7 @@ namespace LorvaTia.Properties
 		internal static string strInConnectionConfirmationDialog_Title { get { return ResourceManager.GetString("strInConnectionConfirmationDialog_Title", Culture); } }
 		internal static string btnAcceptConnection_Text { get { return ResourceManager.GetString("btnAcceptConnection_Text", Culture); } }
 		internal static string btnRefuseConnection_Text { get { return ResourceManager.GetString("btnRefuseConnection_Text", Culture); } }
+		internal static string strFileTransferRequest { get { return ResourceManager.GetString("strFileTransferRequest", Culture); } }
+		internal static string strFileTransferRejected { get { return ResourceManager.GetString("strFileTransferRejected", Culture); } }
 	}
 }

@@ -14,6 +14,7 @@ using MessageBoxImage = System.Windows.MessageBoxImage;
 using Timer = System.Threading.Timer;
 using GalroLio.Common._Interface;
 using GalroLio.Common.Chat;
+using ChatMessage = GalroLio.Common.Chat.ChatMessage;
 using GalroLio.CommonHelpers.Dinvoke;
 using LorvaTia.Controls;
 
@@ -43,7 +44,7 @@ namespace LorvaTia.ViewModel
         /// Each assignment subscribes both handlers to the assigned manager, and nothing here
         /// unsubscribes them.
         /// </summary>
-        public ChatManager Сhats
+        public ChatManager Chats
         {
             get { return m_chats; }
             set

@@ -88,6 +88,7 @@ namespace LorvaTia.ViewModel
 		/// <summary>The toolbar window shows while partners are connected, one row each.</summary>
 		private void OnIncomingConnectionsChanged()
 		{
+			UpdateIncomingFileTransfers();
 			if (m_incomingConnectionWindow == null)
 			{
 				if (!m_coreServer.GetIncomingConnectionsCopy().Any())

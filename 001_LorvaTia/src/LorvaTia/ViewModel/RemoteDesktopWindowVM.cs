@@ -124,6 +124,7 @@ namespace LorvaTia.ViewModel
 		{
 			m_connection = connection;
 			m_eventsHandler = eventsHandler;
+			FileTransferUi = SessionFileTransferOwner.CreateUi(this, connection);
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged += OnOutgoingConnectionsChanged;
 			OnConnectionStateChanged();
@@ -237,6 +238,8 @@ namespace LorvaTia.ViewModel
 		{
 			CloseSubWindows();
 			AudioDevices.Terminate();
+			if (FileTransferUi is FileTransferUiBase)
+				((FileTransferUiBase)FileTransferUi).OnCloseConnection();
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged -= OnOutgoingConnectionsChanged;
 			OnClosed();

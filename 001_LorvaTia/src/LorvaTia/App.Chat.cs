@@ -1,0 +1,59 @@
+using GalroLio.Client;
+using GalroLio.Common;
+using GalroLio.Common.Chat;
+using LorvaTia.Controls;
+using LorvaTia.Dialogs;
+using LorvaTia.ViewModel;
+
+namespace LorvaTia
+{
+	/// <summary>
+	/// The chat of the outgoing sessions: one ChatManager fed by the sessions' chat events, shown in
+	/// one ChatDialog (ChatControl with ChatControlVM) that the session window's chat menu or an
+	/// incoming line opens.
+	/// </summary>
+	public partial class App
+	{
+		private ChatManager m_chatManager;
+		private ChatControlVM m_chatVm;
+		private ChatDialog m_chatDialog;
+
+		private void AttachChat(OutgoingConnectionStarters starters)
+		{
+			m_chatManager = new ChatManager(RaConfig.Instance.ChatFilesDirectory)
+			{
+				MessageSender = starters.SendChatData,
+				TypeNotificationSender = starters.SendChatTypeNotification
+			};
+			m_chatVm = new ChatControlVM { Owner = new ChatOwner(), Chats = m_chatManager };
+			starters.OnChatData = (sender, e) => WpfInterop.InvokeOnUiThread(() =>
+			{
+				ShowChat(null);
+				m_chatManager.ReceiveMessage(e.ChatMessage);
+			});
+			starters.OnShowChatRequest = (sender, e) => WpfInterop.InvokeOnUiThread(() =>
+			{
+				var window = sender as RemoteDesktopWindowVM;
+				ShowChat(window == null ? null : window.GetOutgoingConnection());
+			});
+		}
+
+		/// <summary>Shows the chat window (a new one after it was closed), on the session's chat when one is named.</summary>
+		private void ShowChat(OutgoingConnection connection)
+		{
+			if (connection != null)
+			{
+				m_chatManager.OpenChat(connection.ServerIdentity.ServerId);
+				m_chatVm.SelectChat(connection.ServerIdentity.ServerId);
+			}
+			if (m_chatDialog == null)
+			{
+				m_chatDialog = new ChatDialog { UserControl = new ChatControl { DataContext = m_chatVm } };
+				m_chatDialog.Closed += (s, e) => m_chatDialog = null;
+				m_chatDialog.Show();
+			}
+			m_chatDialog.Activate();
+		}
+
+	}
+}
