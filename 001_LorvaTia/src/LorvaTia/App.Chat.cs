@@ -1,3 +1,4 @@
+using System.Linq;
 using GalroLio.Client;
 using GalroLio.Common;
 using GalroLio.Common.Chat;
@@ -53,6 +54,13 @@ namespace LorvaTia
 				m_chatDialog.Show();
 			}
 			m_chatDialog.Activate();
+		}
+
+		/// <summary>The chats of ended sessions take no more lines.</summary>
+		private void CloseEndedChats()
+		{
+			if (m_chatManager != null)
+				m_chatManager.CloseChatsExcept(m_starters.GetOutgoingConnections(true).Select(connection => connection.ServerIdentity.ServerId).ToList());
 		}
 
 	}

@@ -33,6 +33,7 @@ namespace LorvaTia
 			var active = m_starters.GetOutgoingConnections(true).Count > 0;
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(active, !active);
 			m_home.OnOutgoingConnectionsChanged();
+			CloseEndedChats();
 		}
 
 		partial void StopSessionServices()

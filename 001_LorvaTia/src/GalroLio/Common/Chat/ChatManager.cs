@@ -114,12 +114,12 @@ namespace GalroLio.Common.Chat
             }
         }
 
-        /// <summary>The partner's session ended: the chat stays readable but takes no more lines.</summary>
-        public void CloseChat(string remoteParticipant)
+        /// <summary>The chats of partners whose sessions ended stay readable but take no more lines.</summary>
+        public void CloseChatsExcept(ICollection<string> activeParticipants)
         {
-            var chat = GetChat(remoteParticipant);
-            if (chat != null)
-                chat.isOpen = false;
+            lock (m_chats)
+                foreach (var chat in m_chats.Where(chat => !activeParticipants.Contains(chat.remoteParticipant)))
+                    chat.isOpen = false;
         }
 
         public ChatSession GetChat(string chatId)
