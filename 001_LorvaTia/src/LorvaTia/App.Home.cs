@@ -21,6 +21,7 @@ namespace LorvaTia
 			m_starters = new OutgoingConnectionStarters();
 			m_starters.OnConnectionsListChanged = (s, e) => OnOutgoingConnectionsChanged();
 			m_starters.OnConnectionsDisplayTerminated = (s, e) => OnOutgoingConnectionsChanged();
+			AttachChat(m_starters);
 
 			m_home = new ConnectionControlVM(m_starters);
 			// The engine's incoming events (partners, confirmations, banned logins) open the incoming windows.
@@ -29,6 +30,7 @@ namespace LorvaTia
 			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = m_home } };
 			MainWindow = home;
 			home.Show();
+			OpenVideoPlayers();
 		}
 
 		private void OnOutgoingConnectionsChanged()
@@ -36,12 +38,16 @@ namespace LorvaTia
 			var active = m_starters.GetOutgoingConnections(true).Count > 0;
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(active, !active);
 			m_home.OnOutgoingConnectionsChanged();
+			CloseEndedChats();
 		}
 
 		partial void StopSessionServices()
 		{
 			if (m_starters != null)
 				m_starters.StopAll();
+			VideoPlayerRegistry.GetInstance().CloseAll();
+			FileTransferUiClient.OnCloseApplication();
+			FileTransferUiServer.OnCloseApplication();
 			RaPowerSaveBlockControl.OnOutgoingConnectionsChange(false, true);
 			RaPowerSaveBlockControl.OnIncomingConnectionsChange(false, true);
 		}

@@ -91,6 +91,7 @@ namespace LorvaTia.ViewModel
 		{
 			var active = m_coreServer.GetIncomingConnectionsCopy().Any();
 			RaPowerSaveBlockControl.OnIncomingConnectionsChange(active, !active);
+			UpdateIncomingFileTransfers();
 			if (m_incomingConnectionWindow == null)
 			{
 				if (!m_coreServer.GetIncomingConnectionsCopy().Any())

@@ -132,6 +132,7 @@ namespace LorvaTia.ViewModel
 			m_eventsHandler = eventsHandler;
 			m_clientEventsHandler = eventsHandler.ClientEventsHandler;
 			m_clientEventsHandler.AlienConnectionsChanged += OnAlienConnectionsChanged;
+			FileTransferUi = SessionFileTransferOwner.CreateUi(this, connection);
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged += OnOutgoingConnectionsChanged;
 			OnConnectionStateChanged();
@@ -269,6 +270,8 @@ namespace LorvaTia.ViewModel
 			AudioDevices.Terminate();
 			if (m_clientEventsHandler != null)
 				m_clientEventsHandler.AlienConnectionsChanged -= OnAlienConnectionsChanged;
+			if (FileTransferUi is FileTransferUiBase)
+				((FileTransferUiBase)FileTransferUi).OnCloseConnection();
 			if (ConnectionControlVM.Instance != null)
 				ConnectionControlVM.Instance.OutgoingConnectionsChanged -= OnOutgoingConnectionsChanged;
 			OnClosed();
