@@ -1,4 +1,4 @@
-// Hidden strings of the service: one member per called name; each returns its own name.
+// Hidden strings of the service (and of the start arguments the client reads): one member per called name; each returns its own name.
 namespace Resources2
 {
     public static class Messages
