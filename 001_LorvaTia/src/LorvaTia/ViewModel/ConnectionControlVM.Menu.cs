@@ -18,6 +18,7 @@ namespace LorvaTia.ViewModel
 		private CustomCommand m_aboutCommand;
 		private CustomCommand m_checkForUpdatesCommand;
 		private CustomCommand m_addressBookCommand;
+		private CustomCommand m_joinSessionLinkCommand;
 
 		/// <summary>The page shown; it starts on the one the configuration names.</summary>
 		public ConnectionMode ConnectionMode
@@ -61,6 +62,13 @@ namespace LorvaTia.ViewModel
 		{
 			get { return m_aboutCommand ?? (m_aboutCommand = new CustomCommand(parameter =>
 				new BaseDialog { UserControl = new AboutControl(), Owner = OwnerWindow }.ShowDialog())); }
+		}
+
+		/// <summary>Copies the link that lets the provider's console join this computer (unattended access).</summary>
+		public CustomCommand JoinSessionLinkCommand
+		{
+			get { return m_joinSessionLinkCommand ?? (m_joinSessionLinkCommand = new CustomCommand(parameter =>
+				UnattendedAccessUi.GenerateMbsProviderLink(this))); }
 		}
 
 		public CustomCommand CheckForUpdatesCommand
