@@ -9,7 +9,9 @@ namespace LorvaTia
 {
 	/// <summary>
 	/// The WPF application (started by Program.RunGui): the licence gate first; only a passed gate
-	/// opens the home window (App.Home.cs) with the session services, and the exit cleans them up.
+	/// opens a window: the incoming command-line session's, the start window of a managed install
+	/// whose interface is off, or the home window (App.Home.cs) with the session services, which the
+	/// exit cleans up.
 	/// </summary>
 	public partial class App : Application
 	{
@@ -19,6 +21,13 @@ namespace LorvaTia
 			ShutdownMode = ShutdownMode.OnExplicitShutdown;
 			Resources.MergedDictionaries.Add(BaseDialog.ButtonTemplatesDictionary);
 			Resources.MergedDictionaries.Add(BaseDialog.WindowTemplatesDictionary);
+
+			if (!PassLicenceGate())
+			{
+				Logger.Info("Licence gate not passed; exiting");
+				Shutdown();
+				return;
+			}
 
 			if (ProductInfoProvider.Instance().ReadCommandLineApplication(e.Args))
 			{
@@ -36,13 +45,6 @@ namespace LorvaTia
 				// sign-in); it ends the program when closed, by Cancel or on a request from outside.
 				Logger.Info("Interface turned off by the management");
 				new BaseDialog { UserControl = new DisabledGuiStartupControl() }.ShowDialog();
-				Shutdown();
-				return;
-			}
-
-			if (!PassLicenceGate())
-			{
-				Logger.Info("Licence gate not passed; exiting");
 				Shutdown();
 				return;
 			}
