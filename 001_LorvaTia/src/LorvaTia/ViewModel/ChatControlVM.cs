@@ -15,7 +15,6 @@ using Timer = System.Threading.Timer;
 using GalroLio.Common._Interface;
 using GalroLio.Common.Chat;
 using ChatMessage = GalroLio.Common.Chat.ChatMessage;
-using GalroLio.CommonHelpers.Dinvoke;
 using LorvaTia.Controls;
 
 namespace LorvaTia.ViewModel
