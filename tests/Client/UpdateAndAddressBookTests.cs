@@ -11,11 +11,11 @@ namespace GalroLio.Tests.Client
 {
     /// <summary>C10 the update dialog's check and download (UpdateService over InstallRunner and ProductInfoClient), C8 the address book's XML file.</summary>
     [Collection(ServerCollection.Name)]
-    public class Issue11UpdateAndAddressBookTests
+    public class UpdateAndAddressBookTests
     {
         private readonly StubServerFixture m_server;
 
-        public Issue11UpdateAndAddressBookTests(StubServerFixture server)
+        public UpdateAndAddressBookTests(StubServerFixture server)
         {
             m_server = server;
         }

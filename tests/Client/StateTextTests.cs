@@ -7,7 +7,7 @@ using Xunit;
 namespace GalroLio.Tests.Client
 {
     /// <summary>The client's connection-state texts (StateTextProvider in LorvaTia.exe, no WPF type).</summary>
-    public class Issue14StateTextTests
+    public class StateTextTests
     {
         private static string DetailedStateText(SioState state)
         {

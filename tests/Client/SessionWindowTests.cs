@@ -11,7 +11,7 @@ namespace GalroLio.Tests.Client
     /// The session window's monitors menu, run in this process from the built LorvaTia.exe (the
     /// classes of this path that touch no WPF type).
     /// </summary>
-    public class Issue8SessionTests
+    public class SessionWindowTests
     {
         private static Assembly Client()
         {

@@ -11,9 +11,9 @@ namespace GalroLio.Tests.Client
     /// The chat of the outgoing sessions, run in this process from the built LorvaTia.exe: the
     /// ChatManager that the chat window's view model drives (it touches no WPF type).
     /// </summary>
-    public class Issue12ChatTests : IDisposable
+    public class ChatTests : IDisposable
     {
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "Issue12Chat-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "Chat-" + Guid.NewGuid().ToString("N"));
         private readonly List<EventArgs> m_incoming = new List<EventArgs>();
         private readonly List<RaChatMessage> m_sent = new List<RaChatMessage>();
 

@@ -9,7 +9,7 @@ namespace GalroLio.Tests.Client
 	/// The service starts the client for an incoming command-line session (AppStarter.GetArgs); the client's
 	/// start finds the application argument and the session window's title names the shell (LabelFormatter).
 	/// </summary>
-	public class Issue16CommandLineStartTests
+	public class IncomingCommandLineStartTests
 	{
 		[Fact]
 		public void ServiceStartForPowerShellNamesPowerShellAndPlainStartIsNoSession()

@@ -7,7 +7,7 @@ namespace GalroLio.Tests.Client
     /// The rows of the incoming toolbar window. Their commands are WPF types (CustomCommand), so only
     /// the row without a live connection runs here.
     /// </summary>
-    public class Issue9IncomingTests
+    public class IncomingConnectionTests
     {
         [Fact]
         public void IncomingRowWithoutServerOnlyLogs()

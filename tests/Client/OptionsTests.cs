@@ -10,7 +10,7 @@ namespace GalroLio.Tests.Client
 	/// Options pages' data objects and their validation through DataErrorInfoProxy (the pages edit
 	/// them through the proxy; OK validates, ends the edit and saves into RaConfig).
 	/// </summary>
-	public class Issue10OptionsTests
+	public class OptionsTests
 	{
 		private static DataErrorInfoProxy EditProxy(ProxyServerConfigMode mode, string host, string port)
 		{
