@@ -20,8 +20,6 @@ namespace GalroLio.CorpServices
                 m_value = value;
             }
 
-            public bool Value { get { return m_value; } }
-
             public void SetTrue()
             {
                 m_value = true;
