@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.ServiceModel;
+using System.Threading;
 using System.ServiceProcess;
 using GalroLio.Common;
 using GalroLio.ServiceContract;
@@ -11,6 +13,8 @@ using GalroLio.ServiceContract;
 public class JaldaNoService : ServiceBase
 {
     private ServiceHost m_raServiceHost;
+    private FileSystemWatcher m_configWatcher;
+    private Timer m_reloadTimer;
 
     public JaldaNoService()
     {
@@ -43,11 +47,14 @@ public class JaldaNoService : ServiceBase
         UpdateScheduler.GetInstance().Start();
         UnattendedAccessService.GetInstance().Start();
         RaConfig.Changed += OnConfigChanged;
+        WatchConfigFile();
         ServiceLog.DebugArgs("{0} started, control port {1}", ServiceName, RaServerHost.GetInstance().GetListeningPort());
     }
 
     protected override void OnStop()
     {
+        m_configWatcher.Dispose();
+        m_reloadTimer.Dispose();
         RaConfig.Changed -= OnConfigChanged;
         UnattendedAccessService.GetInstance().Stop();
         UpdateScheduler.GetInstance().Stop();
@@ -66,6 +73,32 @@ public class JaldaNoService : ServiceBase
         RaServerHost.GetInstance().HandleConnectionChange(args);
         ManagedSystemService.GetInstance().OnConfigChanged(args);
         UpdateScheduler.GetInstance().Refresh();
+        UnattendedAccessService.GetInstance().OnConfigChanged();
+    }
+
+    /// <summary>
+    /// The client saves the same configuration file: a change to it is read again once the writes
+    /// have settled (RaConfig.Reload tells the listeners only what changed).
+    /// </summary>
+    private void WatchConfigFile()
+    {
+        m_reloadTimer = new Timer(delegate
+        {
+            try
+            {
+                RaConfig.Reload();
+            }
+            catch (Exception ex)
+            {
+                ServiceLog.InfoException("RaConfig.Reload", ex);
+            }
+        });
+        m_configWatcher = new FileSystemWatcher(Path.GetDirectoryName(RaConfig.FilePath), Path.GetFileName(RaConfig.FilePath));
+        FileSystemEventHandler changed = (sender, e) => m_reloadTimer.Change(300, Timeout.Infinite);
+        m_configWatcher.Changed += changed;
+        m_configWatcher.Created += changed;
+        m_configWatcher.Renamed += (sender, e) => changed(sender, e);
+        m_configWatcher.EnableRaisingEvents = true;
     }
 
     /// <summary>The engine asks for a restart: a shutdown stops the service, else the connections are made again.</summary>

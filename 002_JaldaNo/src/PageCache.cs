@@ -500,6 +500,9 @@ public class PageCache : SioClientBase
         DropSession(sessions.FindActive());
         RaUaErrorCode errorCode = RaUaErrorCode.NoError;
         Boolean started = sysCmd.Start(session.Application, new JoinCallback(StreamData), session.Identity.SystemInfo, ref errorCode);
+        session.IsActive = started;
+        if (started)
+            accessHandler.SetOption(session.ClientName, session.JoinMode.IsSet);
 
         SendCommandResult(session.ClientName, started, errorCode);
     }

@@ -31,8 +31,12 @@ namespace GalroLio.Common
         private static RaConfig instance;
         private static readonly object SyncRoot = new object();
 
-        /// <summary>Where the configuration lives; beside the program unless set otherwise.</summary>
-        public static string FilePath { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RaConfig.json");
+        /// <summary>
+        /// Where the configuration lives: the app setting RaConfigPath (relative to the program's folder),
+        /// else beside the program. The client and the service of one installation read the same file.
+        /// </summary>
+        public static string FilePath { get; set; } = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            GalroLio.CorpServices.ServiceSettings.Get("RaConfigPath", "RaConfig.json")));
 
         /// <summary>The licence service's support address (the client prints it with licence errors).</summary>
         public static string SupportEmail => LicenseProvider.Get().GetSupportEmail();
@@ -66,11 +70,15 @@ namespace GalroLio.Common
             return config ?? new RaConfig();
         }
 
-        /// <summary>Reads the file again and tells the listeners.</summary>
+        /// <summary>Reads the file again and tells the listeners what changed; nothing when the file holds this configuration.</summary>
         public static void Reload()
         {
-            lock (SyncRoot) { instance = Load(); }
-            Changed?.Invoke(instance, new ConfigChangedArgs { ConnectionChanged = true, ManagedSystemChanged = true });
+            RaConfig old = Instance, config = Load();
+            if (JsonConvert.SerializeObject(config) == JsonConvert.SerializeObject(old))
+                return;
+            lock (SyncRoot) { instance = config; }
+            Changed?.Invoke(config, new ConfigChangedArgs { ConnectionChanged = old.ConnectionJson() != config.ConnectionJson(),
+                ManagedSystemChanged = JsonConvert.SerializeObject(old.ManagedSystemConfig) != JsonConvert.SerializeObject(config.ManagedSystemConfig) });
         }
 
         public void Save()

@@ -1,6 +1,6 @@
 // Stands in for the Windows API wrappers the service calls (WTS sessions and CreateProcessAsUser,
 // WOW64 redirection, UAC secure-desktop policy, memory-mapped files of the secure-desktop helper,
-// process termination, Microsoft-account login, window-message requests to other processes).
+// process termination, Microsoft-account login).
 // Plain: they keep what they are told and start, stop or change nothing in the system.
 using System;
 using System.Collections.Generic;
@@ -123,15 +123,5 @@ namespace GalroLio.Common
 
         public void Signal() { }
         public bool IsConnected() => false;
-    }
-
-    public enum ExternalRequestType { None = 0, OpenTicketById = 1, ManagedSystemLoggedIn = 10 }
-
-    /// <summary>Requests to the desktop client's processes (window messages): none are sent here.</summary>
-    public static class ExternalRequests
-    {
-        public static void Send(ExternalRequestType type, object data) { }
-        public static void A(ExternalRequestType type, object data) { }
-        public static void A(int processId) { }
     }
 }

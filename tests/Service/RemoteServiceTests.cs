@@ -46,7 +46,11 @@ namespace GalroLio.Tests.Service
             try
             {
                 using (new RunningService())
+                using (var requests = new LorvaTia.ExternalRequest(true))
                 {
+                    var signedIn = new ManualResetEventSlim();
+                    requests.AuthRequest += (sender, e) => signedIn.Set();
+                    requests.Start();
                     Assert.Equal(provider.ToString(), (string)backend.Next(ref cursor, Messages.SioEventRegister())["providerId"]);
                     Assert.NotNull(backend.Next(ref cursor, Messages.PongEvent())[RemoteProtocol.ClientHidLegacy]);
 
@@ -55,6 +59,8 @@ namespace GalroLio.Tests.Service
                     JToken answer = Answer(ref cursor, backend.Command(Messages.CommandType(), Command(Messages.EditAccountCommand(), login)));
                     Assert.Contains("\"ResultCode\":0", (string)answer[Messages.ResponseProperty()]);
                     WaitUntil(() => (bool)SioBackendFixture.ReadServiceConfig()["AppFeaturesConfig"]["UpdateConfig"]["IsDebug"]);
+                    // The service tells the client's processes of the sign-in.
+                    Assert.True(signedIn.Wait(10000));
 
                     answer = Answer(ref cursor, backend.Command(Messages.FeedbackType(), new JObject { [Messages.FeedbackSubjectProperty()] = "Note", [Messages.FeedbackTextProperty()] = "From the provider" }));
                     Assert.Equal(Messages.FeedbackAccepted(), (string)answer[Messages.ResponseProperty()]);
@@ -117,7 +123,41 @@ namespace GalroLio.Tests.Service
                 line.WriteString("echo relay-$((6*7))", typeof(int));
                 backend.Relay(Messages.cm(), line);
                 backend.Next(ref cursor, Messages.Ds(), d => ForClient(d) && Payload(d).ReadString(typeof(int)).Contains("relay-42"));
+
+                // The client's incoming command-line window reads the session from its service and ends it.
+                using (var control = new SysCmdServiceControl())
+                {
+                    Assert.Equal(client, control.GetIncomingConnectionInfo());
+                    control.Shutdown();
+                    Assert.Null(control.GetIncomingConnectionInfo());
+                }
             });
+        }
+
+        [Fact]
+        public void S4_UnattendedAccessAndACustomPasswordSavedByTheClientReachTheRunningService()
+        {
+            SioBackendFixture.WriteServiceConfig(c => { });
+            int cursor = backend.Cursor();
+            try
+            {
+                using (new RunningService())
+                {
+                    RaConfig.Reload();
+                    RaConfig.Instance.ServerConfig.UnattendedAccessEnabled = true;
+                    RaConfig.Instance.ServerConfig.CustomPasswords.Hashes.Add(RaCustomPasswords.Hash("secret"));
+                    RaConfig.Instance.Save(true);
+
+                    Assert.Equal("123456789", (string)backend.Next(ref cursor, Messages.ci())[Messages.Da()]);
+                    Login(ref cursor);
+                    SendIdentity();
+                    backend.Next(ref cursor, Messages.Df(), ForClient);
+                }
+            }
+            finally
+            {
+                SioBackendFixture.DeleteServiceConfig();
+            }
         }
 
         [Fact]

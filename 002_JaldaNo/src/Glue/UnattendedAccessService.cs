@@ -16,6 +16,7 @@ namespace GalroLio.Common
         private static UnattendedAccessService instance;
         private PageCache relay;
         private string activeClient;
+        private bool joined;
 
         public static UnattendedAccessService GetInstance() => instance ?? (instance = new UnattendedAccessService());
 
@@ -26,14 +27,29 @@ namespace GalroLio.Common
             relay = relay ?? new PageCache();
             relay.SetAccessHandler(this);
             relay.Connect();
+            joined = true;
         }
 
         public void Stop() => Pause();
+
+        /// <summary>The configuration changed: unattended access turned on joins the relay, turned off leaves it.</summary>
+        public void OnConfigChanged()
+        {
+            bool enabled = RaConfig.Instance.ServerConfig.UnattendedAccessEnabled;
+            if (enabled != joined)
+            {
+                if (enabled)
+                    Start();
+                else
+                    Pause();
+            }
+        }
 
         /// <summary>Leaves the relay (an installer calls this before replacing the program).</summary>
         public void Pause()
         {
             activeClient = null;
+            joined = false;
             relay?.Disconnect();
         }
 
