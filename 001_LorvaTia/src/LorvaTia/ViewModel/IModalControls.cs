@@ -28,10 +28,17 @@ namespace LorvaTia.ViewModel
 
 		public ModalControlsCollection Items { get; } = new ModalControlsCollection();
 
+		/// <summary>Whether the home panel's own part takes input: not under a modal control, nor while its tile menu is open.</summary>
 		public bool IsMainControlEnabled
 		{
 			get { return m_isMainControlEnabled; }
 			set { m_isMainControlEnabled = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsMainControlEnabled")); }
+		}
+
+		/// <summary>Whether the window's content takes input: not while a modal control lies over it.</summary>
+		public bool IsContentEnabled
+		{
+			get { return Items.Count == 0; }
 		}
 
 		public void Show(ModalControlItem item)
@@ -44,12 +51,14 @@ namespace LorvaTia.ViewModel
 			}
 			Items.Add(item);
 			IsMainControlEnabled = false;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsContentEnabled"));
 		}
 
 		public void Close(ModalControlItem item)
 		{
 			Items.Remove(item);
 			IsMainControlEnabled = Items.Count == 0;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsContentEnabled"));
 		}
 	}
 
