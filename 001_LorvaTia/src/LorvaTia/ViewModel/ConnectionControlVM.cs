@@ -42,6 +42,8 @@ namespace LorvaTia.ViewModel
 					serverConfig.GenerateNewSessionPassword();
 				RaConfig.Instance.Save();
 			}
+			// The id and password shown follow the configuration (renewed after banned logins, options saved, reloaded).
+			RaConfig.Changed += (configSender, configChanges) => { OnPropertyChanged("ServerId"); OnPropertyChanged("ServerPassword"); };
 		}
 
 		public override string Title { get { return RaConfigStatic.ProductDisplayName; } }
