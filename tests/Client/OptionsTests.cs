@@ -1,5 +1,6 @@
 using System.IO;
 using GalroLio.Common;
+using LorvaTia.ViewModel;
 using LorvaTia.ViewModel.Options;
 using TorbeRo.Shared.DynamicProxies;
 using Xunit;
@@ -49,13 +50,40 @@ namespace GalroLio.Tests.Client
 			Assert.Null(RaConfig.Instance.NetworkConfig.ProxyServerHost);
 			Assert.True(proxy.Validate());
 			proxy.EndEdit();
-			((LorvaTia.ViewModel.IProxySettings)proxy.ProxiedObject).Save();
+			((IProxySettings)proxy.ProxiedObject).Save();
 
 			var network = RaConfig.Instance.NetworkConfig;
 			Assert.Equal(ProxyServerConfigMode.ConfiguredManually, network.ProxyServerConfigMode);
 			Assert.Equal("127.0.0.1", network.ProxyServerHost);
 			Assert.Equal("3128", network.ProxyServerPort);
 			Assert.Equal("secret", network.ProxyServerPassword);
+		}
+
+		[Fact]
+		public void PreventIncomingConnectionsSetOnTheGeneralPageIsKept()
+		{
+			// Both pages as loaded with incoming connections allowed (their Load reads OptionsVM, a WPF
+			// type, so the loaded values are set here).
+			RaConfig.Instance.ServerConfig.PreventIncomingConnection = false;
+			var minutes = new LifeTimeItem("m", TimeUnits.TimeUnitsEnum.Minutes);
+			var general = new DataErrorInfoProxy(new GeneralOptionsVM
+			{
+				InactivityIntervalUnitsItem = minutes, InvitationLifeTimeItem = minutes,
+				AccessLevel = new AccessLevelItem("f", null, true), SoundMute = new SoundMuteItem("s", null, true),
+				LoggingLevel = new LogLevelItem("l", RaConfig.Instance.LoggerConfig.LoggingLevel)
+			});
+			var security = new DataErrorInfoProxy(new SecurityOptionsVM { JoinSessionModeItem = new SecurityOptionsVM().JoinSessionModes[0] });
+			general.BeginEdit();
+			security.BeginEdit();
+			general.TrySetMember("PreventInConnection", true);
+
+			// OK ends the edit and saves each page in tree order: General, then Security.
+			foreach (var page in new[] { general, security })
+			{
+				page.EndEdit();
+				((IProxySettings)page.ProxiedObject).Save();
+			}
+			Assert.True(RaConfig.Instance.ServerConfig.PreventIncomingConnection);
 		}
 
 		[Fact]

@@ -14,6 +14,7 @@ namespace LorvaTia.ViewModel.Options
 	{
 		private bool m_preventInConnection, m_unattendedAccessEnabled, m_commandLineAccessEnabled;
 		private bool m_customPasswordsEnabled, m_customPasswordActsAsPin, m_twoFaEnabled;
+		private bool m_loadedPreventInConnection;
 		private string m_firstCustomPassword, m_changeCustomPasswordCommandText;
 		private JoinSessionModeItem m_joinSessionModeItem;
 
@@ -43,13 +44,19 @@ namespace LorvaTia.ViewModel.Options
 			new JoinSessionModeItem("View only", JoinSessionMode.View)
 		};
 
-		/// <summary>The inactivity part of the page (its own control and view model).</summary>
-		public InactivityOptionsControl DisconnectIfInactiveControl { get; private set; }
+		private readonly InactivityOptionsVM m_inactivityOptions = new InactivityOptionsVM();
+		private object m_disconnectIfInactiveControl;
+
+		/// <summary>The inactivity part of the page: its own control over this page's inactivity options, made when first read.</summary>
+		public object DisconnectIfInactiveControl
+		{
+			get { return m_disconnectIfInactiveControl ?? (m_disconnectIfInactiveControl = new InactivityOptionsControl { DataContext = m_inactivityOptions }); }
+		}
 
 		public void Load()
 		{
 			var server = RaConfig.Instance.ServerConfig;
-			PreventInConnection = server.PreventIncomingConnection;
+			PreventInConnection = m_loadedPreventInConnection = server.PreventIncomingConnection;
 			UnattendedAccessEnabled = server.UnattendedAccessEnabled;
 			CommandLineAccessEnabled = server.CommandLineAccessEnabled;
 			CustomPasswordsEnabled = server.CustomPasswords.IsSet;
@@ -57,17 +64,16 @@ namespace LorvaTia.ViewModel.Options
 			TwoFaEnabled = server.TwoFa.Enabled;
 			JoinSessionModeItem = JoinSessionModes.First(m => m.Mode == server.JoinSessionMode);
 			ChangeCustomPasswordCommandText = CustomPasswordsEnabled ? "Change password" : "Set password";
-			if (DisconnectIfInactiveControl == null)
-				DisconnectIfInactiveControl = new InactivityOptionsControl();
-			var inactivity = (InactivityOptionsVM)DisconnectIfInactiveControl.DataContext;
-			inactivity.Load();
-			inactivity.ControlEnabled = UnattendedAccessEnabled;
+			m_inactivityOptions.Load();
+			m_inactivityOptions.ControlEnabled = UnattendedAccessEnabled;
 		}
 
 		public void Save()
 		{
 			var server = RaConfig.Instance.ServerConfig;
-			server.PreventIncomingConnection = PreventInConnection;
+			// Written only when changed here: the General page, saved before this one, shows the same option.
+			if (PreventInConnection != m_loadedPreventInConnection)
+				server.PreventIncomingConnection = PreventInConnection;
 			server.UnattendedAccessEnabled = UnattendedAccessEnabled;
 			server.CommandLineAccessEnabled = CommandLineAccessEnabled;
 			if (!CustomPasswordsEnabled)
@@ -77,7 +83,7 @@ namespace LorvaTia.ViewModel.Options
 			server.CustomPasswordActsAsPin = CustomPasswordActsAsPin;
 			server.TwoFa.Enabled = TwoFaEnabled;
 			server.JoinSessionMode = JoinSessionModeItem.Mode;
-			((InactivityOptionsVM)DisconnectIfInactiveControl.DataContext).Save();
+			m_inactivityOptions.Save();
 		}
 	}
 }
