@@ -68,8 +68,13 @@ namespace LorvaTia.ViewModel
 			coreServer.ExternalNotificationEvent += notification => new ExternalNotificationsVM().OnNotification(notification);
 		}
 
+		/// <summary>Refuses while incoming connections are prevented; asks only when the options say to prompt.</summary>
 		private bool ConfirmIncomingConnection(IncomingConnection connection, out string refusalMessage)
 		{
+			refusalMessage = null;
+			var serverConfig = RaConfig.Instance.ServerConfig;
+			if (serverConfig.PreventIncomingConnection || !serverConfig.ConfirmIncomingConnection)
+				return !serverConfig.PreventIncomingConnection;
 			InConnectionConfirmationVM vm = null;
 			WpfInterop.InvokeOnUiThread(() =>
 			{
