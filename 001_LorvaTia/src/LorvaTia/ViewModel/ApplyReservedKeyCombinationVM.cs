@@ -28,6 +28,8 @@ namespace LorvaTia.ViewModel
                     // With no owner window the close goes through OnClosed; otherwise the window's
                     // DialogResult is set before Close so ShowDialog returns true.
                     DialogResult = true;
+                    RaConfig.Instance.ClientConfig.ApplyReservedKeyCombinationsMode = ApplyRkcMode.Mode;
+                    RaConfig.Instance.Save();
                     if (OwnerWindow == null)
                     {
                         OnClosed();
