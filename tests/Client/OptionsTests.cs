@@ -3,6 +3,7 @@ using GalroLio.Common;
 using LorvaTia.ViewModel;
 using LorvaTia.ViewModel.Options;
 using TorbeRo.Shared.DynamicProxies;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace GalroLio.Tests.Client
@@ -62,28 +63,42 @@ namespace GalroLio.Tests.Client
 		[Fact]
 		public void PreventIncomingConnectionsSetOnTheGeneralPageIsKept()
 		{
-			// Both pages as loaded with incoming connections allowed (their Load reads OptionsVM, a WPF
-			// type, so the loaded values are set here).
-			RaConfig.Instance.ServerConfig.PreventIncomingConnection = false;
-			var minutes = new LifeTimeItem("m", TimeUnits.TimeUnitsEnum.Minutes);
-			var general = new DataErrorInfoProxy(new GeneralOptionsVM
+			// OK saves every page, and the General page writes the file: both are put back afterwards.
+			var saved = JsonConvert.SerializeObject(RaConfig.Instance);
+			var file = File.Exists(RaConfig.FilePath) ? File.ReadAllText(RaConfig.FilePath) : null;
+			try
 			{
-				InactivityIntervalUnitsItem = minutes, InvitationLifeTimeItem = minutes,
-				AccessLevel = new AccessLevelItem("f", null, true), SoundMute = new SoundMuteItem("s", null, true),
-				LoggingLevel = new LogLevelItem("l", RaConfig.Instance.LoggerConfig.LoggingLevel)
-			});
-			var security = new DataErrorInfoProxy(new SecurityOptionsVM { JoinSessionModeItem = new SecurityOptionsVM().JoinSessionModes[0] });
-			general.BeginEdit();
-			security.BeginEdit();
-			general.TrySetMember("PreventInConnection", true);
+				// Both pages as loaded with incoming connections allowed (their Load reads OptionsVM, a
+				// WPF type, so the loaded values are set here).
+				RaConfig.Instance.ServerConfig.PreventIncomingConnection = false;
+				var minutes = new LifeTimeItem("m", TimeUnits.TimeUnitsEnum.Minutes);
+				var general = new DataErrorInfoProxy(new GeneralOptionsVM
+				{
+					InactivityIntervalUnitsItem = minutes, InvitationLifeTimeItem = minutes,
+					AccessLevel = new AccessLevelItem("f", null, true), SoundMute = new SoundMuteItem("s", null, true),
+					LoggingLevel = new LogLevelItem("l", TorbeRo.Base.TordaFenLogger.LoggingLevel)
+				});
+				var security = new DataErrorInfoProxy(new SecurityOptionsVM { JoinSessionModeItem = new SecurityOptionsVM().JoinSessionModes[0] });
+				general.BeginEdit();
+				security.BeginEdit();
+				general.TrySetMember("PreventInConnection", true);
 
-			// OK ends the edit and saves each page in tree order: General, then Security.
-			foreach (var page in new[] { general, security })
-			{
-				page.EndEdit();
-				((IProxySettings)page.ProxiedObject).Save();
+				// OK ends the edit and saves each page in tree order: General, then Security.
+				foreach (var page in new[] { general, security })
+				{
+					page.EndEdit();
+					((IProxySettings)page.ProxiedObject).Save();
+				}
+				Assert.True(RaConfig.Instance.ServerConfig.PreventIncomingConnection);
 			}
-			Assert.True(RaConfig.Instance.ServerConfig.PreventIncomingConnection);
+			finally
+			{
+				JsonConvert.PopulateObject(saved, RaConfig.Instance, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+				if (file == null)
+					File.Delete(RaConfig.FilePath);
+				else
+					File.WriteAllText(RaConfig.FilePath, file);
+			}
 		}
 
 		[Fact]
