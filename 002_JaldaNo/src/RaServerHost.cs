@@ -510,6 +510,18 @@ public class RaServerHost : IMainService, IServiceDelegate
             {
                 this.HandleStartChat(buffer);
             }
+            else if (text == Messages.ChatMessageCommand())
+            {
+                this.HandleChatMessage(buffer);
+            }
+            else if (text == Messages.ChatTypeCommand())
+            {
+                this.HandleChatType(buffer);
+            }
+            else if (text == Messages.SetClientControlEnabledCommand())
+            {
+                this.HandleSetClientControlEnabled(buffer);
+            }
             else if (text == Messages.ServerStateRequest())
             {
                 this.HandleServerStateRequest(buffer);
@@ -896,6 +908,29 @@ public class RaServerHost : IMainService, IServiceDelegate
         MessageReader reader = new MessageReader(buffer);
 
         this.session.StartChat(reader.ReadString(typeof(byte)), reader.ReadBoolean());
+    }
+
+    /// <summary>A chat line of this machine's user to a partner.</summary>
+    private void HandleChatMessage(byte[] buffer)
+    {
+        MessageReader reader = new MessageReader(buffer);
+
+        this.session.SendChatMessage(JsonText.Parse<ChatMessage>(reader.ReadString(typeof(int))));
+    }
+
+    private void HandleChatType(byte[] buffer)
+    {
+        MessageReader reader = new MessageReader(buffer);
+
+        this.session.SendChatTypeNotification(JsonText.Parse<ChatTypeNotification>(reader.ReadString(typeof(int))));
+    }
+
+    /// <summary>Turns control of this machine on or off for the partner with the client id.</summary>
+    private void HandleSetClientControlEnabled(byte[] buffer)
+    {
+        MessageReader reader = new MessageReader(buffer);
+
+        this.session.SetClientControlEnabled(reader.ReadString(typeof(byte)));
     }
 
     private void HandleServerStateRequest(byte[] buffer)

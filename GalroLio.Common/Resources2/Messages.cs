@@ -28,8 +28,10 @@ namespace Resources2
         public static string CE() => nameof(CE);
         public static string CallerMethodNameParametrised() => nameof(CallerMethodNameParametrised);
         public static string CannotSendAnswerToMbs() => nameof(CannotSendAnswerToMbs);
+        public static string ChatMessageCommand() => nameof(ChatMessageCommand);
         public static string ChatMessageErrorFormat() => nameof(ChatMessageErrorFormat);
         public static string ChatMessageEvent() => nameof(ChatMessageEvent);
+        public static string ChatTypeCommand() => nameof(ChatTypeCommand);
         public static string ChatTypeErrorFormat() => nameof(ChatTypeErrorFormat);
         public static string ChatTypeEvent() => nameof(ChatTypeEvent);
         public static string ClientLoginErrorFormat() => nameof(ClientLoginErrorFormat);
@@ -222,6 +224,7 @@ namespace Resources2
         public static string SessionEndedFormat() => nameof(SessionEndedFormat);
         public static string SessionIdProperty() => nameof(SessionIdProperty);
         public static string SetActiveAudioUserCommand() => nameof(SetActiveAudioUserCommand);
+        public static string SetClientControlEnabledCommand() => nameof(SetClientControlEnabledCommand);
         public static string SetClientEnabledCommand() => nameof(SetClientEnabledCommand);
         public static string SetLocalModeCommand() => nameof(SetLocalModeCommand);
         public static string SetPortMappingCommand() => nameof(SetPortMappingCommand);

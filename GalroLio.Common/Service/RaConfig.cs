@@ -340,6 +340,8 @@ namespace GalroLio.Common
         public RaManagedConfig ManagedConfig { get; set; } = new RaManagedConfig();
         /// <summary>The unattended-access relay.</summary>
         public RaConnectConfig RelayConfig { get; set; } = new RaConnectConfig { Port = 8444 };
+        /// <summary>The engine's entry, where partners on this machine connect (Host is not read).</summary>
+        public RaConnectConfig EntryConfig { get; set; } = new RaConnectConfig { Port = 8445 };
     }
 
     public class RaManagedConfig

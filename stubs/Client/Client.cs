@@ -1,9 +1,11 @@
 // Stands in for the remote-desktop engine's client (GalroLio.Client: CoreClient, OutgoingConnection
-// and the events handler it calls back). Plain: Connect and Disconnect move the connection through
-// its states and report each change; chat and clipboard text go to the listeners of this process
-// (Relayed), as the engine would send them to the partner. No screen, input or network work.
+// and the events handler it calls back). Connect reaches the partner's entry on this machine
+// (PartnerLink, found by the partner's id) and logs in; the partner's answers move the connection
+// through its states, and chat, typing and clipboard text go over the link both ways. No screen,
+// input or sound work.
 using System;
 using GalroLio.Common;
+using GalroLio.Server;
 
 namespace GalroLio.Client
 {
@@ -49,9 +51,7 @@ namespace GalroLio.Client
     {
         private OutgoingConnection m_connection;
         private ICoreClientEventsHandler m_handler;
-
-        /// <summary>What the client sent to its partner: (server id, kind "chat"/"clipboard", text).</summary>
-        public static event Action<string, string, string> Relayed;
+        private PartnerLink m_link;
 
         public object DisplayClient { get; private set; }
 
@@ -65,35 +65,46 @@ namespace GalroLio.Client
         }
         public void SetEventsHandler(ICoreClientEventsHandler handler) => m_handler = handler;
 
+        /// <summary>
+        /// Connects to the partner's entry and logs in with this machine's id and name and the password;
+        /// the partner's answer sets the state (Active when accepted, else Disconnected with the refusal).
+        /// </summary>
         public void Connect()
         {
             SetState(SioState.Connecting);
-            SetState(SioState.Active);
+            m_link = PartnerLink.Connect(m_connection.ServerIdentity.ServerId);
+            if (m_link == null)
+            {
+                m_connection.LoginError = RaUaErrorCode.ServerTimeout;
+                SetState(SioState.Disconnected);
+                return;
+            }
+            m_link.Received += OnPartnerMessage;
+            m_link.Closed += () => SetState(SioState.Disconnected);
+            m_link.Start();
+            var writer = new MessageWriter();
+            writer.WriteString(RaConfig.Instance.ServerConfig.Id, typeof(byte));
+            writer.WriteString(Environment.MachineName, typeof(byte));
+            writer.WriteString(m_connection.Password, typeof(byte));
+            m_link.Send(PartnerLink.Login, writer);
         }
 
-        public void Disconnect() => SetState(SioState.Disconnected);
+        public void Disconnect()
+        {
+            m_link?.Dispose();
+            SetState(SioState.Disconnected);
+        }
 
-        public void SendClipboardText(string text) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "clipboard", text);
+        public void SendClipboardText(string text) => Send(PartnerLink.Clipboard, w => w.WriteString(text, typeof(int)));
 
-        public void SendChatText(string text) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "chat", text);
+        public void SendChatText(string text) => Send(PartnerLink.Chat, w => w.WriteString(text, typeof(int)));
 
         /// <summary>The user started (true) or stopped typing in the chat with the partner.</summary>
-        public void SendChatTypeNotification(bool started) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "typing", started.ToString());
+        public void SendChatTypeNotification(bool started) => Send(PartnerLink.Typing, w => w.WriteBoolean(started));
 
-        /// <summary>The partner asks to send or receive files; the events handler asks the user.</summary>
-        public bool ReceiveFileTransferRequest(string remoteUserInfo, Guid taskId, GalroLio.FileTransfer.FileTransferEnums.TaskCommand command) =>
-            m_handler is GalroLio.FileTransfer.IFileTransferEventsHandlerBase handler && handler.OnFileTransferRequest(m_connection.ClientId, remoteUserInfo, taskId, command);
-
-        /// <summary>The partner refused a transfer this side asked for.</summary>
-        public void ReceiveFileTransferReject(string remoteUserInfo, Guid taskId, GalroLio.FileTransfer.FileTransferEnums.TaskCommand command) =>
-            (m_handler as GalroLio.FileTransfer.IFileTransferEventsHandlerBase)?.OnFileTransferReject(m_connection.ClientId, remoteUserInfo, taskId, command);
-
-        /// <summary>A chat message from the partner, handed to the events handler.</summary>
-        public void ReceiveChat(string text) => m_handler?.OnChatData(new RaChatMessage { ServerId = m_connection.ServerIdentity.ServerId, Text = text });
-
-        public void SendCommandLineMessageToOtherPeer(string command) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "command", command);
-        public void SendCommandLineCancelOperationMessageToOtherPeer() => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "cancel", null);
-        public void UnattendedAccessDisconnectModeChanged(RaUnattendedAccessDisconnectConfig config) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "disconnect-mode", config.Mode.ToString());
+        public void SendCommandLineMessageToOtherPeer(string command) { }
+        public void SendCommandLineCancelOperationMessageToOtherPeer() { }
+        public void UnattendedAccessDisconnectModeChanged(RaUnattendedAccessDisconnectConfig config) => m_connection.UnattendedAccessDisconnectConfig = config;
 
         public void SelectMonitor(int index)
         {
@@ -108,10 +119,35 @@ namespace GalroLio.Client
             (DisplayClient as IDisplayClient)?.OnConnectionStateChanged();
         }
 
-        public void SendMousePosition(int monitorIndex, int x, int y) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "mouse", string.Format("{0}:{1},{2}", monitorIndex, x, y));
+        public void SendMousePosition(int monitorIndex, int x, int y) { }
+
+        private void Send(string text, Action<MessageWriter> fill)
+        {
+            var writer = new MessageWriter();
+            fill(writer);
+            m_link?.Send(text, writer);
+        }
+
+        private void OnPartnerMessage(string text, MessageReader reader)
+        {
+            if (text == PartnerLink.LoginResult)
+            {
+                m_connection.LoginError = (RaUaErrorCode)reader.ReadInt32();
+                reader.ReadInt32();
+                m_connection.RefusalMessage = reader.ReadString(typeof(int));
+                if (m_connection.LoginError == RaUaErrorCode.NoError)
+                    SetState(SioState.Active);
+            }
+            else if (text == PartnerLink.Chat)
+                m_handler?.OnChatData(new RaChatMessage { ServerId = m_connection.ServerIdentity.ServerId, Text = reader.ReadString(typeof(int)) });
+            else if (text == PartnerLink.Control)
+                ServiceLog.DebugArgs("{0}: control {1}", reader.ReadString(typeof(byte)), reader.ReadBoolean());
+        }
 
         private void SetState(SioState state)
         {
+            if (m_connection.State == state)
+                return;
             m_connection.State = state;
             m_handler?.OnConnectionStateChanged();
             (DisplayClient as IDisplayClient)?.OnConnectionStateChanged();
@@ -129,6 +165,11 @@ namespace GalroLio.Client
         public ScreenConfig ScreenConfig { get; set; } = new ScreenConfig();
         public UnattendedParameters Unattended { get; set; } = new UnattendedParameters();
         public RaUnattendedAccessDisconnectConfig UnattendedAccessDisconnectConfig { get; set; } = new RaUnattendedAccessDisconnectConfig();
+        /// <summary>The partner's password the user gave.</summary>
+        public string Password { get; set; }
+        /// <summary>Why the partner refused the login (NoError when it did not), and the refusal's message.</summary>
+        public RaUaErrorCode LoginError { get; set; }
+        public string RefusalMessage { get; set; }
 
         public string DisplayComputerName() => string.IsNullOrEmpty(ComputerName) ? ServerIdentity.ServerId : ComputerName;
     }

@@ -1,21 +1,27 @@
-// Stands in for the engine's invitation calls as the client makes them (the service engine's
-// CreateInvitation / ResolveInvitation / AcceptInvitation / StartAsInvitationClient and the responses
-// it sends back: OnGenerateInvitationResponse, OnResolveInvitationResponse, OnStartAsInvitationClient,
-// OnInvitationRefusal), and for the audio flag the meeting toolbar switches. Plain: the invitations
-// live in this process; resolving finds one made here that has not expired, accepting starts the
-// invitation client (the viewer's), refusing tells the maker. No network work.
+// Stands in for the engine's invitation calls as the client makes them: creating, resolving and
+// accepting go to the running service (ServiceChannel: CreateInvitation / ResolveInvitation /
+// AcceptInvitation commands), whose answers come back as its events (GenerateInvitationEvent,
+// ResolveInvitationEvent, StartAsInvitationClientEvent, InvitationRefusalEvent). The list and deletion
+// of this computer's invitations and a refusal go to the maker's invitation service (PartnerDirectory,
+// PartnerLink). And for the audio flag the meeting toolbar switches.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using GalroLio.Common;
+using GalroLio.Server;
+using Messages = Resources2.Messages;
 
 namespace GalroLio.Client
 {
     public class InvitationClient
     {
+        private readonly ServiceChannel m_channel = ServiceChannel.Instance;
+
         public static InvitationClient Instance { get; } = new InvitationClient();
 
-        private readonly List<RaInvitationConfigInfo> m_invitations = new List<RaInvitationConfigInfo>();
+        private InvitationClient()
+        {
+            m_channel.Received += OnReceived;
+        }
 
         public event Action<bool, Invitation, string> GenerateInvitationResponse;
         public event Action<bool, InvitationDirection, InvitationType, string, RaSystemInfo, DateTime?, DateTime?, SioErrorCode, string> ResolveInvitationResponse;
@@ -23,64 +29,73 @@ namespace GalroLio.Client
         /// <summary>(refusal message, invitation uri)</summary>
         public event Action<string, string> InvitationRefusal;
 
-        public IList<RaInvitationConfigInfo> GetInvitations()
-        {
-            lock (m_invitations)
-                return m_invitations.ToList();
-        }
+        /// <summary>The active invitations this computer made, as the invitation service keeps them.</summary>
+        public IList<RaInvitationConfigInfo> GetInvitations() => PartnerDirectory.GetInvitations(m_channel.GetServerId());
 
         public void CreateInvitation(InvitationType type, InvitationDirection direction, InvitationSettings settings)
         {
-            var now = DateTime.Now;
-            var info = new RaInvitationConfigInfo
-            {
-                Invitation = new Invitation { Uri = Guid.NewGuid().ToString("N"), Type = type, Direction = direction, ServerId = RaConfig.Instance.ServerConfig.Id },
-                Application = settings.Application,
-                CreationTime = now,
-                ExpirationTime = now.AddMinutes(settings.LifetimeMinutes)
-            };
-            lock (m_invitations)
-                m_invitations.Add(info);
-            GenerateInvitationResponse?.Invoke(true, info.Invitation, null);
+            var writer = new MessageWriter();
+            writer.WriteByte((byte)type);
+            writer.WriteByte((byte)direction);
+            writer.WriteString(settings.ToString(), typeof(short));
+            Send(Messages.CreateInvitationCommand(), writer);
         }
 
-        public void DeleteInvitation(string invitationUri)
-        {
-            lock (m_invitations)
-                m_invitations.RemoveAll(i => i.Invitation.Uri == invitationUri);
-        }
+        public void DeleteInvitation(string invitationUri) => PartnerDirectory.DeleteInvitation(Invitation.IdFromText(invitationUri));
 
         public void ResolveInvitation(string invitationUri)
         {
-            RaInvitationConfigInfo info = Find(invitationUri);
-            if (info == null)
-                ResolveInvitationResponse?.Invoke(false, default(InvitationDirection), default(InvitationType), invitationUri, null, null, null, SioErrorCode.InvalidId, invitationUri);
-            else
-                ResolveInvitationResponse?.Invoke(true, info.Direction, info.Type, info.Invitation.Uri, new RaSystemInfo(true), info.CreationTime, info.ExpirationTime, SioErrorCode.None, null);
+            var writer = new MessageWriter();
+            writer.WriteString(invitationUri, typeof(byte));
+            Send(Messages.ResolveInvitationCommand(), writer);
         }
 
         public void AcceptInvitation(Invitation invitation)
         {
-            RaInvitationConfigInfo info = Find(invitation.Uri);
-            if (info == null)
-                return;
-            // A reverted invitation starts the maker's client, which reaches the computer that accepted.
-            StartAsInvitationClient?.Invoke(info.Direction == InvitationDirection.In ? info.Invitation
-                : new Invitation { Uri = info.Invitation.Uri, Type = info.Type, Direction = info.Direction, ServerId = RaConfig.Instance.ServerConfig.Id });
+            var writer = new MessageWriter();
+            writer.WriteString(invitation.ToString(), typeof(short));
+            Send(Messages.AcceptInvitationCommand(), writer);
         }
 
+        /// <summary>The computer that made the invitation is told it was refused, and why.</summary>
         public void RefuseInvitation(string invitationUri, string message)
         {
-            RaInvitationConfigInfo info = Find(invitationUri);
-            if (info != null)
-                InvitationRefusal?.Invoke(message, info.Invitation.Uri);
+            RaInvitationConfigInfo info = PartnerDirectory.FindInvitation(Invitation.IdFromText(invitationUri), out RaSystemInfo systemInfo);
+            using (PartnerLink link = info == null ? null : PartnerLink.Connect(info.Invitation.ServerId))
+            {
+                var writer = new MessageWriter();
+                writer.WriteString(info?.Invitation.Uri, typeof(byte));
+                writer.WriteString(message, typeof(int));
+                link?.Send(PartnerLink.InvitationRefused, writer);
+            }
         }
 
-        private RaInvitationConfigInfo Find(string invitationUri)
+        private void Send(string text, MessageWriter writer)
         {
-            string id = Invitation.IdFromText(invitationUri);
-            lock (m_invitations)
-                return m_invitations.FirstOrDefault(i => i.Id == id && !i.IsExpired(DateTime.Now));
+            m_channel.Connect();
+            m_channel.Send(text, writer);
+        }
+
+        private void OnReceived(string text, byte[] data)
+        {
+            var reader = new MessageReader(data);
+            if (text == Messages.GenerateInvitationEvent())
+                GenerateInvitationResponse?.Invoke(reader.ReadBoolean(), Invitation.FromString(reader.ReadString(typeof(short))), reader.ReadString(typeof(int)));
+            else if (text == Messages.ResolveInvitationEvent())
+            {
+                bool result = reader.ReadBoolean();
+                var direction = (InvitationDirection)reader.ReadByte();
+                var type = (InvitationType)reader.ReadByte();
+                string invitationUri = reader.ReadString(typeof(byte));
+                string systemInfo = reader.ReadString(typeof(int));
+                long begin = reader.ReadInt64(), finished = reader.ReadInt64();
+                ResolveInvitationResponse?.Invoke(result, direction, type, invitationUri, string.IsNullOrEmpty(systemInfo) ? null : RaSystemInfo.FromString(systemInfo),
+                    begin == 0 ? (DateTime?)null : new DateTime(begin), finished == 0 ? (DateTime?)null : new DateTime(finished), (SioErrorCode)reader.ReadInt32(), reader.ReadString(typeof(int)));
+            }
+            else if (text == Messages.StartAsInvitationClientEvent())
+                StartAsInvitationClient?.Invoke(Invitation.FromString(reader.ReadString(typeof(short))));
+            else if (text == Messages.InvitationRefusalEvent())
+                InvitationRefusal?.Invoke(reader.ReadString(typeof(short)), reader.ReadString(typeof(int)));
         }
     }
 }

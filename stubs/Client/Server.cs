@@ -1,11 +1,15 @@
 // Stand-in for the server side of the client's remote-desktop engine (GalroLio.Server.CoreServer: the
-// partners connected to this machine) and for the viewer side's per-partner requests
-// (GalroLio.Common.ClientEventsHandler, AlienConnection). No network: the engine's transport would
-// call the On* entry points; here a test or a driver calls them.
+// partners connected to this machine), driven by the running service over the control channel
+// (ServiceChannel): its calls are the service's commands and requests, its events come from the
+// service's events and requests. And for the viewer side's record of the other partners of its session
+// (GalroLio.Common.ClientEventsHandler, AlienConnection), which the partner's control messages update.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
 using GalroLio.Common;
+using Messages = Resources2.Messages;
 
 namespace GalroLio.Server
 {
@@ -14,7 +18,13 @@ namespace GalroLio.Server
 
     public class CoreServer
     {
-        private readonly List<IncomingConnection> m_connections = new List<IncomingConnection>();
+        private readonly ServiceChannel m_channel = ServiceChannel.Instance;
+
+        public CoreServer()
+        {
+            m_channel.Received += OnReceived;
+            m_channel.Connect();
+        }
 
         /// <summary>A partner came, went or changed.</summary>
         public event EventHandler IncomingConnectionsChanged;
@@ -22,71 +32,109 @@ namespace GalroLio.Server
         public event EventHandler LoginsBanned;
         /// <summary>The maker's server sent a notice (maintenance or common) for this machine's users.</summary>
         public event Action<ExternalNotification> ExternalNotificationEvent;
+        /// <summary>This machine's state or id changed at the service.</summary>
+        public event EventHandler ServerStateChanged;
+        /// <summary>A partner's chat line and typing notice.</summary>
+        public event Action<ChatMessage> ChatMessageReceived;
+        public event Action<ChatTypeNotification> ChatTypeNotificationReceived;
+        /// <summary>Clipboard text a partner sent.</summary>
+        public event Action<string> ClipboardTextReceived;
 
         public ConfirmIncomingConnectionHandler ConfirmIncomingConnection { get; set; }
 
+        /// <summary>The partners connected to this machine, as the service lists them; none when it can't be reached.</summary>
         public List<IncomingConnection> GetIncomingConnectionsCopy()
         {
-            lock (m_connections) return m_connections.ToList();
+            var connections = new List<IncomingConnection>();
+            MessageReader reader = m_channel.Request(Messages.ConnectionsRequest());
+            for (int count = reader?.ReadInt32() ?? 0; count > 0; count--)
+                connections.Add(JsonText.Parse<IncomingConnection>(reader.ReadString(typeof(int))));
+            return connections;
         }
+
+        /// <summary>This machine's id at the service; null when it can't be reached.</summary>
+        public string GetServerId() => m_channel.GetServerId();
 
         /// <summary>Toggles whether the partner may control this machine.</summary>
         public void SetClientControlEnabledById(string clientId)
         {
-            Update(clientId, c =>
-            {
-                c.ControlEnabled = !c.ControlEnabled;
-                c.ControlState = c.ControlEnabled ? ClientControlState.FullControl : ClientControlState.ViewOnly;
-            });
+            var writer = new MessageWriter();
+            writer.WriteString(clientId, typeof(byte));
+            m_channel.Send(Messages.SetClientControlEnabledCommand(), writer);
         }
 
         public void DisconnectClientById(string clientId, RaClientDisconnectReasonCode reason)
         {
-            lock (m_connections) m_connections.RemoveAll(c => c.ClientId == clientId);
-            IncomingConnectionsChanged?.Invoke(this, EventArgs.Empty);
+            var writer = new MessageWriter();
+            writer.WriteString(clientId, typeof(byte));
+            writer.WriteInt32((int)reason);
+            m_channel.Send(Messages.DisconnectClientCommand(), writer);
         }
 
         public void SetClientAudioParameters(string clientId, RaAudioParameters audioParameters)
         {
-            Update(clientId, c => c.Audio = audioParameters);
+            var writer = new MessageWriter();
+            writer.WriteString(clientId, typeof(byte));
+            writer.WriteString(audioParameters.ToString(), typeof(short));
+            m_channel.Send(Messages.SetActiveAudioUserCommand(), writer);
         }
 
-        /// <summary>A new session password for this machine (the engine keeps it).</summary>
+        /// <summary>A new session password for this machine, in the configuration the service reads.</summary>
         public void ResetPassword()
         {
+            RaConfig.Instance.ServerConfig.GenerateNewSessionPassword();
         }
 
-        /// <summary>Transport entry: a partner asks to come in; it joins unless the confirmation refuses it.</summary>
-        public bool OnPartnerConnecting(IncomingConnection connection, out string refusalMessage)
+        /// <summary>A chat line of this machine's user to the partner.</summary>
+        public void SendChatText(string clientId, string text)
         {
-            refusalMessage = null;
-            var confirm = ConfirmIncomingConnection;
-            if (confirm != null && !confirm(connection, out refusalMessage))
-                return false;
-            connection.State = SioState.Run;
-            lock (m_connections) m_connections.Add(connection);
-            IncomingConnectionsChanged?.Invoke(this, EventArgs.Empty);
-            return true;
+            var writer = new MessageWriter();
+            writer.WriteString(new ChatMessage { ClientId = clientId, Text = text }.ToString(), typeof(int));
+            m_channel.Send(Messages.ChatMessageCommand(), writer);
         }
 
-        /// <summary>Transport entry: too many failed logins.</summary>
-        public void OnLoginsBanned()
+        public void SendChatTypeNotification(string clientId, bool started)
         {
-            LoginsBanned?.Invoke(this, EventArgs.Empty);
+            var writer = new MessageWriter();
+            writer.WriteString(new ChatTypeNotification { ClientId = clientId, IsTyping = started }.ToString(), typeof(int));
+            m_channel.Send(Messages.ChatTypeCommand(), writer);
         }
 
-        /// <summary>Transport entry: a notice from the server.</summary>
-        public void OnExternalNotification(ExternalNotification notification)
+        private void OnReceived(string text, byte[] data)
         {
-            ExternalNotificationEvent?.Invoke(notification);
+            var reader = new MessageReader(data);
+            if (text == Messages.ConnectionsChangedEvent())
+                IncomingConnectionsChanged?.Invoke(this, EventArgs.Empty);
+            else if (text == Messages.ServerStateChangedEvent())
+                ServerStateChanged?.Invoke(this, EventArgs.Empty);
+            else if (text == Messages.ConfirmConnectionRequest() || text == Messages.ConfirmPinModeRequest())
+                Task.Run(() => Confirm(reader));
+            else if (text == Messages.ShowMessageEvent() && reader.ReadString(typeof(int)) == RaUaErrorCode.BannedAfterFailedLogin.ToString())
+                LoginsBanned?.Invoke(this, EventArgs.Empty);
+            else if (text == Messages.ExternalNotificationEvent())
+                ExternalNotificationEvent?.Invoke(JsonText.Parse<ExternalNotification>(reader.ReadString(typeof(int))));
+            else if (text == Messages.ChatMessageEvent())
+                ChatMessageReceived?.Invoke(JsonText.Parse<ChatMessage>(reader.ReadString(typeof(int))));
+            else if (text == Messages.ChatTypeEvent())
+                ChatTypeNotificationReceived?.Invoke(JsonText.Parse<ChatTypeNotification>(reader.ReadString(typeof(int))));
+            else if (text == Messages.ClipboardEvent())
+                ClipboardTextReceived?.Invoke(Encoding.UTF8.GetString(data));
         }
 
-        private void Update(string clientId, Action<IncomingConnection> change)
+        /// <summary>The service asks whether a partner may come in; the answer is the user's (accepted when nobody is asked).</summary>
+        private void Confirm(MessageReader reader)
         {
-            lock (m_connections)
-                foreach (var c in m_connections.Where(c => c.ClientId == clientId))
-                    change(c);
-            IncomingConnectionsChanged?.Invoke(this, EventArgs.Empty);
+            string requestId = reader.ReadString(typeof(byte));
+            IncomingConnection connection = JsonText.Parse<IncomingConnection>(reader.ReadString(typeof(int)));
+            string refusalMessage = null;
+            ConfirmIncomingConnectionHandler confirm = ConfirmIncomingConnection;
+            bool accepted = confirm == null || confirm(connection, out refusalMessage);
+            var writer = new MessageWriter();
+            writer.WriteBoolean(accepted);
+            writer.WriteInt32((int)(accepted ? RaConnectionErrorCode.Accepted : RaConnectionErrorCode.Rejected));
+            writer.WriteString(refusalMessage, typeof(int));
+            writer.WriteBoolean(connection.ControlEnabled);
+            m_channel.Reply(requestId, writer);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace GalroLio.Tests.Service
     /// </summary>
     public sealed class SioBackendFixture : IDisposable
     {
-        public const int ManagedPort = 18443, RelayPort = 18444, WebPort = 18080;
+        public const int ManagedPort = 18443, RelayPort = 18444, EntryPort = 18445, WebPort = 18080;
         public const string Account = "operator@example.test", AccountPassword = "op-pass";
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "sio-backend-" + Guid.NewGuid().ToString("N"));
         public readonly string SetupName = "LorvaTiaSetup-" + Guid.NewGuid().ToString("N") + ".exe";
@@ -68,6 +68,7 @@ namespace GalroLio.Tests.Service
             config.ServerConfig.Id = "123456789";
             config.AppConfig.ManagedConfig.ConnectConfig.Port = ManagedPort;
             config.AppConfig.RelayConfig.Port = RelayPort;
+            config.AppConfig.EntryConfig.Port = EntryPort;
             change(config);
             File.WriteAllText(ConfigPath, JsonConvert.SerializeObject(config));
         }

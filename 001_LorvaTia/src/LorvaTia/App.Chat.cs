@@ -2,6 +2,7 @@ using System.Linq;
 using GalroLio.Client;
 using GalroLio.Common;
 using GalroLio.Common.Chat;
+using GalroLio.Server;
 using LorvaTia.Controls;
 using LorvaTia.Dialogs;
 using LorvaTia.ViewModel;
@@ -23,8 +24,8 @@ namespace LorvaTia
 		{
 			m_chatManager = new ChatManager(RaConfig.Instance.ChatFilesDirectory)
 			{
-				MessageSender = starters.SendChatData,
-				TypeNotificationSender = starters.SendChatTypeNotification
+				MessageSender = SendChatData,
+				TypeNotificationSender = SendChatTypeNotification
 			};
 			m_chatVm = new ChatControlVM { Owner = new ChatOwner(), Chats = m_chatManager };
 			starters.OnChatData = (sender, e) => WpfInterop.InvokeOnUiThread(() =>
@@ -56,11 +57,46 @@ namespace LorvaTia
 			m_chatDialog.Activate();
 		}
 
+		/// <summary>The partners connected to this machine chat too: their lines and typing notices come from the service.</summary>
+		private void AttachIncomingChat(CoreServer coreServer)
+		{
+			coreServer.ChatMessageReceived += message => WpfInterop.InvokeOnUiThread(() =>
+			{
+				ShowChat(null);
+				m_chatManager.ReceiveMessage(new RaChatMessage { ServerId = message.ClientId, Text = message.Text });
+			});
+			coreServer.ChatTypeNotificationReceived += notification => WpfInterop.InvokeOnUiThread(() =>
+				m_chatManager.ReceiveTypeNotification(notification.ClientId, notification.IsTyping));
+		}
+
+		/// <summary>A line goes to the outgoing session with the partner's id, else to the partner connected here.</summary>
+		private void SendChatData(RaChatMessage message)
+		{
+			if (IsOutgoingPartner(message.ServerId))
+				m_starters.SendChatData(message);
+			else
+				m_coreServer.SendChatText(message.ServerId, message.Text);
+		}
+
+		private void SendChatTypeNotification(string partnerId, bool started)
+		{
+			if (IsOutgoingPartner(partnerId))
+				m_starters.SendChatTypeNotification(partnerId, started);
+			else
+				m_coreServer.SendChatTypeNotification(partnerId, started);
+		}
+
+		private bool IsOutgoingPartner(string partnerId)
+		{
+			return m_starters.GetOutgoingConnections(true).Any(connection => connection.ServerIdentity.ServerId == partnerId);
+		}
+
 		/// <summary>The chats of ended sessions take no more lines.</summary>
 		private void CloseEndedChats()
 		{
 			if (m_chatManager != null)
-				m_chatManager.CloseChatsExcept(m_starters.GetOutgoingConnections(true).Select(connection => connection.ServerIdentity.ServerId).ToList());
+				m_chatManager.CloseChatsExcept(m_starters.GetOutgoingConnections(true).Select(connection => connection.ServerIdentity.ServerId)
+					.Concat(m_coreServer.GetIncomingConnectionsCopy().Select(connection => connection.ClientId)).ToList());
 		}
 
 	}

@@ -27,6 +27,7 @@ namespace LorvaTia
 			// The engine's incoming events (partners, confirmations, banned logins) open the incoming windows.
 			m_coreServer = new CoreServer();
 			m_home.AttachCoreServer(m_coreServer);
+			AttachIncomingChat(m_coreServer);
 			var home = new BaseDialog { UserControl = new MainControlQS { DataContext = m_home } };
 			MainWindow = home;
 			home.Show();

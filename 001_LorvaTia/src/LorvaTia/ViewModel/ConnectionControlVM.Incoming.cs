@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using GalroLio.Common;
@@ -16,6 +17,7 @@ namespace LorvaTia.ViewModel
 	public partial class ConnectionControlVM
 	{
 		private CoreServer m_coreServer;
+		private string m_serviceServerId;
 		private IncomingConnectionWindow m_incomingConnectionWindow;
 		private ICommand m_getPublicKeyCommand;
 		private bool m_shutdownAppOnDisconnect;
@@ -66,6 +68,16 @@ namespace LorvaTia.ViewModel
 			coreServer.IncomingConnectionsChanged += (s, e) => WpfInterop.InvokeOnUiThread(OnIncomingConnectionsChanged);
 			coreServer.LoginsBanned += (s, e) => WpfInterop.InvokeOnUiThread(ShowLoginAttemptsInfo);
 			coreServer.ExternalNotificationEvent += notification => new ExternalNotificationsVM().OnNotification(notification);
+			coreServer.ClipboardTextReceived += text => WpfInterop.InvokeOnUiThread(() => ClipboardHelper.SetText(text));
+			coreServer.ServerStateChanged += (s, e) => OnServerStateChanged();
+			Task.Run(() => OnServerStateChanged());
+		}
+
+		/// <summary>The service reported this machine's state: the id shown is the service's.</summary>
+		private void OnServerStateChanged()
+		{
+			m_serviceServerId = m_coreServer.GetServerId();
+			OnPropertyChanged("ServerId");
 		}
 
 		/// <summary>Refuses while incoming connections are prevented; asks only when the options say to prompt.</summary>

@@ -87,14 +87,24 @@ namespace LorvaTia.ViewModel
 				new InvitationSettings { LifetimeMinutes = MeetingLifetimeMinutes, Application = vm.SelectApplicationControl.SelectedApplication });
 		}
 
+		/// <summary>A partner accepted a reverted invitation made here (also after its dialog closed): the session goes to that partner.</summary>
+		private void OnStartAsInvitationClient(Invitation invitation)
+		{
+			if (invitation.Direction != InvitationDirection.In)
+				WpfInterop.InvokeOnUiThread(() => ConnectTo(invitation.ServerId, OwnerWindow));
+		}
+
 		private void OnMeetingGenerated(bool result, Invitation invitation, string errorParameters)
 		{
 			if (invitation == null || invitation.Type != InvitationType.Meeting)
 				return;
 			InvitationClient.Instance.GenerateInvitationResponse -= OnMeetingGenerated;
-			m_meetings.Clear();
-			foreach (var info in InvitationClient.Instance.GetInvitations().Where(i => i.Type == InvitationType.Meeting))
-				m_meetings.Add(info);
+			WpfInterop.InvokeOnUiThread(() =>
+			{
+				m_meetings.Clear();
+				foreach (var info in InvitationClient.Instance.GetInvitations().Where(i => i.Type == InvitationType.Meeting))
+					m_meetings.Add(info);
+			});
 		}
 	}
 }

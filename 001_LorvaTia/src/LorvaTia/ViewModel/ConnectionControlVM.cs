@@ -44,6 +44,7 @@ namespace LorvaTia.ViewModel
 			}
 			// The id and password shown follow the configuration (renewed after banned logins, options saved, reloaded).
 			RaConfig.Changed += (configSender, configChanges) => { OnPropertyChanged("ServerId"); OnPropertyChanged("ServerPassword"); };
+			InvitationClient.Instance.StartAsInvitationClient += OnStartAsInvitationClient;
 		}
 
 		public override string Title { get { return RaConfigStatic.ProductDisplayName; } }
@@ -54,8 +55,8 @@ namespace LorvaTia.ViewModel
 
 		public OutgoingConnectionStarters Starters { get { return m_starters; } }
 
-		/// <summary>This computer's id as the partner types it.</summary>
-		public string ServerId { get { return RaServerConfig.FormatId(RaConfig.Instance.ServerConfig.Id); } }
+		/// <summary>This computer's id as the partner types it: the service's, while it is reached.</summary>
+		public string ServerId { get { return RaServerConfig.FormatId(m_serviceServerId ?? RaConfig.Instance.ServerConfig.Id); } }
 
 		/// <summary>The password a partner needs to connect to this computer.</summary>
 		public string ServerPassword { get { return RaConfig.Instance.ServerConfig.SessionPassword; } }

@@ -48,12 +48,10 @@ namespace LorvaTia.ViewModel
 
             InvitationClient.Instance.GenerateInvitationResponse += OnGenerateInvitationResponse;
             InvitationClient.Instance.InvitationRefusal += OnInvitationRefusal;
-            InvitationClient.Instance.StartAsInvitationClient += OnStartAsInvitationClient;
             Closed += (s, e) =>
             {
                 InvitationClient.Instance.GenerateInvitationResponse -= OnGenerateInvitationResponse;
                 InvitationClient.Instance.InvitationRefusal -= OnInvitationRefusal;
-                InvitationClient.Instance.StartAsInvitationClient -= OnStartAsInvitationClient;
             };
             RefreshInvitations();
         }
@@ -116,21 +114,17 @@ namespace LorvaTia.ViewModel
         {
             if (!result || invitation.Type != InvitationType.Session)
                 return;
-            InvitationLink = invitation.Uri;
-            InvitationId = Invitation.IdFromText(invitation.Uri);
-            RefreshInvitations();
+            WpfInterop.InvokeOnUiThread(() =>
+            {
+                InvitationLink = invitation.Uri;
+                InvitationId = Invitation.IdFromText(invitation.Uri);
+                RefreshInvitations();
+            });
         }
 
         private void OnInvitationRefusal(string message, string invitationUri)
         {
             RefusalMessage = string.Format("{0} was refused: {1}", Invitation.IdFromText(invitationUri), message);
-        }
-
-        /// <summary>A partner accepted a reverted invitation made here: the session goes to that partner.</summary>
-        private void OnStartAsInvitationClient(Invitation invitation)
-        {
-            if (invitation.Direction != InvitationDirection.In && Invitations.Any(i => i.Invitation.Uri == invitation.Uri))
-                ConnectionControlVM.Instance.ConnectTo(invitation.ServerId, OwnerWindow);
         }
 
         private void RefreshInvitations()

@@ -150,6 +150,14 @@ namespace GalroLio.Common.Chat
                 TypeNotificationSender(typeNotification.targetId, typeNotification.isSelfTypingStarted);
         }
 
+        /// <summary>A partner started or stopped typing in its chat.</summary>
+        public void ReceiveTypeNotification(string partnerId, bool started)
+        {
+            var handler = OnTypeNotification;
+            if (handler != null)
+                handler(this, new ChatEventArgs { typeNotification = new TypeNotification { chatId = partnerId, senderId = partnerId, isSelfTypingStarted = started } });
+        }
+
         /// <summary>A line from a partner: its chat is opened, the line kept and shown.</summary>
         public void ReceiveMessage(RaChatMessage message)
         {

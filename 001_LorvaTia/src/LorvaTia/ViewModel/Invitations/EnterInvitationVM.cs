@@ -101,10 +101,14 @@ namespace LorvaTia.ViewModel.Invitations
                 ErrorText = string.Format("The invitation {0} is unknown or has expired", m_pendingId);
                 return;
             }
-            Window owner = OwnerWindow;
-            if (owner != null)
-                owner.Close();
-            Confirm(new Invitation { Uri = invitationUri, Type = type, Direction = direction }, systemInfo);
+            // The service answers on its channel's thread; the dialogs are the UI thread's.
+            WpfInterop.InvokeOnUiThread(() =>
+            {
+                Window owner = OwnerWindow;
+                if (owner != null)
+                    owner.Close();
+                Confirm(new Invitation { Uri = invitationUri, Type = type, Direction = direction }, systemInfo);
+            });
         }
 
         private void Confirm(Invitation invitation, RaSystemInfo systemInfo)
@@ -150,7 +154,7 @@ namespace LorvaTia.ViewModel.Invitations
             if (Invitation.IdFromText(invitation.Uri) != m_pendingId)
                 return;
             InvitationClient.Instance.StartAsInvitationClient -= OnStartAsInvitationClient;
-            ConnectionControlVM.Instance.ConnectTo(invitation.ServerId, null);
+            WpfInterop.InvokeOnUiThread(() => ConnectionControlVM.Instance.ConnectTo(invitation.ServerId, null));
         }
     }
 }
