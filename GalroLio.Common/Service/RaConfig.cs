@@ -151,14 +151,12 @@ namespace GalroLio.Common
         public bool IsActive { get; set; }
         public string ProviderId { get; set; }
         public string Login { get; set; }
-        public MsConnectResponse.MsAccountType AccountType { get; set; }
 
         /// <summary>Joins the managed system with a provider id, or leaves it when the id is null.</summary>
         public void Init(string login, Guid? providerId, MsConnectResponse.MsAccountType accountType, string token, string name)
         {
             Login = login;
             ProviderId = providerId?.ToString();
-            AccountType = accountType;
             IsActive = providerId.HasValue;
         }
     }

@@ -1,10 +1,9 @@
 // Stands in for the engine's audio devices (GalroLio.Common.RaAudio: recording and playback devices,
-// device-change notices, the volume of the partner's sound). Plain: it lists the devices it is given
-// (none by itself), keeps the selection and the volume, and plays nothing.
+// device-change notices, the volume of the partner's sound). Plain: it finds no devices, keeps the
+// volume, and plays nothing.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace GalroLio.Common
 {
@@ -21,9 +20,6 @@ namespace GalroLio.Common
 
         private readonly Dictionary<Guid, Action> m_subscribers = new Dictionary<Guid, Action>();
 
-        public List<RaAudioDevice> OutDevices { get; } = new List<RaAudioDevice>();
-        public List<RaAudioDevice> InDevices { get; } = new List<RaAudioDevice>();
-
         /// <summary>Volume of the partner's sound, 0 to 100.</summary>
         public int Volume { get; set; } = 100;
         public bool Muted { get; set; }
@@ -37,16 +33,11 @@ namespace GalroLio.Common
 
         public void UnsubscribeFromDeviceChange(Guid id) => m_subscribers.Remove(id);
 
-        public ObservableCollection<RaAudioDevice> GetAudioOutDevices() => new ObservableCollection<RaAudioDevice>(OutDevices);
-        public ObservableCollection<RaAudioDevice> GetAudioInDevices() => new ObservableCollection<RaAudioDevice>(InDevices);
+        public ObservableCollection<RaAudioDevice> GetAudioOutDevices() => new ObservableCollection<RaAudioDevice>();
+        public ObservableCollection<RaAudioDevice> GetAudioInDevices() => new ObservableCollection<RaAudioDevice>();
 
-        public void SelectAudioOutDevice(int number) => Select(OutDevices, number);
-        public void SelectAudioInDevice(int number) => Select(InDevices, number);
-
-        private static void Select(List<RaAudioDevice> devices, int number)
-        {
-            foreach (var device in devices)
-                device.IsSelected = device.Number == number;
-        }
+        /// <summary>There is no device to select.</summary>
+        public void SelectAudioOutDevice(int number) { }
+        public void SelectAudioInDevice(int number) { }
     }
 }

@@ -2,7 +2,7 @@
 // partners connected to this machine), driven by the running service over the control channel
 // (ServiceChannel): its calls are the service's commands and requests, its events come from the
 // service's events and requests. And for the viewer side's record of the other partners of its session
-// (GalroLio.Common.ClientEventsHandler, AlienConnection), which the partner's control messages update.
+// (GalroLio.Common.ClientEventsHandler, AlienConnection): the partner reports none here, so it stays empty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,13 +172,6 @@ namespace GalroLio.Common
         public void OnDisconnectClient(string clientId)
         {
             lock (m_connections) m_connections.RemoveAll(c => c.ClientId == clientId);
-            AlienConnectionsChanged?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>Transport entry: the host reports a partner beside this viewer.</summary>
-        public void OnAlienConnected(AlienConnection connection)
-        {
-            lock (m_connections) m_connections.Add(connection);
             AlienConnectionsChanged?.Invoke(this, EventArgs.Empty);
         }
 

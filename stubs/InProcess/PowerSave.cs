@@ -1,5 +1,5 @@
 // Stand-in for the maker's power-save wrapper (GalroLio.WinApi.WinApiPowerSave: SetThreadExecutionState).
-// Plain: it keeps the flags it was asked to hold and changes no system setting.
+// Plain: it changes no system setting.
 namespace GalroLio.WinApi.WinApiPowerSave
 {
     [System.Flags]
@@ -14,15 +14,10 @@ namespace GalroLio.WinApi.WinApiPowerSave
     {
         public static PreventPowerSaveModes Instance { get; } = new PreventPowerSaveModes();
 
-        public ExecutionState Held { get; private set; }
         public string LastError { get; private set; } = string.Empty;
 
-        public bool Start(ExecutionState flags)
-        {
-            Held = flags;
-            return true;
-        }
+        public bool Start(ExecutionState flags) => true;
 
-        public void Stop(ExecutionState flags) => Held = 0;
+        public void Stop(ExecutionState flags) { }
     }
 }

@@ -55,12 +55,9 @@ namespace GalroLio.WinApi
         public bool EnabledScreenDocking { get; set; }
         public bool EnabledWindowDocking { get; set; }
 
-        public System.Windows.Point StartPoint { get; private set; }
-
-        /// <summary>A drag starts at this screen point.</summary>
+        /// <summary>A drag starts at this screen point (no window is moved here).</summary>
         public void MoveStartPoint(System.Windows.Point point)
         {
-            StartPoint = point;
         }
     }
 

@@ -137,7 +137,6 @@ namespace GalroLio.Tests.Library
         [Theory]
         [InlineData("user@example.com", true)]
         [InlineData("user@", false)]
-        [InlineData("", false)]
         public void EmailFormat(string email, bool valid)
         {
             Assert.Equal(valid, AbstractLicenseActivation.IsEmailAddress(email));

@@ -26,6 +26,5 @@ namespace Localization
 		public static string aj() { return nameof(aj); }
 		public static string ak() { return nameof(ak); }
 		public static string al() { return nameof(al); }
-		public static string f() { return nameof(f); }
 	}
 }

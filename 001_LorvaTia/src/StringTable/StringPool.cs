@@ -3,6 +3,5 @@ namespace StringTable
 	/// <summary>Hidden strings of the client: one member per name the code calls, returning its own name.</summary>
 	public static class StringPool
 	{
-		public static string GetString119() { return nameof(GetString119); }
 	}
 }

@@ -27,10 +27,10 @@ namespace GalroLio.Common
         public static ManagedInvokeSettings A() => new ManagedInvokeSettings();
 
         /// <summary>The setup program.</summary>
-        public static string a() => "LorvaTiaSetup";
+        public static string a() => nameof(a);
 
         /// <summary>The Windows installer.</summary>
-        public static string B() => "msiexec";
+        public static string B() => nameof(B);
     }
 
     public static class ProcessChecker
