@@ -7,6 +7,9 @@
 // What a remote operator or client does comes in over HTTP on the same ports:
 //   POST /command {type, data}          the backend sends a remote command to each registered managed system
 //   POST /relay   {event, data, binary} the relay passes a client's step on (data base64 when binary)
+//   GET  /relay?Da=ID                   200 when a server with that id is registered, else 404
+// A viewer (the client's outgoing engine) connects to the relay with ?Da=ID&cR=ITS_NAME: each of its
+// steps goes to the server with that id, and that server's answers naming it (cR) come back to it only.
 // Event and property names on the wire are the service's hidden-string members (each is its own name).
 const fs = require('fs');
 const http = require('http');
@@ -20,6 +23,8 @@ fs.mkdirSync(folder, { recursive: true });
 
 const managed = new Set();
 const relayed = new Set();
+const viewers = new Set();
+const serverOf = id => [...relayed].find(socket => socket.serverId === id);
 let requestId = 0;
 let pingId = 0;
 
@@ -82,6 +87,10 @@ async function handle(port, req, res) {
     }
     return answer(res, 200, { requestId: id, systems: managed.size });
   }
+  if (req.method === 'GET' && req.url.startsWith('/relay?')) {
+    const id = new URL(req.url, 'http://127.0.0.1').searchParams.get('Da');
+    return serverOf(id) ? answer(res, 200, { Da: id }) : answer(res, 404, { message: 'no server ' + id });
+  }
   if (req.url === '/relay') {
     const data = body.binary ? Buffer.from(body.data, 'base64') : body.data;
     for (const socket of relayed) socket.emit(body.event, data);
@@ -97,7 +106,23 @@ for (const port of ports) {
   const io = socketio(server, { serveClient: false });
   io.on('connection', socket => {
     record(port, socket.id, 'connect', null);
-    socket.use((packet, next) => { record(port, socket.id, packet[0], packet[1]); next(); });
+    const query = socket.handshake.query;
+    if (query.cR) {
+      socket.viewer = { server: query.Da, client: query.cR };
+      viewers.add(socket);
+    }
+    socket.use((packet, next) => {
+      record(port, socket.id, packet[0], packet[1]);
+      const [event, data] = packet;
+      if (socket.viewer) {
+        const server = serverOf(socket.viewer.server);
+        if (server) server.emit(event, data);
+      } else if (relayed.has(socket) && data && data.cR) {
+        for (const viewer of viewers)
+          if (viewer.viewer.client === data.cR && viewer.viewer.server === socket.serverId) viewer.emit(event, data);
+      }
+      next();
+    });
     // A managed system registers and is pinged from then on; it answers each ping.
     socket.on('SioEventRegister', () => {
       managed.add(socket);
@@ -106,7 +131,8 @@ for (const port of ports) {
       }
     });
     // An unattended-access server registers its id with the relay.
-    socket.on('ci', () => {
+    socket.on('ci', data => {
+      socket.serverId = data && data.Da;
       relayed.add(socket);
       socket.emit('ci', { Cu: true });
     });
@@ -115,6 +141,10 @@ for (const port of ports) {
       clearInterval(socket.pinger);
       managed.delete(socket);
       relayed.delete(socket);
+      viewers.delete(socket);
+      // The relay tells the server that its viewer left.
+      const server = socket.viewer && serverOf(socket.viewer.server);
+      if (server) server.emit('cj', { cR: socket.viewer.client });
     });
   });
   server.listen(port, '127.0.0.1', () => console.log('socket.io backend stand-in on http://127.0.0.1:' + port + '/, records in ' + folder));
