@@ -95,8 +95,8 @@ namespace GalroLio.Common
         public RaUaErrorCode ValidateRequest(bool commandLine, bool joinModeSet, string target, string credentials) =>
             RaConfig.Instance.ServerConfig.UnattendedAccessEnabled ? RaUaErrorCode.NoError : RaUaErrorCode.ServerUnattendedAccessChangedSinceSignIn;
 
-        /// <summary>Whether no other client is joined.</summary>
-        public bool IsReady() => activeClient == null;
+        /// <summary>Whether a user's session is there to join; without one the client gets a session of its own.</summary>
+        public bool IsReady() => ProcessHelper.GetAllSessions().Any(s => !s.Disconnected);
 
         public void SetOption(string clientName, bool joinModeSet) => activeClient = clientName;
     }

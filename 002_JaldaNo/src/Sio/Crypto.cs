@@ -70,16 +70,21 @@ namespace GalroLio.Common
         }
     }
 
-    /// <summary>The server's RSA key pair: clients wrap their session key with its public key.</summary>
+    /// <summary>
+    /// The server's RSA key pair (the configuration's, whose public half the user hands to partners):
+    /// clients wrap their session key with its public key.
+    /// </summary>
     public class CryptoService
     {
         private RSACryptoServiceProvider rsa;
 
-        public string PublicKeyXml => rsa.ToXmlString(false);
+        public void B() => rsa = new RSACryptoServiceProvider();
 
-        public void B() => rsa = new RSACryptoServiceProvider(2048);
-
-        public byte[] A(byte[] wrappedKey) => rsa.Decrypt(wrappedKey, true);
+        public byte[] A(byte[] wrappedKey)
+        {
+            rsa.FromXmlString(RaConfig.Instance.ServerConfig.RsaKeyPairXml);
+            return rsa.Decrypt(wrappedKey, true);
+        }
     }
 
     /// <summary>Time-based one-time codes (RFC 6238, SHA-1, 6 digits, 30 s) against the configured secret.</summary>
