@@ -1,7 +1,8 @@
 // Stands in for the remote-desktop engine's client (GalroLio.Client: CoreClient, OutgoingConnection
 // and the events handler it calls back). Plain: Connect and Disconnect move the connection through
 // its states and report each change; chat and clipboard text go to the listeners of this process
-// (Relayed), as the engine would send them to the partner. No screen, input or network work.
+// (Relayed), as the engine would send them to the partner. A partner that the unattended-access relay
+// knows is reached through it (RelayViewer.cs). No screen, input or sound work.
 using System;
 using GalroLio.Common;
 
@@ -45,7 +46,7 @@ namespace GalroLio.Client
         void SendChatTypeNotification(bool started);
     }
 
-    public class CoreClient : ICoreClientControl, IClientEventsHandler
+    public partial class CoreClient : ICoreClientControl, IClientEventsHandler
     {
         private OutgoingConnection m_connection;
         private ICoreClientEventsHandler m_handler;
@@ -68,10 +69,15 @@ namespace GalroLio.Client
         public void Connect()
         {
             SetState(SioState.Connecting);
-            SetState(SioState.Active);
+            if (!ConnectThroughRelay())
+                SetState(SioState.Active);
         }
 
-        public void Disconnect() => SetState(SioState.Disconnected);
+        public void Disconnect()
+        {
+            m_relay?.Close();
+            SetState(SioState.Disconnected);
+        }
 
         public void SendClipboardText(string text) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "clipboard", text);
 
@@ -91,8 +97,22 @@ namespace GalroLio.Client
         /// <summary>A chat message from the partner, handed to the events handler.</summary>
         public void ReceiveChat(string text) => m_handler?.OnChatData(new RaChatMessage { ServerId = m_connection.ServerIdentity.ServerId, Text = text });
 
-        public void SendCommandLineMessageToOtherPeer(string command) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "command", command);
-        public void SendCommandLineCancelOperationMessageToOtherPeer() => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "cancel", null);
+        public void SendCommandLineMessageToOtherPeer(string command)
+        {
+            if (m_relay != null)
+                m_relay.SendCommand(command);
+            else
+                Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "command", command);
+        }
+
+        public void SendCommandLineCancelOperationMessageToOtherPeer()
+        {
+            if (m_relay != null)
+                m_relay.SendCancel();
+            else
+                Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "cancel", null);
+        }
+
         public void UnattendedAccessDisconnectModeChanged(RaUnattendedAccessDisconnectConfig config) => Relayed?.Invoke(m_connection.ServerIdentity.ServerId, "disconnect-mode", config.Mode.ToString());
 
         public void SelectMonitor(int index)
