@@ -53,6 +53,7 @@ namespace LorvaTia
                 // InitializeComponent; if that fails the field stays null and later handlers log a
                 // null reference.
                 m_dataContext = (MainWindowVM)DataContext;
+                AttachLoginScreens();
             }
             catch (Exception ex)
             {

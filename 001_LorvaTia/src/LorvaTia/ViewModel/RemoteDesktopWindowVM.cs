@@ -27,7 +27,7 @@ namespace LorvaTia.ViewModel
 	/// the name RemoteDesktopWindow). The engine attaches its connection as display client. Other files
 	/// call this one class RemoteDesktopWindowViewModel, RemoteDesktopWindowVMBase and MainWindowVM.
 	/// </summary>
-	public class RemoteDesktopWindowVM : DialogWindowVM, IDisplayClient, IModalControls
+	public class RemoteDesktopWindowVM : DialogWindowVM, IDisplayClient, IUnattendedDisplayClient, IModalControls
 	{
 		private const string ClsName = "RemoteDesktopWindowVM";
 
@@ -155,6 +155,42 @@ namespace LorvaTia.ViewModel
 					LogHelper.LogInfo(string.Format("{0}.OnConnectionStateChanged", ClsName), ex);
 				}
 			});
+		}
+
+		#endregion
+
+		#region IUnattendedDisplayClient
+
+		/// <summary>What the unattended partner asks for now; the window shows that step's screen.</summary>
+		public UnattendedLoginStep LoginStep { get; private set; }
+		/// <summary>The partner's sessions to choose from (session screen) and the one preselected.</summary>
+		public IList<string> LoginSessions { get; private set; }
+		public int LoginSessionIndex { get; private set; }
+
+		public void OnLoginRequest(UnattendedLoginStep step, IList<string> sessions, int selectedIndex)
+		{
+			WpfInterop.InvokeOnUiThread(() =>
+			{
+				LoginSessions = sessions.ToList();
+				LoginSessionIndex = selectedIndex;
+				LoginStep = step;
+				OnPropertyChanged("LoginStep");
+			});
+		}
+
+		public void OnCommandLineResponse(string response)
+		{
+			CommandLine.SetCommandLineResponse(response);
+		}
+
+		/// <summary>The user answered the step shown: the chosen session and the text typed go to the partner.</summary>
+		public void SendLoginAnswer(int sessionIndex, string text)
+		{
+			LoginStep = UnattendedLoginStep.None;
+			OnPropertyChanged("LoginStep");
+			var handler = m_eventsHandler as IUnattendedLoginHandler;
+			if (handler != null)
+				handler.SendLoginAnswer(sessionIndex, text);
 		}
 
 		#endregion
