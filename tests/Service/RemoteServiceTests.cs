@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Threading;
+using GalroLio.Client;
 using GalroLio.Common;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -194,6 +197,87 @@ namespace GalroLio.Tests.Service
                 Assert.True(join.ReadBoolean());
                 Assert.Equal((int)RaUaErrorCode.NoError, join.ReadInt32());
             });
+        }
+
+        /// <summary>
+        /// The session window's outgoing command line to the unattended machine through the relay: the session
+        /// choice with the password, then the 2FA code, are asked and accepted, and a command's reply comes back.
+        /// </summary>
+        [Fact]
+        public void C4_OutgoingCommandLineThroughTheRelayAsksPasswordAnd2FaAndShowsTheReply()
+        {
+            RunViewer(true, (engine, window) =>
+            {
+                Assert.Equal(UnattendedLoginStep.Session, window.NextAsk());
+                engine.SendLoginAnswer(-1, "secret");
+                Assert.Equal(UnattendedLoginStep.Pin, window.NextAsk());
+                engine.SendLoginAnswer(-1, Totp(0));
+                WaitUntil(() => window.Connection.State == SioState.OutgoingCloudConnected);
+                Assert.True(window.Connection.Unattended.IsSet);
+
+                engine.SendCommandLineMessageToOtherPeer("echo relay-$((6*7))");
+                string reply = null;
+                while (reply == null || !reply.Contains("relay-42"))
+                    Assert.True(window.Replies.TryTake(out reply, 30000));
+            });
+        }
+
+        /// <summary>A wrong password for the unattended machine's screen comes back refused and is asked again.</summary>
+        [Fact]
+        public void C4_WrongPasswordThroughTheRelayIsAskedAgain()
+        {
+            RunViewer(false, (engine, window) =>
+            {
+                Assert.Equal(UnattendedLoginStep.Password, window.NextAsk());
+                engine.SendLoginAnswer(-1, "wrong");
+                Assert.Equal(UnattendedLoginStep.Password, window.NextAsk());
+                engine.SendLoginAnswer(-1, "secret");
+                Assert.Equal(UnattendedLoginStep.Pin, window.NextAsk());
+            });
+        }
+
+        /// <summary>The client's engine connects to the running service's id, as the session window's starter does.</summary>
+        private void RunViewer(bool commandLine, Action<CoreClient, SessionWindow> steps)
+        {
+            RunRelay(start =>
+            {
+                RaConfig.Reload();
+                var connection = new OutgoingConnection();
+                connection.ServerIdentity.ServerId = "123456789";
+                connection.Unattended.CommandLineMode = new UnattendedCommandLineMode { IsSet = commandLine };
+                var window = new SessionWindow();
+                var engine = new CoreClient();
+                engine.SetConnection(connection);
+                engine.SetDisplayClient(window);
+                engine.Connect();
+                try
+                {
+                    steps(engine, window);
+                }
+                finally
+                {
+                    engine.Disconnect();
+                }
+            });
+        }
+
+        /// <summary>What the session window is shown: the partner's questions and the command line's replies.</summary>
+        private sealed class SessionWindow : IDisplayClient, IUnattendedDisplayClient
+        {
+            private readonly BlockingCollection<UnattendedLoginStep> asked = new BlockingCollection<UnattendedLoginStep>();
+            public readonly BlockingCollection<string> Replies = new BlockingCollection<string>();
+            public OutgoingConnection Connection;
+
+            public void Attach(OutgoingConnection connection, IClientEventsHandler eventsHandler) => Connection = connection;
+            public void OnConnectionStateChanged() { }
+            public void OnLoginRequest(UnattendedLoginStep step, IList<string> sessions, int selectedIndex) => asked.Add(step);
+            public void OnCommandLineResponse(string response) => Replies.Add(response);
+
+            public UnattendedLoginStep NextAsk()
+            {
+                Assert.True(asked.TryTake(out UnattendedLoginStep step, 30000));
+                return step;
+            }
         }
 
         [Fact]
