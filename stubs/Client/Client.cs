@@ -1,9 +1,11 @@
 // Stands in for the remote-desktop engine's client (GalroLio.Client: CoreClient, OutgoingConnection
 // and the events handler it calls back). Connect reaches the partner's entry on this machine
-// (PartnerLink, found by the partner's id) and logs in; the partner's answers move the connection
-// through its states, and chat, typing and clipboard text go over the link both ways. No screen,
-// input or sound work.
+// (PartnerLink, found by the partner's id) and logs in with the password the session window asks for;
+// the partner's answers move the connection through its states, and chat, typing and clipboard text go
+// over the link both ways. A partner that the unattended-access relay knows is reached through it
+// instead (RelayViewer.cs). No screen, input or sound work.
 using System;
+using System.Collections.Generic;
 using GalroLio.Common;
 using GalroLio.Server;
 
@@ -47,7 +49,7 @@ namespace GalroLio.Client
         void SendChatTypeNotification(bool started);
     }
 
-    public class CoreClient : ICoreClientControl, IClientEventsHandler
+    public partial class CoreClient : ICoreClientControl, IClientEventsHandler
     {
         private OutgoingConnection m_connection;
         private ICoreClientEventsHandler m_handler;
@@ -72,25 +74,39 @@ namespace GalroLio.Client
         public void Connect()
         {
             SetState(SioState.Connecting);
-            m_link = PartnerLink.Connect(m_connection.ServerIdentity.ServerId);
-            if (m_link == null)
+            if (!ConnectThroughRelay())
+                LoginToEntry();
+        }
+
+        /// <summary>Logs in at the partner's entry with the password given; without one, the session window asks for it first.</summary>
+        private void LoginToEntry()
+        {
+            var display = DisplayClient as IUnattendedDisplayClient;
+            if (string.IsNullOrEmpty(m_connection.Password) && display != null)
+            {
+                display.OnLoginRequest(UnattendedLoginStep.Password, new List<string>(), -1);
+                return;
+            }
+            PartnerLink link = m_link = PartnerLink.Connect(m_connection.ServerIdentity.ServerId);
+            if (link == null)
             {
                 m_connection.LoginError = RaUaErrorCode.ServerTimeout;
                 SetState(SioState.Disconnected);
                 return;
             }
-            m_link.Received += OnPartnerMessage;
-            m_link.Closed += () => SetState(SioState.Disconnected);
-            m_link.Start();
+            link.Received += OnPartnerMessage;
+            link.Closed += () => { if (m_link == link) SetState(SioState.Disconnected); };
+            link.Start();
             var writer = new MessageWriter();
             writer.WriteString(RaConfig.Instance.ServerConfig.Id, typeof(byte));
             writer.WriteString(Environment.MachineName, typeof(byte));
             writer.WriteString(m_connection.Password, typeof(byte));
-            m_link.Send(PartnerLink.Login, writer);
+            link.Send(PartnerLink.Login, writer);
         }
 
         public void Disconnect()
         {
+            m_relay?.Close();
             m_link?.Dispose();
             SetState(SioState.Disconnected);
         }
@@ -102,8 +118,8 @@ namespace GalroLio.Client
         /// <summary>The user started (true) or stopped typing in the chat with the partner.</summary>
         public void SendChatTypeNotification(bool started) => Send(PartnerLink.Typing, w => w.WriteBoolean(started));
 
-        public void SendCommandLineMessageToOtherPeer(string command) { }
-        public void SendCommandLineCancelOperationMessageToOtherPeer() { }
+        public void SendCommandLineMessageToOtherPeer(string command) => m_relay?.SendCommand(command);
+        public void SendCommandLineCancelOperationMessageToOtherPeer() => m_relay?.SendCancel();
         public void UnattendedAccessDisconnectModeChanged(RaUnattendedAccessDisconnectConfig config) => m_connection.UnattendedAccessDisconnectConfig = config;
 
         public void SelectMonitor(int index)
@@ -137,6 +153,13 @@ namespace GalroLio.Client
                 m_connection.RefusalMessage = reader.ReadString(typeof(int));
                 if (m_connection.LoginError == RaUaErrorCode.NoError)
                     SetState(SioState.Active);
+                else if (m_connection.LoginError == RaUaErrorCode.ServerPasswordMismatch && DisplayClient is IUnattendedDisplayClient)
+                {
+                    // The partner closes this link; the session window asks for the password again.
+                    m_link = null;
+                    m_connection.Password = null;
+                    LoginToEntry();
+                }
             }
             else if (text == PartnerLink.Chat)
                 m_handler?.OnChatData(new RaChatMessage { ServerId = m_connection.ServerIdentity.ServerId, Text = reader.ReadString(typeof(int)) });
