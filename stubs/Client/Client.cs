@@ -149,8 +149,6 @@ namespace GalroLio.Client
             if (text == PartnerLink.LoginResult)
             {
                 m_connection.LoginError = (RaUaErrorCode)reader.ReadInt32();
-                reader.ReadInt32();
-                m_connection.RefusalMessage = reader.ReadString(typeof(int));
                 if (m_connection.LoginError == RaUaErrorCode.NoError)
                     SetState(SioState.Active);
                 else if (m_connection.LoginError == RaUaErrorCode.ServerPasswordMismatch && DisplayClient is IUnattendedDisplayClient)
@@ -190,9 +188,8 @@ namespace GalroLio.Client
         public RaUnattendedAccessDisconnectConfig UnattendedAccessDisconnectConfig { get; set; } = new RaUnattendedAccessDisconnectConfig();
         /// <summary>The partner's password the user gave.</summary>
         public string Password { get; set; }
-        /// <summary>Why the partner refused the login (NoError when it did not), and the refusal's message.</summary>
+        /// <summary>Why the partner refused the login (NoError when it did not).</summary>
         public RaUaErrorCode LoginError { get; set; }
-        public string RefusalMessage { get; set; }
 
         public string DisplayComputerName() => string.IsNullOrEmpty(ComputerName) ? ServerIdentity.ServerId : ComputerName;
     }

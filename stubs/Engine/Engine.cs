@@ -356,8 +356,6 @@ namespace GalroLio.Server
 
             RaServerConfig server = RaConfig.Instance.ServerConfig;
             RaUaErrorCode error = RaUaErrorCode.NoError;
-            RaConnectionErrorCode result = RaConnectionErrorCode.Accepted;
-            string refusal = null;
             if (state != SioState.OnSioServerConnected || server.PreventIncomingConnection)
                 error = RaUaErrorCode.ServerNotAllowedToConnectToMainFrame;
             else if (server.Password.LoginAttempts.AreBanned())
@@ -372,15 +370,11 @@ namespace GalroLio.Server
             RaConfig.Instance.Save();
             if (error == RaUaErrorCode.BannedAfterFailedLogin)
                 serviceDelegate?.OnShowMessageRequest(error.ToString());
-            if (error == RaUaErrorCode.NoError && serviceDelegate != null && !serviceDelegate.ConfirmIncomingConnection(connection, out result, out refusal))
+            if (error == RaUaErrorCode.NoError && serviceDelegate != null && !serviceDelegate.ConfirmIncomingConnection(connection, out RaConnectionErrorCode result, out string refusal))
                 error = RaUaErrorCode.RemoteClientIdentity;
 
             var writer = new MessageWriter();
             writer.WriteInt32((int)error);
-            writer.WriteInt32((int)result);
-            writer.WriteString(refusal, typeof(int));
-            writer.WriteString(clientId, typeof(byte));
-            writer.WriteBoolean(connection.ControlEnabled);
             link.Send(PartnerLink.LoginResult, writer);
             if (error != RaUaErrorCode.NoError)
             {
