@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.ServiceModel;
-using System.Threading;
 using System.ServiceProcess;
 using GalroLio.Common;
 using GalroLio.ServiceContract;
@@ -14,7 +13,6 @@ public class JaldaNoService : ServiceBase
 {
     private ServiceHost m_raServiceHost;
     private FileSystemWatcher m_configWatcher;
-    private Timer m_reloadTimer;
 
     public JaldaNoService()
     {
@@ -47,14 +45,14 @@ public class JaldaNoService : ServiceBase
         UpdateScheduler.GetInstance().Start();
         UnattendedAccessService.GetInstance().Start();
         RaConfig.Changed += OnConfigChanged;
-        WatchConfigFile();
+        // The client saves the same configuration file: the service reads it again when it changes.
+        m_configWatcher = RaConfig.WatchFile();
         ServiceLog.DebugArgs("{0} started, control port {1}", ServiceName, RaServerHost.GetInstance().GetListeningPort());
     }
 
     protected override void OnStop()
     {
         m_configWatcher.Dispose();
-        m_reloadTimer.Dispose();
         RaConfig.Changed -= OnConfigChanged;
         UnattendedAccessService.GetInstance().Stop();
         UpdateScheduler.GetInstance().Stop();
@@ -74,31 +72,6 @@ public class JaldaNoService : ServiceBase
         ManagedSystemService.GetInstance().OnConfigChanged(args);
         UpdateScheduler.GetInstance().Refresh();
         UnattendedAccessService.GetInstance().OnConfigChanged();
-    }
-
-    /// <summary>
-    /// The client saves the same configuration file: a change to it is read again once the writes
-    /// have settled (RaConfig.Reload tells the listeners only what changed).
-    /// </summary>
-    private void WatchConfigFile()
-    {
-        m_reloadTimer = new Timer(delegate
-        {
-            try
-            {
-                RaConfig.Reload();
-            }
-            catch (Exception ex)
-            {
-                ServiceLog.InfoException("RaConfig.Reload", ex);
-            }
-        });
-        m_configWatcher = new FileSystemWatcher(Path.GetDirectoryName(RaConfig.FilePath), Path.GetFileName(RaConfig.FilePath));
-        FileSystemEventHandler changed = (sender, e) => m_reloadTimer.Change(300, Timeout.Infinite);
-        m_configWatcher.Changed += changed;
-        m_configWatcher.Created += changed;
-        m_configWatcher.Renamed += (sender, e) => changed(sender, e);
-        m_configWatcher.EnableRaisingEvents = true;
     }
 
     /// <summary>The engine asks for a restart: a shutdown stops the service, else the connections are made again.</summary>

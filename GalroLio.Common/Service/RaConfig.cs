@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using GalroLio.Common.ManagedSystem;
 using Newtonsoft.Json;
 
@@ -79,6 +80,34 @@ namespace GalroLio.Common
             lock (SyncRoot) { instance = config; }
             Changed?.Invoke(config, new ConfigChangedArgs { ConnectionChanged = old.ConnectionJson() != config.ConnectionJson(),
                 ManagedSystemChanged = JsonConvert.SerializeObject(old.ManagedSystemConfig) != JsonConvert.SerializeObject(config.ManagedSystemConfig) });
+        }
+
+        /// <summary>
+        /// Reads the file again whenever the other program of this installation (client or service) changes
+        /// it, once the writes have settled; <see cref="Reload"/> tells the listeners only what changed.
+        /// Disposing the watcher ends it.
+        /// </summary>
+        public static FileSystemWatcher WatchFile()
+        {
+            var reloadTimer = new Timer(delegate
+            {
+                try
+                {
+                    Reload();
+                }
+                catch (Exception ex)
+                {
+                    ServiceLog.InfoException("RaConfig.Reload", ex);
+                }
+            });
+            var watcher = new FileSystemWatcher(Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath));
+            FileSystemEventHandler changed = (sender, e) => reloadTimer.Change(300, Timeout.Infinite);
+            watcher.Changed += changed;
+            watcher.Created += changed;
+            watcher.Renamed += (sender, e) => changed(sender, e);
+            watcher.Disposed += (sender, e) => reloadTimer.Dispose();
+            watcher.EnableRaisingEvents = true;
+            return watcher;
         }
 
         public void Save()

@@ -1,7 +1,8 @@
 // Stands in for the remote-desktop engine (GalroLio.Server: SessionCore / ISessionService and the
 // IServiceDelegate callbacks it makes). Plain: it keeps the state it is told and reports it through the
 // delegate; partners arrive at its entry on 127.0.0.1 (Partners.cs) and exchange logins, chat, typing,
-// clipboard text, control and invitations with it. No screen, input or sound work.
+// clipboard text, control and invitations with it; the notices posted for this machine go to the client.
+// No screen, input or sound work.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,6 +104,9 @@ namespace GalroLio.Server
         /// <summary>The link of each connected partner, by client id.</summary>
         private readonly Dictionary<string, PartnerLink> links = new Dictionary<string, PartnerLink>();
         private TcpListener entry;
+        /// <summary>The id partners find the entry under.</summary>
+        private string entryId;
+        private Timer notices;
 
         public void SetDelegate(IServiceDelegate serviceDelegate) => this.serviceDelegate = serviceDelegate;
 
@@ -112,17 +116,51 @@ namespace GalroLio.Server
             serviceDelegate?.SioServerStateChanged(newState, RaConfig.Instance.ServerConfig.Id, string.Empty);
         }
 
-        /// <summary>Partners reach this machine at the entry port of the configuration, found by this machine's id.</summary>
+        /// <summary>
+        /// Partners reach this machine at the entry port of the configuration, found by this machine's id;
+        /// the notices the maker's network posts for this machine reach the client.
+        /// </summary>
         public void StartServer(int processId)
         {
             if (entry == null)
             {
                 entry = new TcpListener(IPAddress.Loopback, RaConfig.Instance.AppConfig.EntryConfig.Port);
                 entry.Start();
-                PartnerDirectory.Register(RaConfig.Instance.ServerConfig.Id, ((IPEndPoint)entry.LocalEndpoint).Port);
+                RegisterEntry();
+                RaConfig.Changed += OnConfigChanged;
+                notices = new Timer(delegate { HandOnNotifications(); }, null, 0, 1000);
                 new Thread(AcceptPartners) { IsBackground = true, Name = "Entry" }.Start();
             }
             SetState(SioState.OnSioServerConnected);
+        }
+
+        private void RegisterEntry()
+        {
+            entryId = RaConfig.Instance.ServerConfig.Id;
+            PartnerDirectory.Register(entryId, ((IPEndPoint)entry.LocalEndpoint).Port);
+        }
+
+        /// <summary>A new id of this machine (Reset ID): partners find the entry under it and no more under the old one; the client is told to ask for it.</summary>
+        private void OnConfigChanged(object sender, ConfigChangedArgs args)
+        {
+            if (entry == null || entryId == RaConfig.Instance.ServerConfig.Id)
+                return;
+            PartnerDirectory.Unregister(entryId);
+            RegisterEntry();
+            SetState(state);
+        }
+
+        private void HandOnNotifications()
+        {
+            try
+            {
+                foreach (ExternalNotification notification in PartnerDirectory.TakeNotifications(entryId))
+                    serviceDelegate?.OnExternalNotification(notification);
+            }
+            catch (Exception ex)
+            {
+                ServiceLog.InfoException("Notifications", ex);
+            }
         }
 
         public void CloseServer(int processId)
@@ -137,7 +175,9 @@ namespace GalroLio.Server
         {
             if (entry != null)
             {
-                PartnerDirectory.Unregister(RaConfig.Instance.ServerConfig.Id);
+                RaConfig.Changed -= OnConfigChanged;
+                notices.Dispose();
+                PartnerDirectory.Unregister(entryId);
                 entry.Stop();
                 entry = null;
             }

@@ -1,8 +1,9 @@
 // Stands in for the maker's network between two installations: the id server that finds a partner by
-// its id, the invitation service, and the engine's link to a partner. On this machine a partner's
-// entry is a port on 127.0.0.1 named in a file of its id (LorvaTia/Partners in the common application
-// data folder), invitations are kept beside it, and a link is one TCP connection carrying frames of
-// the loopback transport (NetworkListener.WriteFrame): a message name and its MessageWriter data.
+// its id, the invitation service, the notices sent to a computer, and the engine's link to a partner. On
+// this machine a partner's entry is a port on 127.0.0.1 named in a file of its id (LorvaTia/Partners in
+// the common application data folder), invitations and the notices posted for a computer are kept beside
+// it, and a link is one TCP connection carrying frames of the loopback transport
+// (NetworkListener.WriteFrame): a message name and its MessageWriter data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -74,6 +75,31 @@ namespace GalroLio.Server
         }
 
         public static void DeleteInvitation(string id) => File.Delete(InvitationPath(id));
+
+        /// <summary>
+        /// The notices posted for the computer with this id (ExternalNotification as JSON, a file NAME.json in
+        /// Notifications/ID), oldest first; each is taken once.
+        /// </summary>
+        public static List<ExternalNotification> TakeNotifications(string id)
+        {
+            var notifications = new List<ExternalNotification>();
+            string folder = Path.Combine(Folder, "Notifications", id ?? string.Empty);
+            if (string.IsNullOrEmpty(id) || !Directory.Exists(folder))
+                return notifications;
+            foreach (string file in Directory.GetFiles(folder, "*.json").OrderBy(File.GetLastWriteTimeUtc))
+            {
+                try
+                {
+                    notifications.Add(JsonText.Parse<ExternalNotification>(File.ReadAllText(file)));
+                }
+                catch (JsonException ex)
+                {
+                    ServiceLog.InfoException("Notification " + file, ex);
+                }
+                File.Delete(file);
+            }
+            return notifications;
+        }
     }
 
     /// <summary>One link between a viewer and a partner's entry: messages both ways, read on a thread of its own.</summary>

@@ -15,6 +15,8 @@ namespace LorvaTia
 	/// </summary>
 	public partial class App : Application
 	{
+		private System.IO.FileSystemWatcher m_configWatcher;
+
 		protected override void OnStartup(StartupEventArgs e)
 		{
 			base.OnStartup(e);
@@ -28,6 +30,8 @@ namespace LorvaTia
 				Shutdown();
 				return;
 			}
+			// The service writes the same configuration (imported managed settings, failed logins): read it again when it does.
+			m_configWatcher = RaConfig.WatchFile();
 
 			if (ProductInfoProvider.Instance().ReadCommandLineApplication(e.Args))
 			{
@@ -84,6 +88,7 @@ namespace LorvaTia
 		protected override void OnExit(ExitEventArgs e)
 		{
 			StopSessionServices();
+			m_configWatcher?.Dispose();
 			base.OnExit(e);
 		}
 
