@@ -46,9 +46,14 @@ namespace GalroLio.Tests.Service
             string setup = Path.Combine(Path.GetTempPath(), backend.SetupName);
             File.Delete(setup);
             int cursor = backend.Cursor();
+            RaConfig.Reload();
+            var imported = new ManualResetEventSlim();
+            EventHandler<ConfigChangedArgs> changed = (sender, e) => { if (RaConfig.Instance.AppFeaturesConfig.UpdateConfig.IsDebug) imported.Set(); };
+            RaConfig.Changed += changed;
             try
             {
                 using (new RunningService())
+                using (RaConfig.WatchFile())
                 using (var requests = new LorvaTia.ExternalRequest(true))
                 {
                     var signedIn = new ManualResetEventSlim();
@@ -61,7 +66,8 @@ namespace GalroLio.Tests.Service
                     string login = new JObject { ["Credentials"] = new JObject { ["Login"] = SioBackendFixture.Account, ["Pass"] = SioBackendFixture.AccountPassword } }.ToString();
                     JToken answer = Answer(ref cursor, backend.Command(Messages.CommandType(), Command(Messages.EditAccountCommand(), login)));
                     Assert.Contains("\"ResultCode\":0", (string)answer[Messages.ResponseProperty()]);
-                    WaitUntil(() => (bool)SioBackendFixture.ReadServiceConfig()["AppFeaturesConfig"]["UpdateConfig"]["IsDebug"]);
+                    // The client's process, which watches the configuration, hears of the import.
+                    Assert.True(imported.Wait(10000));
                     // The service tells the client's processes of the sign-in.
                     Assert.True(signedIn.Wait(10000));
 
@@ -95,6 +101,7 @@ namespace GalroLio.Tests.Service
             }
             finally
             {
+                RaConfig.Changed -= changed;
                 SioBackendFixture.DeleteServiceConfig();
             }
         }
