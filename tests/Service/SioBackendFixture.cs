@@ -73,8 +73,6 @@ namespace GalroLio.Tests.Service
             File.WriteAllText(ConfigPath, JsonConvert.SerializeObject(config));
         }
 
-        public static JObject ReadServiceConfig() => JObject.Parse(File.ReadAllText(ConfigPath));
-
         public static void DeleteServiceConfig() => File.Delete(ConfigPath);
 
         private JObject[] Records()
