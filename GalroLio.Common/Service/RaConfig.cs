@@ -134,7 +134,8 @@ namespace GalroLio.Common
             return true;
         }
 
-        private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig, ServerConfig.PreventIncomingConnection });
+        /// <summary>The servers' addresses and whether incoming connections are prevented (not the interface switch, which an import changes).</summary>
+        private string ConnectionJson() => JsonConvert.SerializeObject(new object[] { AppConfig.ManagedConfig.ConnectConfig, AppConfig.RelayConfig, AppConfig.EntryConfig, ServerConfig.PreventIncomingConnection });
 
         /// <summary>Saved places of the client's windows, by WindowConfig.Name (the dialog's WindowConfigName).</summary>
         public List<WindowConfig> WindowsSettings { get; set; } = new List<WindowConfig>();
