@@ -1,8 +1,8 @@
 // Stands in for the remote-desktop engine's client (GalroLio.Client: CoreClient, OutgoingConnection
 // and the events handler it calls back). Connect reaches the partner's entry on this machine
 // (PartnerLink, found by the partner's id) and logs in with the password the session window asks for;
-// the partner's answers move the connection through its states, and chat, typing and clipboard text go
-// over the link both ways. A partner that the unattended-access relay knows is reached through it
+// the partner's answers move the connection through its states; chat goes over the link both ways,
+// typing and clipboard text to the partner only. A partner that the unattended-access relay knows is reached through it
 // instead (RelayViewer.cs). No screen, input or sound work.
 using System;
 using System.Collections.Generic;

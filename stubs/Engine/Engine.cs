@@ -1,7 +1,7 @@
 // Stands in for the remote-desktop engine (GalroLio.Server: SessionCore / ISessionService and the
 // IServiceDelegate callbacks it makes). Plain: it keeps the state it is told and reports it through the
-// delegate; partners arrive at its entry on 127.0.0.1 (Partners.cs) and exchange logins, chat, typing,
-// clipboard text, control and invitations with it. No screen, input or sound work.
+// delegate; partners arrive at its entry on 127.0.0.1 (Partners.cs) and exchange logins, chat, control
+// and invitations with it, and send it typing and clipboard text. No screen, input or sound work.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -213,7 +213,7 @@ namespace GalroLio.Server
                 DisconnectClient(clientId, reason);
         }
 
-        /// <summary>The partner is told the reason and its link ends.</summary>
+        /// <summary>The partner's link ends.</summary>
         public void DisconnectClient(string clientId, RaClientDisconnectReasonCode reason)
         {
             PartnerLink link;
@@ -224,9 +224,6 @@ namespace GalroLio.Server
                 links.Remove(clientId);
                 connections.RemoveAll(c => c.ClientId == clientId);
             }
-            var writer = new MessageWriter();
-            writer.WriteInt32((int)reason);
-            link.Send(PartnerLink.Disconnect, writer);
             link.Dispose();
             serviceDelegate?.IncomingConnectionsListChanged(false);
         }
@@ -258,13 +255,7 @@ namespace GalroLio.Server
             Send(message.ClientId, PartnerLink.Chat, writer);
         }
 
-        public void SendChatTypeNotification(ChatTypeNotification notification)
-        {
-            var writer = new MessageWriter();
-            writer.WriteBoolean(notification.IsTyping);
-            Send(notification.ClientId, PartnerLink.Typing, writer);
-        }
-
+        public void SendChatTypeNotification(ChatTypeNotification notification) { }
         public void SetMessageResponse(string response) { }
         public void StartChat(string clientId, bool start) { }
         public void OpenTicket(string clientId, int ticket) { }

@@ -80,7 +80,7 @@ namespace GalroLio.Server
     public class PartnerLink : IDisposable
     {
         public const string Login = "Login", LoginResult = "LoginResult", Chat = "Chat", Typing = "Typing", Clipboard = "Clipboard",
-            Control = "Control", Disconnect = "Disconnect", InvitationAccepted = "InvitationAccepted", InvitationRefused = "InvitationRefused";
+            Control = "Control", InvitationAccepted = "InvitationAccepted", InvitationRefused = "InvitationRefused";
 
         private readonly TcpClient m_client;
         private readonly object m_sync = new object();

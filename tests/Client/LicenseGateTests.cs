@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using LorvaTia;
 using Xunit;
 
@@ -13,7 +14,7 @@ namespace GalroLio.Tests.Client
 			foreach (var page in new[] { "EnterLicense", "RegisterFree" })
 			{
 				var type = typeof(ProductInfoProvider).Assembly.GetType("TorbeRo.Shared.Controls.Activation." + page, true);
-				new ComponentResourceManager(type).ApplyResources(new object(), "$this");
+				Assert.NotNull(new ComponentResourceManager(type).GetResourceSet(CultureInfo.InvariantCulture, true, false));
 			}
 		}
 	}

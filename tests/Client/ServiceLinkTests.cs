@@ -19,6 +19,8 @@ namespace GalroLio.Tests.Client
     public class ServiceLinkTests
     {
         private const string Password = "open-sesame";
+        /// <summary>The client's one CoreServer: it stays subscribed to the one ServiceChannel, as in the program.</summary>
+        private static readonly Lazy<CoreServer> Server = new Lazy<CoreServer>(() => new CoreServer());
 
         /// <summary>The viewer's session as OutgoingConnectionStarter follows it: state changes and the partner's chat lines.</summary>
         private class Viewer : ICoreClientEventsHandler
@@ -53,7 +55,7 @@ namespace GalroLio.Tests.Client
             try
             {
                 using (new RunningService())
-                    steps(new CoreServer());
+                    steps(Server.Value);
             }
             finally
             {

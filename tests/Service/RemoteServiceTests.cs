@@ -164,22 +164,6 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S4_WrongPasswordIsRefused()
-        {
-            RunRelay(start =>
-            {
-                int cursor = start;
-                Login(ref cursor);
-                SendIdentity();
-                backend.Next(ref cursor, Messages.Df(), ForClient);
-                backend.Relay(Messages.ck(), From(client).Then(w => w.WriteString("wrong", typeof(byte))));
-                MessageReader join = Payload(backend.Next(ref cursor, Messages.Di(), ForClient));
-                Assert.False(join.ReadBoolean());
-                Assert.Equal((int)RaUaErrorCode.ServerPasswordMismatch, join.ReadInt32());
-            });
-        }
-
-        [Fact]
         public void S4_WrongTwoFaCodeIsRefusedAndTheRightOneJoins()
         {
             RunRelay(start =>

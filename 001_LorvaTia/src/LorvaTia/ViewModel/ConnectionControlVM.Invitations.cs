@@ -87,7 +87,7 @@ namespace LorvaTia.ViewModel
 				new InvitationSettings { LifetimeMinutes = MeetingLifetimeMinutes, Application = vm.SelectApplicationControl.SelectedApplication });
 		}
 
-		/// <summary>A partner accepted a reverted invitation made here (also after its dialog closed): the session goes to that partner.</summary>
+		/// <summary>A reverted invitation was accepted (also after its dialog closed): the session goes to the partner that accepted it.</summary>
 		private void OnStartAsInvitationClient(Invitation invitation)
 		{
 			if (invitation.Direction != InvitationDirection.In)
