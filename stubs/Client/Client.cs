@@ -1,6 +1,7 @@
 // Stands in for the remote-desktop engine's client (GalroLio.Client: CoreClient, OutgoingConnection
 // and the events handler it calls back). Connect reaches the partner's entry on this machine
-// (PartnerLink, found by the partner's id) and logs in with the password the session window asks for;
+// (PartnerLink, found by the partner's id) and logs in with the password the session window asks for
+// (none when an invitation between the two was accepted);
 // the partner's answers move the connection through its states, and chat, typing and clipboard text go
 // over the link both ways. A partner that the unattended-access relay knows is reached through it
 // instead (RelayViewer.cs). No screen, input or sound work.
@@ -78,11 +79,15 @@ namespace GalroLio.Client
                 LoginToEntry();
         }
 
-        /// <summary>Logs in at the partner's entry with the password given; without one, the session window asks for it first.</summary>
+        /// <summary>
+        /// Logs in at the partner's entry with the password given; without one, the session window asks for it first,
+        /// unless an accepted invitation between this machine and the partner lets it in without.
+        /// </summary>
         private void LoginToEntry()
         {
             var display = DisplayClient as IUnattendedDisplayClient;
-            if (string.IsNullOrEmpty(m_connection.Password) && display != null)
+            if (string.IsNullOrEmpty(m_connection.Password) && display != null
+                && !PartnerDirectory.IsInvitationBetween(RaConfig.Instance.ServerConfig.Id, m_connection.ServerIdentity.ServerId))
             {
                 display.OnLoginRequest(UnattendedLoginStep.Password, new List<string>(), -1);
                 return;

@@ -175,12 +175,16 @@ namespace GalroLio.Server
             serviceDelegate?.OnGenerateInvitationResponse(true, invitation, null);
         }
 
-        /// <summary>An invitation accepted here: to the inviting computer this machine connects; a reverted one tells the inviting computer to connect here.</summary>
+        /// <summary>
+        /// An invitation accepted here, which the invitation service records: to the inviting computer this machine connects;
+        /// a reverted one tells the inviting computer to connect here.
+        /// </summary>
         public void AcceptInvitation(Invitation invitation)
         {
             RaInvitationConfigInfo info = PartnerDirectory.FindInvitation(Invitation.IdFromText(invitation.Uri), out RaSystemInfo systemInfo);
             if (info == null)
                 return;
+            PartnerDirectory.AcceptInvitation(info.Id, RaConfig.Instance.ServerConfig.Id);
             if (info.Direction == InvitationDirection.In)
             {
                 serviceDelegate?.OnStartAsInvitationClient(info.Invitation);
@@ -340,7 +344,9 @@ namespace GalroLio.Server
         /// <summary>
         /// A partner gives its id, name and this machine's password (the session password or a custom
         /// one). Failed logins count as on the relay, and too many ban further logins for a while; a
-        /// partner with the right password is confirmed by this machine's user before it joins.
+        /// partner with the right password is confirmed by this machine's user before it joins. A partner
+        /// that accepted an invitation of this machine, or whose invitation this machine accepted, needs no
+        /// password while the invitation is valid.
         /// </summary>
         private void OnLogin(PartnerLink link, string clientId, MessageReader reader)
         {
@@ -360,7 +366,7 @@ namespace GalroLio.Server
                 error = RaUaErrorCode.ServerNotAllowedToConnectToMainFrame;
             else if (server.Password.LoginAttempts.AreBanned())
                 error = RaUaErrorCode.BannedAfterFailedLogin;
-            else if (password != server.SessionPassword && !server.CustomPasswords.Validate(password))
+            else if (password != server.SessionPassword && !server.CustomPasswords.Validate(password) && !PartnerDirectory.IsInvitationBetween(server.Id, partnerId))
             {
                 server.Password.LoginAttempts.OnFail(partnerId);
                 error = server.Password.LoginAttempts.AreBanned() ? RaUaErrorCode.BannedAfterFailedLogin : RaUaErrorCode.ServerPasswordMismatch;

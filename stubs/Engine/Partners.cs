@@ -1,8 +1,9 @@
 // Stands in for the maker's network between two installations: the id server that finds a partner by
 // its id, the invitation service, and the engine's link to a partner. On this machine a partner's
 // entry is a port on 127.0.0.1 named in a file of its id (LorvaTia/Partners in the common application
-// data folder), invitations are kept beside it, and a link is one TCP connection carrying frames of
-// the loopback transport (NetworkListener.WriteFrame): a message name and its MessageWriter data.
+// data folder), invitations are kept beside it with the id of the computer that accepted each, and a
+// link is one TCP connection carrying frames of the loopback transport (NetworkListener.WriteFrame): a
+// message name and its MessageWriter data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,8 @@ namespace GalroLio.Server
         {
             public RaInvitationConfigInfo Info { get; set; }
             public RaSystemInfo SystemInfo { get; set; }
+            /// <summary>The id of the computer that accepted the invitation; null until one did.</summary>
+            public string AcceptorId { get; set; }
         }
 
         private static string Folder => Path.Combine(RaLicenseSettings.Folder, "Partners");
@@ -54,15 +57,36 @@ namespace GalroLio.Server
         /// <summary>The invitation with this id that has not expired, and the system of the computer that made it; null when none.</summary>
         public static RaInvitationConfigInfo FindInvitation(string id, out RaSystemInfo systemInfo)
         {
-            systemInfo = null;
+            InvitationEntry entry = FindEntry(id);
+            systemInfo = entry?.SystemInfo;
+            return entry?.Info;
+        }
+
+        private static InvitationEntry FindEntry(string id)
+        {
             string file = InvitationPath(id ?? string.Empty);
             if (string.IsNullOrEmpty(id) || !File.Exists(file))
                 return null;
             var entry = JsonConvert.DeserializeObject<InvitationEntry>(File.ReadAllText(file));
-            if (entry.Info.IsExpired(DateTime.Now))
-                return null;
-            systemInfo = entry.SystemInfo;
-            return entry.Info;
+            return entry.Info.IsExpired(DateTime.Now) ? null : entry;
+        }
+
+        /// <summary>The computer with the acceptor's id accepted the invitation with this id (when it has not expired).</summary>
+        public static void AcceptInvitation(string id, string acceptorId)
+        {
+            InvitationEntry entry = FindEntry(id);
+            if (entry == null)
+                return;
+            entry.AcceptorId = acceptorId;
+            File.WriteAllText(InvitationPath(id), JsonConvert.SerializeObject(entry));
+        }
+
+        /// <summary>Whether one of the two computers made an invitation, not expired, that the other accepted.</summary>
+        public static bool IsInvitationBetween(string id, string partnerId)
+        {
+            return Directory.Exists(InvitationFolder) && Directory.GetFiles(InvitationFolder).Select(file => FindEntry(Path.GetFileName(file)))
+                .Any(entry => entry?.AcceptorId != null && (entry.Info.Invitation.ServerId == id && entry.AcceptorId == partnerId
+                    || entry.Info.Invitation.ServerId == partnerId && entry.AcceptorId == id));
         }
 
         /// <summary>The invitations of the computer with this id that have not expired.</summary>

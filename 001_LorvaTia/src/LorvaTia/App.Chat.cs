@@ -57,12 +57,17 @@ namespace LorvaTia
 			m_chatDialog.Activate();
 		}
 
-		/// <summary>The partners connected to this machine chat too: their lines and typing notices come from the service.</summary>
+		/// <summary>
+		/// The partners connected to this machine chat too: their lines and typing notices come from the service, and the
+		/// incoming toolbar's Chat panel shows the same chat (no chat window opens while it is expanded).
+		/// </summary>
 		private void AttachIncomingChat(CoreServer coreServer)
 		{
+			m_home.IncomingChat = m_chatVm;
 			coreServer.ChatMessageReceived += message => WpfInterop.InvokeOnUiThread(() =>
 			{
-				ShowChat(null);
+				if (!m_home.IsMeetingChatPanelExpanded)
+					ShowChat(null);
 				m_chatManager.ReceiveMessage(new RaChatMessage { ServerId = message.ClientId, Text = message.Text });
 			});
 			coreServer.ChatTypeNotificationReceived += notification => WpfInterop.InvokeOnUiThread(() =>

@@ -25,6 +25,9 @@ namespace LorvaTia.ViewModel
 		/// <summary>The chat panel of the incoming toolbar is open.</summary>
 		public bool IsMeetingChatPanelExpanded { get; set; }
 
+		/// <summary>The host's chat (App's), shown in the Chat panel of the incoming toolbar.</summary>
+		public ChatControlVM IncomingChat { get; set; }
+
 		/// <summary>Opens the incoming-security dialog (the lock picture of the home panel).</summary>
 		public ICommand GetPublicKeyCommand
 		{
@@ -114,7 +117,8 @@ namespace LorvaTia.ViewModel
 				if (!m_coreServer.GetIncomingConnectionsCopy().Any())
 					return;
 				m_incomingConnectionWindow = new IncomingConnectionWindow();
-				m_incomingConnectionWindow.Closed += (s, e) => m_incomingConnectionWindow = null;
+				m_incomingConnectionWindow.connectionsControl.ChatControl = new ChatControl { DataContext = IncomingChat };
+				m_incomingConnectionWindow.Closed += (s, e) => { m_incomingConnectionWindow = null; IsMeetingChatPanelExpanded = false; };
 				((IncomingConnectionWindowVM)m_incomingConnectionWindow.DataContext).ConnectionControlVM = this;
 				m_incomingConnectionWindow.Show();
 			}
