@@ -114,7 +114,7 @@ namespace GalroLio.Tests.Client
         }
 
         [Fact]
-        public void C14_InvitationIsMadeAndResolvedByTheServiceAndAReversedOneIsAnswered()
+        public void C14_InvitationIsMadeAndResolvedByTheServiceAndAnAcceptedOneNeedsNoPassword()
         {
             RunService(server =>
             {
@@ -143,54 +143,24 @@ namespace GalroLio.Tests.Client
                     invitations.AcceptInvitation(made);
                     WaitUntil(() => started != null);
                     Assert.Equal("123456789", started.ServerId);
+                    // While the accepted invitation is valid, the login between its two computers needs no password.
+                    var invitee = new Viewer(null);
+                    WaitUntil(() => invitee.Connection.State == SioState.Active);
 
                     invitations.DeleteInvitation(made.Uri);
                     resolved = null;
                     invitations.ResolveInvitation(made.Uri);
                     WaitUntil(() => resolved != null);
                     Assert.False(resolved);
+                    var stranger = new Viewer(null);
+                    WaitUntil(() => stranger.Connection.State == SioState.Disconnected);
+                    Assert.Equal(RaUaErrorCode.ServerPasswordMismatch, stranger.Connection.LoginError);
                 }
                 finally
                 {
                     invitations.GenerateInvitationResponse -= generated;
                     invitations.ResolveInvitationResponse -= resolve;
                     invitations.StartAsInvitationClient -= start;
-                }
-            });
-        }
-
-        [Fact]
-        public void C14_AcceptedInvitationLetsItsPartnerInWithoutThePassword()
-        {
-            RunService(server =>
-            {
-                WaitUntil(() => server.GetServerId() != null);
-                InvitationClient invitations = InvitationClient.Instance;
-                Invitation made = null, started = null;
-                Action<bool, Invitation, string> generated = (result, invitation, error) => made = invitation;
-                Action<Invitation> start = invitation => started = invitation;
-                invitations.GenerateInvitationResponse += generated;
-                invitations.StartAsInvitationClient += start;
-                try
-                {
-                    invitations.CreateInvitation(InvitationType.Session, InvitationDirection.In, new InvitationSettings { LifetimeMinutes = 5 });
-                    WaitUntil(() => made != null);
-                    var early = new Viewer(null);
-                    WaitUntil(() => early.Connection.State == SioState.Disconnected);
-                    Assert.Equal(RaUaErrorCode.ServerPasswordMismatch, early.Connection.LoginError);
-
-                    // Accepted (here by this same machine), the invitation starts its client, which is let in without a password.
-                    invitations.AcceptInvitation(made);
-                    WaitUntil(() => started != null);
-                    var invitee = new Viewer(null);
-                    WaitUntil(() => invitee.Connection.State == SioState.Active);
-                }
-                finally
-                {
-                    invitations.GenerateInvitationResponse -= generated;
-                    invitations.StartAsInvitationClient -= start;
-                    if (made != null)
-                        invitations.DeleteInvitation(made.Uri);
                 }
             });
         }
