@@ -161,6 +161,9 @@ namespace GalroLio.Tests.Client
                     invitations.GenerateInvitationResponse -= generated;
                     invitations.ResolveInvitationResponse -= resolve;
                     invitations.StartAsInvitationClient -= start;
+                    // An accepted invitation left behind would let later logins in without the password.
+                    if (made != null)
+                        invitations.DeleteInvitation(made.Uri);
                 }
             });
         }
