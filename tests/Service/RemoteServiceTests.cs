@@ -52,7 +52,7 @@ namespace GalroLio.Tests.Service
             RaConfig.Changed += changed;
             try
             {
-                using (new RunningService())
+                using (var service = new RunningService())
                 using (RaConfig.WatchFile())
                 using (var requests = new LorvaTia.ExternalRequest(true))
                 {
@@ -68,6 +68,10 @@ namespace GalroLio.Tests.Service
                     Assert.Contains("\"ResultCode\":0", (string)answer[Messages.ResponseProperty()]);
                     // The client's process, which watches the configuration, hears of the import.
                     Assert.True(imported.Wait(10000));
+                    // The imported settings moved the backend: the service signs up and asks the settings there.
+                    int moved = cursor;
+                    backend.Next(ref moved, "GET /settings", port: SioBackendFixture.RelayPort);
+                    backend.Next(ref cursor, Messages.SioEventRegister(), port: SioBackendFixture.RelayPort);
                     // The service tells the client's processes of the sign-in.
                     Assert.True(signedIn.Wait(10000));
 
@@ -97,6 +101,9 @@ namespace GalroLio.Tests.Service
                     link = $"http://127.0.0.1:{SioBackendFixture.WebPort}/{Messages.DownloadPathMarker()}0.0/setup.exe";
                     answer = Answer(ref cursor, backend.Command(Messages.CommandType(), Command(Messages.InstallAppCommand(), new JObject { ["LinkToSetup"] = link }.ToString())));
                     Assert.Contains(Messages.LinkVersion(), (string)answer[Messages.ResponseErrorProperty()]);
+                    // The session stopped at the old address stays stopped (it would be back within 5 s).
+                    Assert.Throws<TimeoutException>(() => backend.Next(ref cursor, Messages.SioEventRegister(), seconds: 6, port: SioBackendFixture.ManagedPort));
+                    Assert.True(service.Terminate());
                 }
             }
             finally

@@ -41,7 +41,8 @@ namespace GalroLio.Tests.Service
                 [Account] = new JObject
                 {
                     ["password"] = AccountPassword, ["systemId"] = Guid.NewGuid().ToString(),
-                    ["settings"] = JObject.Parse("{\"AppFeaturesConfig\":{\"UpdateConfig\":{\"IsDebug\":true}}}")
+                    // The settings move the managed backend to the stand-in's second port.
+                    ["settings"] = JObject.Parse("{\"AppFeaturesConfig\":{\"UpdateConfig\":{\"IsDebug\":true}},\"AppConfig\":{\"ManagedConfig\":{\"ConnectConfig\":{\"Port\":" + RelayPort + "}}}}")
                 }
             }.ToString());
             web = new StubServer(WebPort, Path.Combine(Folder, "reports"), updates);
@@ -85,15 +86,15 @@ namespace GalroLio.Tests.Service
 
         public int Cursor() => Records().Length;
 
-        /// <summary>The data of the first record of the event after the cursor that matches; the cursor moves past it.</summary>
-        public JToken Next(ref int cursor, string eventName, Func<JToken, bool> match = null, int seconds = 30)
+        /// <summary>The data of the first record of the event (on the port, when one is given) after the cursor that matches; the cursor moves past it.</summary>
+        public JToken Next(ref int cursor, string eventName, Func<JToken, bool> match = null, int seconds = 30, int port = 0)
         {
             for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(200))
             {
                 JObject[] records = Records();
                 for (int i = cursor; i < records.Length; i++)
                 {
-                    if ((string)records[i]["event"] == eventName && (match == null || match(records[i]["data"])))
+                    if ((string)records[i]["event"] == eventName && (match == null || match(records[i]["data"])) && (port == 0 || (int)records[i]["port"] == port))
                     {
                         cursor = i + 1;
                         return records[i]["data"];

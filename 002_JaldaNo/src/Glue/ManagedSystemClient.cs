@@ -49,16 +49,24 @@ namespace GalroLio.Common.ManagedSystem
 
         public ManagedSystemClient()
         {
+            http.Timeout = TimeSpan.FromSeconds(RaConfig.Instance.AppConfig.ManagedConfig.ConnectConfig.TimeoutSeconds);
+        }
+
+        /// <summary>The backend's address as the configuration gives it now (an import may move it).</summary>
+        private static Uri Address(string path)
+        {
             RaConnectConfig config = RaConfig.Instance.AppConfig.ManagedConfig.ConnectConfig;
-            http.BaseAddress = new Uri((config.UseSsl ? "https://" : "http://") + config.Host + ":" + config.Port + "/");
-            http.Timeout = TimeSpan.FromSeconds(config.TimeoutSeconds);
+            return new Uri((config.UseSsl ? "https://" : "http://") + config.Host + ":" + config.Port + "/" + path);
         }
 
         public void A(EventHandler handler) => LoggedIn += handler;
         public void B(EventHandler handler) => SettingsChanged += handler;
 
-        /// <summary>Asks for the settings again after a reconnect.</summary>
-        public void A() => SettingsChanged?.Invoke(this, EventArgs.Empty);
+        /// <summary>
+        /// Asks for the settings again after a reconnect, on a pool thread: the reconnect may come from a
+        /// running fetch's import, which has to end and release the connection gate first.
+        /// </summary>
+        public void A() => Task.Run(() => SettingsChanged?.Invoke(this, EventArgs.Empty));
 
         public string B() => token;
         public string b() => systemId;
@@ -70,7 +78,7 @@ namespace GalroLio.Common.ManagedSystem
         public async Task<bool> A(LoginRequest request, CancellationToken cancel)
         {
             var body = new JObject { ["user"] = request.User, ["password"] = request.Password };
-            HttpResponseMessage response = await http.PostAsync("login", new StringContent(body.ToString(), Encoding.UTF8, "application/json"), cancel);
+            HttpResponseMessage response = await http.PostAsync(Address("login"), new StringContent(body.ToString(), Encoding.UTF8, "application/json"), cancel);
             if (!response.IsSuccessStatusCode)
                 throw new LoginException(response.ReasonPhrase, (int)response.StatusCode >= 500);
             JObject answer = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -84,7 +92,7 @@ namespace GalroLio.Common.ManagedSystem
         {
             if (token == null)
                 throw new LoginException("Not logged in", false);
-            var request = new HttpRequestMessage(HttpMethod.Get, "settings");
+            var request = new HttpRequestMessage(HttpMethod.Get, Address("settings"));
             request.Headers.Add("Authorization", "Bearer " + token);
             HttpResponseMessage response = await http.SendAsync(request, cancel);
             return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;

@@ -139,13 +139,17 @@ namespace GalroLio.Common
         public static string Get() => Id;
     }
 
-    /// <summary>Reconnect timing: Schedule runs the callback once after an interval that doubles up to 5 minutes.</summary>
+    /// <summary>
+    /// Reconnect timing: Schedule runs the callback once after an interval that doubles up to 5 minutes.
+    /// Disable (a session that is stopped) schedules nothing more until Enable (connected again).
+    /// </summary>
     public class PingScheduler
     {
         private readonly ServiceSink callback;
         private readonly string name;
         private Timer timer;
         private int interval = 5000;
+        private bool disabled;
 
         public PingScheduler(ServiceSink callback, string name)
         {
@@ -153,11 +157,11 @@ namespace GalroLio.Common
             this.name = name;
         }
 
-        public void Enable() { Disable(); interval = 5000; }
+        public void Enable() { Disable(); interval = 5000; disabled = false; }
 
         public void Disable()
         {
-            lock (this) { timer?.Dispose(); timer = null; }
+            lock (this) { timer?.Dispose(); timer = null; disabled = true; }
         }
 
         public void Schedule(int milliseconds)
@@ -165,7 +169,7 @@ namespace GalroLio.Common
             lock (this)
             {
                 timer?.Dispose();
-                timer = new Timer(_ => callback(), null, milliseconds, Timeout.Infinite);
+                timer = disabled ? null : new Timer(_ => callback(), null, milliseconds, Timeout.Infinite);
             }
         }
 
