@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using GalroLio.CorpServices;
+using GalroLio.Tests.Library;
 using Xunit;
 
 namespace GalroLio.Tests.Client
@@ -47,7 +49,11 @@ namespace GalroLio.Tests.Client
         }
     }
 
-    /// <summary>Each licence job of `mono LorvaTia.exe activatelicense|savecode ...`, run as a process.</summary>
+    /// <summary>
+    /// Each licence job of `mono LorvaTia.exe activatelicense|savecode ...`, run as a process. The commands need the
+    /// hardware id the setup writes: written here when missing, and never beside the test that deletes it.
+    /// </summary>
+    [Collection(ServerCollection.Name)]
     public class LicenseCommandLineTests : IClassFixture<ClientStubServerFixture>
     {
         private const string Key = "11111111-2222-3333-4444-555555555555";
@@ -56,6 +62,9 @@ namespace GalroLio.Tests.Client
         public LicenseCommandLineTests(ClientStubServerFixture stub)
         {
             m_stub = stub;
+            string hid;
+            if (HardwareId.GetValue(true) == null)
+                HardwareId.Regenerate(out hid);
         }
 
         private static string ClientExe()

@@ -154,16 +154,25 @@ namespace GalroLio.Tests.Service
         [Fact]
         public void S4_UnattendedAccessAndACustomPasswordSavedByTheClientReachTheRunningService()
         {
-            SioBackendFixture.WriteServiceConfig(c => { });
+            SioBackendFixture.WriteServiceConfig(c => c.ServerConfig.UnattendedAccessEnabled = true);
             int cursor = backend.Cursor();
             try
             {
                 using (new RunningService())
                 {
+                    backend.Next(ref cursor, Messages.ci());
                     RaConfig.Reload();
+                    RaConfig.Instance.ServerConfig.UnattendedAccessEnabled = false;
+                    RaConfig.Instance.Save(true);
+                    backend.Next(ref cursor, "disconnect", port: SioBackendFixture.RelayPort);
+
+                    // Turned on again while the relay is down: the service joins it once it is back.
+                    backend.StopNode();
                     RaConfig.Instance.ServerConfig.UnattendedAccessEnabled = true;
                     RaConfig.Instance.ServerConfig.CustomPasswords.Hashes.Add(RaCustomPasswords.Hash("secret"));
                     RaConfig.Instance.Save(true);
+                    Thread.Sleep(3000);
+                    backend.StartNode();
 
                     Assert.Equal("123456789", (string)backend.Next(ref cursor, Messages.ci())[Messages.Da()]);
                     Login(ref cursor);

@@ -23,7 +23,8 @@ namespace GalroLio.Tests.Service
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "sio-backend-" + Guid.NewGuid().ToString("N"));
         public readonly string SetupName = "LorvaTiaSetup-" + Guid.NewGuid().ToString("N") + ".exe";
         private static readonly string ConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RaConfig.json");
-        private readonly Process node;
+        private readonly ProcessStartInfo start;
+        private Process node;
         private readonly StubServer web;
 
         public SioBackendFixture()
@@ -50,14 +51,26 @@ namespace GalroLio.Tests.Service
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs/sio-backend/server.js")))
                 dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-            var start = new ProcessStartInfo("node", $"stubs/sio-backend/server.js {ManagedPort},{RelayPort} \"{Folder}\"")
+            start = new ProcessStartInfo("node", $"stubs/sio-backend/server.js {ManagedPort},{RelayPort} \"{Folder}\"")
             {
                 UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir
             };
             start.EnvironmentVariables["SIO_PING_MS"] = "1000";
+            StartNode();
+        }
+
+        /// <summary>Starts the stand-in (again after StopNode: its records go on in the same folder).</summary>
+        public void StartNode()
+        {
             node = Process.Start(start);
             if (node.StandardOutput.ReadLine() == null || node.StandardOutput.ReadLine() == null)
                 throw new InvalidOperationException("The socket.io stand-in did not start (npm ci --prefix stubs/sio-backend, free ports?)");
+        }
+
+        public void StopNode()
+        {
+            node.Kill();
+            node.WaitForExit();
         }
 
         public string ReportsFolder => Path.Combine(Folder, "reports");

@@ -24,7 +24,8 @@ namespace GalroLio.Common
         {
             if (!RaConfig.Instance.ServerConfig.UnattendedAccessEnabled)
                 return;
-            relay = relay ?? new PageCache();
+            // A relay client that was left is stopped for good (it schedules no reconnect): joining again takes a new one.
+            relay = new PageCache();
             relay.SetAccessHandler(this);
             relay.Connect();
             joined = true;
