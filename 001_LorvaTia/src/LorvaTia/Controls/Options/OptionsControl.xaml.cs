@@ -91,15 +91,13 @@ Obfuscation(Exclude = true)
             //If the selected value doesn't have a control then select first child
             if (newSelection != null && newSelection.Control == null)
             {
-                int index;
+                int index = m_dataContext.OptionsCategory.IndexOf(newSelection);
 
                 TreeNode newSelectedValue;
-                if (selectedItemChangedViaKeyboard)
+                if (selectedItemChangedViaKeyboard && index > 0)
                 {
-                     index = m_dataContext.OptionsCategory.IndexOf(newSelection);
-                     // Moving up by keyboard onto a group node goes to the entry before it. This
-                     // relies on the group not being the first entry, because index 0 would give
-                     // -1 and throw.
+                     // Moving up by keyboard onto a group node goes to the entry before it. A group
+                     // at the first entry or absent from the list selects its first child instead.
                      newSelectedValue = m_dataContext.OptionsCategory[index - 1];
                 }
                 else
