@@ -116,6 +116,8 @@ Obfuscation(Exclude = true)
             // parameter becomes the new mode.
             int intParm = int.Parse(parameter.ToString());
             var mode = (ProxyServerConfigMode)intParm;
+            if (!(value is bool) || !(bool)value)
+                return Binding.DoNothing;
             return mode;
         }
     }
