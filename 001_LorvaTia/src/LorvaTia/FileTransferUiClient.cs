@@ -617,6 +617,11 @@ namespace LorvaTia
                 {
                     var ext = ShellContext.GetInstance().GetFileAssociation(transferFileItem.Name);
 
+                    if (!ext.CanBePrinted)
+                    {
+                        return;
+                    }
+
                     var psi = new ProcessStartInfo(transferFileItem.FullName)
                     {
                         Verb = ext.CanBePrinted ? Localization.ActivationMessages.PrintVerb() : Localization.ActivationMessages.OpenVerb()
