@@ -16,6 +16,7 @@ namespace LorvaTia
 		private const string ClsName = "OutgoingConnectionStarters";
 
 		private readonly Dictionary<Guid, OutgoingConnectionStarter> m_starters = new Dictionary<Guid, OutgoingConnectionStarter>();
+		private readonly object m_lock = new object();
 
 		public EventHandler OnConnectionsListChanged;
 		public ChatDataEventHandler OnChatData;
@@ -31,7 +32,8 @@ namespace LorvaTia
 				try
 				{
 					var starter = new OutgoingConnectionStarter(outgoingConnection);
-					m_starters.Add(starter.Id, starter);
+					lock (m_lock)
+						m_starters.Add(starter.Id, starter);
 
 					starter.StateChangedEventHandler += OnStateChanged;
 					starter.TerminateEventHandler += OnTerminate;
@@ -58,7 +60,8 @@ namespace LorvaTia
 		private void OnTerminate(object sender, OutgoingConnectionTerminateEventArgs e)
 		{
 			// Removing the entry here is what lets StopAll's loop advance.
-			m_starters.Remove(e.Id);
+			lock (m_lock)
+				m_starters.Remove(e.Id);
 			if(OnConnectionsListChanged != null)
 				OnConnectionsListChanged(this, EventArgs.Empty);
 
@@ -72,13 +75,16 @@ namespace LorvaTia
 		/// </summary>
 		public void StopAll()
 		{
-			while (m_starters.Count > 0)
+			while (true)
 			{
-				foreach (var item in m_starters.Values)
+				OutgoingConnectionStarter item;
+				lock (m_lock)
 				{
-					item.Terminate();
-					break;
+					if (m_starters.Count == 0)
+						break;
+					item = m_starters.Values.First();
 				}
+				item.Terminate();
 			}
 		}
 
@@ -87,7 +93,9 @@ namespace LorvaTia
 			try
 			{
 				// First match by client id only; no match does nothing.
-				var item = m_starters.Values.FirstOrDefault(starterItem => starterItem.GetOutgoingConnection().ClientId == clientId);
+				OutgoingConnectionStarter item;
+				lock (m_lock)
+					item = m_starters.Values.FirstOrDefault(starterItem => starterItem.GetOutgoingConnection().ClientId == clientId);
 				if(item != null)
 					item.ActivateWindow();
 			}
@@ -102,7 +110,10 @@ namespace LorvaTia
 			try
 			{
 				// Clipboard text goes to every active session, not only the focused one.
-				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active))
+				List<OutgoingConnectionStarter> targets;
+				lock (m_lock)
+					targets = m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active).ToList();
+				foreach (var starter in targets)
 					starter.SendClipboardText(clipboardText);
 			}
 			catch (Exception ex)
@@ -117,8 +128,11 @@ namespace LorvaTia
 			{
 				// Chat goes only to active sessions whose server id equals the message's server
 				// id.
-				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
-				                                                           starter.GetOutgoingConnection().ServerIdentity.ServerId == message.ServerId))
+				List<OutgoingConnectionStarter> targets;
+				lock (m_lock)
+					targets = m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
+					                                             starter.GetOutgoingConnection().ServerIdentity.ServerId == message.ServerId).ToList();
+				foreach (var starter in targets)
 				{
 					starter.SendChatText(message.Text);
 				}
@@ -134,8 +148,11 @@ namespace LorvaTia
 		{
 			try
 			{
-				foreach (var starter in m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
-				                                                           starter.GetOutgoingConnection().ServerIdentity.ServerId == serverId))
+				List<OutgoingConnectionStarter> targets;
+				lock (m_lock)
+					targets = m_starters.Values.Where(starter => starter.GetOutgoingConnection().State == SioState.Active &&
+					                                             starter.GetOutgoingConnection().ServerIdentity.ServerId == serverId).ToList();
+				foreach (var starter in targets)
 					starter.SendChatTypeNotification(started);
 			}
 			catch (Exception ex)
@@ -154,8 +171,9 @@ namespace LorvaTia
 			try
 			{
 
-				list.AddRange(m_starters.Values.Where(starter => (!activeOnly || starter.GetOutgoingConnection().State == SioState.Active))
-									.Select(starter => starter.GetOutgoingConnection()));
+				lock (m_lock)
+					list.AddRange(m_starters.Values.Where(starter => (!activeOnly || starter.GetOutgoingConnection().State == SioState.Active))
+										.Select(starter => starter.GetOutgoingConnection()));
 			}
 			catch (Exception ex)
 			{
