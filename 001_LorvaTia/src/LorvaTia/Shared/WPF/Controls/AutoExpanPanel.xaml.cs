@@ -527,6 +527,8 @@ namespace LorvaTia.Shared.WPF.Controls
                 var v_monitorInfo = DpiHelper.MonitorInfoFromWindow(m_dataContextDialog.Handle, MonitorOpts.MONITOR_DEFAULTTONEAREST);
                 double v_rcWorkRight = v_monitorInfo.rcWork.Right;
                 double v_rcWorkBottom = v_monitorInfo.rcWork.Bottom;
+                double v_rcWorkLeft = v_monitorInfo.rcWork.Left;
+                double v_rcWorkTop = v_monitorInfo.rcWork.Top;
                 var v_CursorXOffset = 50;
                 var v_PointMousePosition = MouseAPI.GetMousePosition();
 
@@ -547,8 +549,8 @@ namespace LorvaTia.Shared.WPF.Controls
                     return;
                 }
 
-                // This is measured from screen X 0, not from the work area's left side.
-                if (v_PointMousePosition.X < v_CursorXOffset)
+                // This is measured from the work area's left side.
+                if (v_PointMousePosition.X < (v_rcWorkLeft + v_CursorXOffset))
                 {
                     if (!m_dockWindow.IsVertical())
                     {
@@ -561,7 +563,7 @@ namespace LorvaTia.Shared.WPF.Controls
                 }
 
                 // The bottom band is twice as deep, at 100 pixels from the work-area bottom; the
-                // top band below is half as deep, at Y under 25.
+                // top band below is half as deep, within 25 pixels of the work-area top.
                 if (v_PointMousePosition.Y > (v_rcWorkBottom - v_CursorXOffset * 2))
                 {
                     if (m_dockWindow.IsVertical())
@@ -574,7 +576,7 @@ namespace LorvaTia.Shared.WPF.Controls
                     return;
                 }
 
-                if (v_PointMousePosition.Y < (v_CursorXOffset / 2))
+                if (v_PointMousePosition.Y < (v_rcWorkTop + v_CursorXOffset / 2))
                 {
                     if (m_dockWindow.IsVertical())
                     {
