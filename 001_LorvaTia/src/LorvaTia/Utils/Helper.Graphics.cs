@@ -127,7 +127,7 @@ namespace LorvaTia.Utils
 								 {
 										var w = sender as Window;
 									 	var wih = new WindowInteropHelper(w);
-									 	var exStyle = (int)NativeWin.GetWindowLong(wih.Handle, (int)(NativeWin.ExtendedWindowStyles.WS_EX_RTLREADING | NativeWin.ExtendedWindowStyles.WS_EX_RIGHT));
+									 	var exStyle = (int)NativeWin.GetWindowLong(wih.Handle, (int)NativeWin.GetWindowLongFields.GWL_EXSTYLE) | (int)(NativeWin.ExtendedWindowStyles.WS_EX_RTLREADING | NativeWin.ExtendedWindowStyles.WS_EX_RIGHT);
 									 	NativeWin.SetWindowLong(wih.Handle, (int)NativeWin.GetWindowLongFields.GWL_EXSTYLE, (IntPtr)exStyle);
 								 };
 			
