@@ -6,7 +6,8 @@ namespace LorvaTia.Utils
 	public partial class Helper
 	{
 		/// <summary>
-		/// Opens the URL through the shell on a separate thread so the caller is not blocked. A
+		/// Opens the URL through the shell, on a separate thread so the caller is not blocked
+		/// unless throwException is set, in which case the caller's thread is used. A
 		/// null or empty URL does nothing.
 		/// </summary>
 		public static void GoTo(string url, bool throwException = true)
@@ -16,7 +17,7 @@ namespace LorvaTia.Utils
 				return;
 			}
 
-			var thread = new Thread(() =>
+			ThreadStart work = () =>
 			{
 				try
 				{
@@ -27,13 +28,20 @@ namespace LorvaTia.Utils
 					Logger.ErrorFormat("Failed to open url '{0}'.", url);
 					if (throwException)
 					{
-						// The rethrow happens on the worker thread, not in the caller, so the
-						// caller cannot catch it.
+						// This path runs on the caller's thread, so the caller can catch the
+						// rethrow.
 						throw;
 					}
 				}
-			});
-			thread.Start();
+			};
+			if (throwException)
+			{
+				work();
+			}
+			else
+			{
+				new Thread(work).Start();
+			}
 		}
 	}
 }
