@@ -192,14 +192,14 @@ namespace LorvaTia.ViewModel
 
         /// <summary>
         /// Fires on a thread-pool thread. The flag makes StartInstall skip the confirmation box and
-        /// makes Install take the AuthenticationCancellation path. With a new version it starts the
-        /// update; otherwise it cancels and closes.
+        /// makes Install take the AuthenticationCancellation path. With a new version and updating
+        /// enabled it starts the update; otherwise it cancels and closes.
         /// </summary>
         private void AutoCompleteTimerCallbackProc(object state)
         {
             TerminateAutoCompleteTimer();
             _autoCompleteInProgress = true;
-            if (IsNewVersionAvailable)
+            if (IsNewVersionAvailable && IsUpdateEnabled)
                 OkButtonCommand.Execute(null);
             else
                 CancelButtonCommand.Execute(null);
