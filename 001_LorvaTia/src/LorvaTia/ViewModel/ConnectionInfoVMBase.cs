@@ -232,12 +232,12 @@ namespace LorvaTia.ViewModel
         }
 
         /// <summary>
-        /// Writes the field directly, so no ClientControlState change event is raised; the
+        /// Writes through the property, so a ClientControlState change event is raised; the
         /// connection field must be set or this throws.
         /// </summary>
         private void SetControlState()
         {
-            m_controlState = m_raConnection.ControlState;
+            ClientControlState = m_raConnection.ControlState;
         }
 
         #region Audio
