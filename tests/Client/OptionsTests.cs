@@ -72,9 +72,12 @@ namespace GalroLio.Tests.Client
 				// WPF type, so the loaded values are set here).
 				RaConfig.Instance.ServerConfig.PreventIncomingConnection = false;
 				var minutes = new LifeTimeItem("m", TimeUnits.TimeUnitsEnum.Minutes);
+				RaConfig.Instance.InactivityInterval = 30;
 				var general = new DataErrorInfoProxy(new GeneralOptionsVM
 				{
 					InactivityIntervalUnitsItem = minutes, InvitationLifeTimeItem = minutes,
+					// Digits past the int range pass the page's Required check; the stored interval stays.
+					InactivityIntervalStringValue = "99999999999", InvitationLifetimeStringValue = "5",
 					AccessLevel = new AccessLevelItem("f", null, true), SoundMute = new SoundMuteItem("s", null, true),
 					LoggingLevel = new LogLevelItem("l", TorbeRo.Base.TordaFenLogger.LoggingLevel)
 				});
@@ -90,6 +93,7 @@ namespace GalroLio.Tests.Client
 					((IProxySettings)page.ProxiedObject).Save();
 				}
 				Assert.True(RaConfig.Instance.ServerConfig.PreventIncomingConnection);
+				Assert.Equal(30, RaConfig.Instance.InactivityInterval);
 			}
 			finally
 			{

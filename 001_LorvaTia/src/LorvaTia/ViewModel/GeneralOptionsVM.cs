@@ -279,17 +279,17 @@ namespace LorvaTia.ViewModel
             RaConfig.Instance.ServerConfig.DefaultShutdownAppOnInConnectionsTerminate = ShutdownAppOnInConnectionsTerminate;
             RaConfig.Instance.ShutdownIfInactive = ShutdownIfInactive;
             int val;
-            // TryParse sets val to 0 on failure, for example an empty box or digits beyond
-            // 2147483647, and that 0 is saved.
-            int.TryParse(InactivityIntervalStringValue, out val);
-            RaConfig.Instance.InactivityInterval = val;
+            // TryParse fails on text such as an empty box or digits beyond 2147483647, and the
+            // stored value is then kept.
+            if (int.TryParse(InactivityIntervalStringValue, out val))
+                RaConfig.Instance.InactivityInterval = val;
             // The selected items are dereferenced without checks, so Load must have run first or
             // this throws NullReferenceException.
             RaConfig.Instance.InactivityIntervalUnits = InactivityIntervalUnitsItem.TimeUnit;
             // TryParse always overwrites val, so the inactivity value never carries over into the
             // invitation lifetime.
-            int.TryParse(InvitationLifetimeStringValue, out val);
-            RaConfig.Instance.ServerConfig.InvitationLifetime = val;
+            if (int.TryParse(InvitationLifetimeStringValue, out val))
+                RaConfig.Instance.ServerConfig.InvitationLifetime = val;
             RaConfig.Instance.ServerConfig.InvitationLifetimeUnits = InvitationLifeTimeItem.TimeUnit;
             RaConfig.Instance.ServerConfig.DefaultClientControlEnabled = AccessLevel.IsFullControl;
             RaConfig.Instance.AudioConfig.DefaultSoundOutEnabled = SoundMute.IsSoundEnabled;
