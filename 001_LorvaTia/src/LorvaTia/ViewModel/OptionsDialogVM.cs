@@ -177,8 +177,8 @@ namespace LorvaTia.ViewModel
                 CloseDialog();
             });
 
-            // Cancel undoes the edit begun in SetParameters on each top-level node that has a
-            // control, then closes without saving.
+            // Cancel undoes the edit begun in SetParameters on each node that has a control,
+            // nested nodes included, then closes without saving.
             CancelButtonCommand = new CustomCommand((parameter) =>
             {
                 foreach (var treeNode in OptionsCategory)
@@ -191,6 +191,7 @@ namespace LorvaTia.ViewModel
                         if (editObject != null)
                             editObject.CancelEdit();
                     }
+                    EditChildNodes(treeNode, false);
                 }
                 CloseDialog();
             });
@@ -210,6 +211,31 @@ namespace LorvaTia.ViewModel
                 OwnerWindow.Close();
             else
                 this.OnClosed();
+        }
+
+        /// <summary>
+        /// Begins or cancels the edit on every nested node below the given node.
+        /// </summary>
+        private static void EditChildNodes(TreeNode parent, bool begin)
+        {
+            if (parent.Nodes == null)
+                return;
+
+            foreach (var childNode in parent.Nodes)
+            {
+                if (childNode.Control != null)
+                {
+                    var editObject = ((DialogWindowVM)childNode.Control.DataContext).EditObject;
+                    if (editObject != null)
+                    {
+                        if (begin)
+                            editObject.BeginEdit();
+                        else
+                            editObject.CancelEdit();
+                    }
+                }
+                EditChildNodes(childNode, begin);
+            }
         }
 
         #endregion
@@ -311,6 +337,7 @@ namespace LorvaTia.ViewModel
                     if (editObject != null)
                         editObject.BeginEdit();
                 }
+                EditChildNodes(treeNode, true);
             }
         }
 
