@@ -248,7 +248,7 @@ public class SlideOutPanelController
         if (IsKeepCloseRequested())
             return;
 
-        ChangeState(false);
+        ChangeState(true);
     }
 
     /// <summary>
@@ -282,12 +282,6 @@ public class SlideOutPanelController
         if(collapse && IsCollapseOnLeave())
             return false;
 
-        if (collapse && isHidden)
-            return false;
-
-        if (!collapse && !isHidden)
-            return false;
-
         var mode = HoveringPlacement;
 
         if (mode == PlacementMode.Center)
@@ -305,12 +299,7 @@ public class SlideOutPanelController
             if (ShowAsyncAction != null && !ShowAsyncAction.IsCompleted)
                 return false;
 
-            if (collapse)
-            {
-                isHiddenToExpand = !collapse;
-                isShownToRoolup = collapse;
-            }
-            else if (isHidden)
+            if (collapse == isHidden)
             {
                 isHiddenToExpand = !collapse;
                 isShownToRoolup = collapse;
@@ -318,6 +307,12 @@ public class SlideOutPanelController
 
             return false;
         }
+
+        if (collapse && isHidden)
+            return false;
+
+        if (!collapse && !isHidden)
+            return false;
 
         isHiddenToExpand = false;
         isShownToRoolup = false;
