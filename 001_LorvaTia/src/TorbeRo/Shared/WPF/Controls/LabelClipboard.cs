@@ -32,8 +32,8 @@ namespace TorbeRo.Shared.WPF.Controls
 
         public string GetTextForClipboard()
         {
-            // Throws when Content is null; callers get no fallback text.
-            return Content.ToString();
+            // Returns empty text when Content is null.
+            return Content == null ? string.Empty : Content.ToString();
         }
 
         #endregion
