@@ -458,12 +458,11 @@ namespace TorbeRo.Shared.WPF.Controls
                 DrawingImage EyeDraw = passwordEye.FindResource("EyeDraw") as DrawingImage;
                 ((GeometryDrawing)EyeDraw.Drawing).Brush = passwordEye.ImageEyeBrush;
                 passwordEye.EyeDraw = EyeDraw;
-                // The TextBox is shown and sized before the PasswordBox is collapsed. ActualWidth
-                // is read here while the PasswordBox still has its laid-out width.
+                // The TextBox is shown and sized before the PasswordBox is collapsed.
                 passwordEye.TextboxVisibility = Visibility.Visible;
-                // This width keeps the plain TextBox the same width as the masked box, so toggling
-                // does not shift the layout.
-                passwordEye.tbxInput.Width = passwordEye.pswInput.ActualWidth;
+                // An automatic width lets the plain TextBox fill the same column as the masked box,
+                // so toggling does not shift the layout and later resizes are followed.
+                passwordEye.tbxInput.Width = double.NaN;
                 passwordEye.tbxInput.FontSize = passwordEye.pswInput.FontSize;
                 passwordEye.PasswordVisibility = Visibility.Collapsed;
 
