@@ -194,8 +194,9 @@ namespace TorbeRo.Shared.WPF.Controls
 			get
 			{
 				// DateTime requires an hour of 0–23 and a minute and second of 0–59, otherwise it
-				// throws ArgumentOutOfRangeException. The date part is always 1/1/0001.
-				DateTime dt = new DateTime(1, 1, 1, this.Hours, this.Minutes, this.Seconds);
+				// throws ArgumentOutOfRangeException, so hours are taken modulo 24. The date part
+				// is always 1/1/0001.
+				DateTime dt = new DateTime(1, 1, 1, this.Hours % 24, this.Minutes, this.Seconds);
 				return (dt);
 			}
 			set
