@@ -26,7 +26,7 @@ namespace TorbeRo.Shared.WPF {
     /// </summary>
     private static TreeViewItem GetParent(TreeViewItem item) {
       var parent = VisualTreeHelper.GetParent(item);
-      while (!(parent is TreeViewItem || parent is TreeView)) {
+      while (parent != null && !(parent is TreeViewItem || parent is TreeView)) {
         parent = VisualTreeHelper.GetParent(parent);
       }
 
