@@ -24,12 +24,11 @@ public class WindowTools
 
             System.Windows.Interop.WindowInteropHelper wndHelper = new System.Windows.Interop.WindowInteropHelper(s);
 
-            // The style flags are passed as the index argument of GetWindowLong, so the value read
-            // depends on that combined number rather than on GWL_EXSTYLE, and the result is
-            // written back to GWL_EXSTYLE unchanged.
-            int exStyle = (int)NativeMethods.GetWindowLong(wndHelper.Handle, (int)(ExtendedWindowStyles.WS_EX_RTLREADING | ExtendedWindowStyles.WS_EX_RIGHT));
+            // The current extended style is read from GWL_EXSTYLE, and the right-to-left flags
+            // are added to it before it is written back to GWL_EXSTYLE.
+            int exStyle = (int)NativeMethods.GetWindowLong(wndHelper.Handle, (int)WindowLongIndex.GWL_EXSTYLE);
 
-            NativeMethods.SetWindowLongPtrChecked(wndHelper.Handle, (int)WindowLongIndex.GWL_EXSTYLE, (System.IntPtr)(exStyle));
+            NativeMethods.SetWindowLongPtrChecked(wndHelper.Handle, (int)WindowLongIndex.GWL_EXSTYLE, (System.IntPtr)(exStyle | (int)(ExtendedWindowStyles.WS_EX_RTLREADING | ExtendedWindowStyles.WS_EX_RIGHT)));
         });
 
         window.Show();
