@@ -98,7 +98,11 @@ public class ManagedSystemService : IFileTransfer
 	/// </summary>
 	public bool HasSession
 	{
-		get { return !string.IsNullOrEmpty(client.B()); }
+		get
+		{
+			ManagedSystemClient currentClient = client;
+			return currentClient != null && !string.IsNullOrEmpty(currentClient.B());
+		}
 	}
 
 	public void Start()
