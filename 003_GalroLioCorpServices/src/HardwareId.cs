@@ -127,6 +127,7 @@ namespace GalroLio.CorpServices
 			resultString = null;
 			System.Threading.Mutex registryMutex = null;
 			RegistryKey key = null;
+			bool inProgressSet = false;
 			try
 			{
                 registryMutex = CrossProcessHelper.MutexCreate(GetRegistryPath());
@@ -139,6 +140,7 @@ namespace GalroLio.CorpServices
 					return false;
 				}
                 RegenerateInProgress.SetTrue();
+                inProgressSet = true;
 
 				key = Registry.LocalMachine.CreateSubKey(GetRegistryPath());
 				if (key == null)
@@ -217,7 +219,8 @@ namespace GalroLio.CorpServices
 					CrossProcessHelper.MutexRelease(registryMutex);
 				if (key != null)
 					key.Close();
-                RegenerateInProgress.Reset();
+                if (inProgressSet)
+                    RegenerateInProgress.Reset();
 			}
 		}
     }
