@@ -545,10 +545,9 @@ public class ScreenConfigControl : ScreenConfig
         try
         {
             DisplayTopology topology = new DisplayTopology();
-            // Defaults are matched to monitors by topology position. A topology with more monitors
-            // than captured entries ends in the catch below, after the earlier monitors have been
-            // set.
-            for (int i = 0; i < topology.C(); i++)
+            // Defaults are matched to monitors by topology position. Monitors beyond the captured
+            // entries are left as they are.
+            for (int i = 0; i < topology.C() && i < DefaultMonitorResolutions.Count; i++)
             {
                 MonitorSlot slot = topology.A(i);
                 string error;
