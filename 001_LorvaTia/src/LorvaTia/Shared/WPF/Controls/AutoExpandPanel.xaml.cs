@@ -732,9 +732,9 @@ namespace LorvaTia.Shared.WPF.Controls
 
                 var monitorInfo = DisplayDriverProbe.MonitorInfoFromWindow(m_dataContextDialog.Handle, MonitorHelper.MonitorDefault.MONITOR_DEFAULTTONEAREST);
 
-                // These are the monitor's work-area right and bottom in device pixels, without DPI
-                // scaling. Thresholds: within 50 of the right, below 50 on the left, within 100 of
-                // the bottom, or above 25 at the top (50 / 2 in integer division). Example:
+                // The cursor is compared with the monitor's work area in device pixels, without DPI
+                // scaling. Thresholds: within 50 of the right or the left, within 100 of the bottom,
+                // or within 25 of the top (50 / 2 in integer division). Example:
                 // rcWork.right 1920 turns vertical once cursor X exceeds 1870.
                 double w = monitorInfo.rcWork.right;
                 double h = monitorInfo.rcWork.bottom;
@@ -757,7 +757,7 @@ namespace LorvaTia.Shared.WPF.Controls
                     // only when it differs.
                     PlacementModePopup = PlacementMode.Left;
                 }
-                else if (cursor.X < MovValue)
+                else if (cursor.X < monitorInfo.rcWork.left + MovValue)
                 {
                     if (!m_dockWindow.IsVertical)
                     {
@@ -777,7 +777,7 @@ namespace LorvaTia.Shared.WPF.Controls
                     }
                     PlacementModePopup = PlacementMode.Top;
                 }
-                else if (cursor.Y < (MovValue / 2))
+                else if (cursor.Y < monitorInfo.rcWork.top + (MovValue / 2))
                 {
                     if (m_dockWindow.IsVertical)
                     {
