@@ -64,7 +64,7 @@ namespace GalroLio.Tests.Client
         }
 
         [Fact]
-        public void C5_S1_PartnerIsConfirmedByTheClientListedAndWrongPasswordIsRefused()
+        public void PartnerIsConfirmedByTheClientListedAndWrongPasswordIsRefused()
         {
             RunService(server =>
             {
@@ -94,7 +94,7 @@ namespace GalroLio.Tests.Client
         }
 
         [Fact]
-        public void C11_ChatLineGoesEachWay()
+        public void ChatLineGoesEachWay()
         {
             RunService(server =>
             {
@@ -114,7 +114,7 @@ namespace GalroLio.Tests.Client
         }
 
         [Fact]
-        public void C14_InvitationIsMadeAndResolvedByTheServiceAndAnAcceptedOneNeedsNoPassword()
+        public void InvitationIsMadeAndResolvedByTheServiceAndAnAcceptedOneNeedsNoPassword()
         {
             RunService(server =>
             {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GalroLio.Tests.Client
 {
-    /// <summary>C10 the update dialog's check and download (UpdateService over InstallRunner and ProductInfoClient), C8 the address book's XML file.</summary>
+    /// <summary>The update dialog's check and download (UpdateService over InstallRunner and ProductInfoClient), and the address book's XML file.</summary>
     [Collection(ServerCollection.Name)]
     public class UpdateAndAddressBookTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GalroLio.Tests.Library
 {
-    /// <summary>L2 problem reports through FeedbackSender, and L3 the hardware id.</summary>
+    /// <summary>Problem reports through FeedbackSender, and the hardware id.</summary>
     [Collection(ServerCollection.Name)]
     public class FeedbackAndHardwareIdTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GalroLio.Tests.Library
 {
-    /// <summary>L1 and L4 through the program's licence object against the refusing stand-in.</summary>
+    /// <summary>Licence activation and product registration through the program's licence object against the refusing stand-in.</summary>
     [Collection(ServerCollection.Name)]
     public class LicenceTests
     {

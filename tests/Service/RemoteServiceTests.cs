@@ -12,7 +12,7 @@ using Messages = Resources2.Messages;
 
 namespace GalroLio.Tests.Service
 {
-    /// <summary>The started service against the socket.io backend stand-in (S3, S4) and the update server stand-in (S5).</summary>
+    /// <summary>The started service against the socket.io backend stand-in (managed system, unattended-access relay) and the update server stand-in (daily update check).</summary>
     [Collection("JaldaNo service")]
     public class RemoteServiceTests
     {
@@ -39,7 +39,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S3_ManagedSystemRegistersAnswersPingsAndExecutesRemoteCommands()
+        public void ManagedSystemRegistersAnswersPingsAndExecutesRemoteCommands()
         {
             Guid provider = Guid.NewGuid();
             SioBackendFixture.WriteServiceConfig(c => c.ManagedSystemConfig.Init(null, provider, default, null, null));
@@ -114,7 +114,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S4_RelayLoginChoosesSessionPassesPasswordAnd2FaAndRunsACommandLine()
+        public void RelayLoginChoosesSessionPassesPasswordAnd2FaAndRunsACommandLine()
         {
             RunRelay(start =>
             {
@@ -152,7 +152,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S4_UnattendedAccessAndACustomPasswordSavedByTheClientReachTheRunningService()
+        public void UnattendedAccessAndACustomPasswordSavedByTheClientReachTheRunningService()
         {
             SioBackendFixture.WriteServiceConfig(c => c.ServerConfig.UnattendedAccessEnabled = true);
             int cursor = backend.Cursor();
@@ -187,7 +187,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S4_WrongTwoFaCodeIsRefusedAndTheRightOneJoins()
+        public void WrongTwoFaCodeIsRefusedAndTheRightOneJoins()
         {
             RunRelay(start =>
             {
@@ -211,7 +211,7 @@ namespace GalroLio.Tests.Service
         /// choice with the password, then the 2FA code, are asked and accepted, and a command's reply comes back.
         /// </summary>
         [Fact]
-        public void C4_OutgoingCommandLineThroughTheRelayAsksPasswordAnd2FaAndShowsTheReply()
+        public void OutgoingCommandLineThroughTheRelayAsksPasswordAnd2FaAndShowsTheReply()
         {
             RunViewer(true, (engine, window) =>
             {
@@ -231,7 +231,7 @@ namespace GalroLio.Tests.Service
 
         /// <summary>A wrong password for the unattended machine's screen comes back refused and is asked again.</summary>
         [Fact]
-        public void C4_WrongPasswordThroughTheRelayIsAskedAgain()
+        public void WrongPasswordThroughTheRelayIsAskedAgain()
         {
             RunViewer(false, (engine, window) =>
             {
@@ -288,7 +288,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S5_SchedulerFindsANewerVersionAndStartsItsSetup()
+        public void SchedulerFindsANewerVersionAndStartsItsSetup()
         {
             SioBackendFixture.WriteServiceConfig(c => { c.AppFeaturesConfig.UpdateConfig.ModeAuto = true; c.AppFeaturesConfig.UpdateConfig.IsDebug = true; });
             string setup = Path.Combine(Path.GetTempPath(), backend.SetupName);

@@ -85,7 +85,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void StartS_ServiceListensOnLoopbackAndStopsOnSigterm()
+        public void ServiceListensOnLoopbackAndStopsOnSigterm()
         {
             using (var service = new RunningService())
             {
@@ -98,7 +98,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S1_ClientCommandsReachTheEngineAndEngineEventsReachTheClient()
+        public void ClientCommandsReachTheEngineAndEngineEventsReachTheClient()
         {
             using (var service = new RunningService())
             using (var client = new TcpClient("127.0.0.1", service.Port))
@@ -129,7 +129,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S2_PrivilegedOperationsRunThroughTheHostedRaService()
+        public void PrivilegedOperationsRunThroughTheHostedRaService()
         {
             const string Key = @"Software\JaldaNoTests";
             using (var service = new RunningService())
@@ -160,7 +160,7 @@ namespace GalroLio.Tests.Service
         }
 
         [Fact]
-        public void S6_SafeModeRegistrationIsWrittenAndRemoved()
+        public void SafeModeRegistrationIsWrittenAndRemoved()
         {
             string path = string.Format(Messages.c(), Messages.D(), RaConfigStatic.ServiceName);
             SafeModeRegistry.Register();
