@@ -128,7 +128,7 @@ public class ManagedSystemService : IFileTransfer
 		{
 			// Only these two change flags lead to a reconnect or a disconnect; other changes are
 			// ignored.
-			if (args.kp || args.kQ)
+			if (args.ConnectionChanged || args.ManagedSystemChanged)
 			{
 				LogConnectionState();
 				if (RaConfig.Instance.ManagedSystemConnectCondition)

@@ -72,7 +72,7 @@ public class PageCache : SioClientBase
     public void Disconnect()
     {
         sysCmd.Shutdown();
-        pingScheduler.b();
+        pingScheduler.Disable();
         base.a(String.Empty);
         SetState(SioState.Disconnected, String.Empty);
     }
@@ -102,7 +102,7 @@ public class PageCache : SioClientBase
 
     protected override void OnSessionClosed()
     {
-        pingScheduler.A();
+        pingScheduler.Enable();
         SetState(SioState.Connecting, String.Empty);
         registrar.a();
         Register();
@@ -125,7 +125,7 @@ public class PageCache : SioClientBase
             SetState(SioState.Disconnected, reason == null ? String.Empty : reason.ToString());
             sessions.RemoveByName(null);
             Fs.b();
-            pingScheduler.A(pingScheduler.a());
+            pingScheduler.Schedule(pingScheduler.NextInterval());
             registrar.B();
         }
         catch (Exception ex)

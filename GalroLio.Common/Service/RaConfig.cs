@@ -16,10 +16,6 @@ namespace GalroLio.Common
         public bool ConnectionChanged { get; set; }
         public bool ManagedSystemChanged { get; set; }
 
-        /// <summary>The same flags under the second naming style the callers use.</summary>
-        public bool kp => ConnectionChanged;
-        public bool kQ => ManagedSystemChanged;
-
         /// <summary>Whether the graphical interface is on after the change (managed installs can turn it off).</summary>
         public bool guiEnabled => RaConfig.Instance.AppConfig.ManagedConfig.GuiEnabled;
     }

@@ -180,10 +180,6 @@ namespace GalroLio.Common
             return next;
         }
 
-        public void A() => Enable();
-        public void b() => Disable();
-        public void A(int milliseconds) => Schedule(milliseconds);
-        public int a() => NextInterval();
     }
 
     public static class RemoteProtocol
