@@ -35,7 +35,7 @@ public class PageCache : SioClientBase
 
         InitPingScheduler();
 
-        Fs.A();
+        Cipher.A();
     }
 
     public void SetAccessHandler(IDataReader f)
@@ -55,11 +55,11 @@ public class PageCache : SioClientBase
     {
         try
         {
-            if (Fr != SioState.Disconnected)
+            if (State != SioState.Disconnected)
                 return;
 
             SetState(SioState.Offline, String.Empty);
-            base.B();
+            base.StartSioClient();
 
             RegisterHandlers();
         }
@@ -73,7 +73,7 @@ public class PageCache : SioClientBase
     {
         sysCmd.Shutdown();
         pingScheduler.Disable();
-        base.a(String.Empty);
+        base.Disconnect(String.Empty);
         SetState(SioState.Disconnected, String.Empty);
     }
 
@@ -81,16 +81,16 @@ public class PageCache : SioClientBase
     {
         try
         {
-            Fp.On(Messages.ci(), new Action<object>(OnRegisterResponse));
-            Fp.On(Messages.cJ(), new Action<object>(OnLoginRequest));
-            Fp.On(Messages.cj(), new Action<object>(OnClientDisconnected));
-            Fp.On(Messages.cK(), new Action<object>(OnClientIdentity));
-            Fp.On(Messages.ck(), new Action<object>(OnPasswordAuth));
-            Fp.On(Messages.cL(), new Action<object>(OnTwoFactorAuth));
-            Fp.On(Messages.cl(), new Action<object>(OnSessionTarget));
-            Fp.On(Messages.cM(), new Action<object>(OnCommandLineRequest));
-            Fp.On(Messages.cm(), new Action<object>(OnCommandData));
-            Fp.On(Messages.cN(), new Action<object>(OnCommandCancel));
+            Socket.On(Messages.ci(), new Action<object>(OnRegisterResponse));
+            Socket.On(Messages.cJ(), new Action<object>(OnLoginRequest));
+            Socket.On(Messages.cj(), new Action<object>(OnClientDisconnected));
+            Socket.On(Messages.cK(), new Action<object>(OnClientIdentity));
+            Socket.On(Messages.ck(), new Action<object>(OnPasswordAuth));
+            Socket.On(Messages.cL(), new Action<object>(OnTwoFactorAuth));
+            Socket.On(Messages.cl(), new Action<object>(OnSessionTarget));
+            Socket.On(Messages.cM(), new Action<object>(OnCommandLineRequest));
+            Socket.On(Messages.cm(), new Action<object>(OnCommandData));
+            Socket.On(Messages.cN(), new Action<object>(OnCommandCancel));
         }
         catch (Exception ex)
         {
@@ -124,7 +124,7 @@ public class PageCache : SioClientBase
         {
             SetState(SioState.Disconnected, reason == null ? String.Empty : reason.ToString());
             sessions.RemoveByName(null);
-            Fs.b();
+            Cipher.b();
             pingScheduler.Schedule(pingScheduler.NextInterval());
             registrar.B();
         }
@@ -159,7 +159,7 @@ public class PageCache : SioClientBase
                     Register();
                 }
                 else
-                    base.a(String.Format(Resources.strServiceRegistrationFailed, errorText));
+                    base.Disconnect(String.Format(Resources.strServiceRegistrationFailed, errorText));
                 return;
             }
 
@@ -168,7 +168,7 @@ public class PageCache : SioClientBase
         catch (Exception ex)
         {
             ServiceLog.InfoException(String.Format(Messages.Cr(), Messages.cI(), Messages.co()), ex);
-            base.a(String.Format(Resources.strServiceRegistrationFailed, ex.Message));
+            base.Disconnect(String.Format(Resources.strServiceRegistrationFailed, ex.Message));
         }
     }
 
@@ -193,7 +193,7 @@ public class PageCache : SioClientBase
             }
             else
             {
-                ((IEncryptionGate)Fs).A(false);
+                ((IEncryptionGate)Cipher).A(false);
 
                 Byte[] key = null;
                 if (encrypted)
@@ -211,8 +211,8 @@ public class PageCache : SioClientBase
                     ClientSession session = sessions.FindOrCreate(clientName, providerName);
                     if (encrypted)
                     {
-                        ((IEncryptionGate)Fs).A(true);
-                        session.Rank = Fs.A(key, 0);
+                        ((IEncryptionGate)Cipher).A(true);
+                        session.Rank = Cipher.A(key, 0);
                     }
                 }
             }
@@ -262,7 +262,7 @@ public class PageCache : SioClientBase
                 sessions.Remove(session);
                 if (!sessions.HasSessions())
                 {
-                    Fs.b();
+                    Cipher.b();
                     sysCmd.Shutdown();
                 }
             }
@@ -521,7 +521,7 @@ public class PageCache : SioClientBase
 
         try
         {
-            MessageReader reader = new MessageReader(Fs.A((Byte[])data));
+            MessageReader reader = new MessageReader(Cipher.A((Byte[])data));
             clientName = reader.a(typeof(byte));
             ClientSession session = sessions.FindByName(clientName);
             if (session == null)
@@ -637,7 +637,7 @@ public class PageCache : SioClientBase
             request[Messages.DC()] = identity.SystemInfo.ToJObject();
             request[Messages.Dc()] = identity.VersionInfo.ToJObject();
 
-            EventSender.A(Fp, Messages.ci(), request);
+            EventSender.Message(Socket, Messages.ci(), request);
 
             SetState(SioState.Registering, String.Empty);
         }
@@ -664,7 +664,7 @@ public class PageCache : SioClientBase
             message[Messages.cR()] = clientName;
             message[Messages.DD()] = writer.fN();
 
-            EventSender.A(Fp, Messages.Dd(), message);
+            EventSender.Message(Socket, Messages.Dd(), message);
 
             var failureText = null as String;
             if (!succeeded)
@@ -684,7 +684,7 @@ public class PageCache : SioClientBase
     {
         JObject message = new JObject();
         message[Messages.cR()] = clientName;
-        EventSender.A(Fp, Messages.Df(), message);
+        EventSender.Message(Socket, Messages.Df(), message);
 
         ServiceLog.DebugArgs(Messages.DG(), new object[] { Messages.cI(), clientName });
     }
@@ -693,7 +693,7 @@ public class PageCache : SioClientBase
     {
         JObject message = new JObject();
         message[Messages.cR()] = clientName;
-        EventSender.A(Fp, Messages.Dg(), message);
+        EventSender.Message(Socket, Messages.Dg(), message);
 
         ServiceLog.DebugArgs(Messages.DH(), new object[] { Messages.cI(), clientName });
     }
@@ -743,7 +743,7 @@ public class PageCache : SioClientBase
         message[Messages.cR()] = clientName;
         message[Messages.DD()] = Encrypt(sessions.FindByName(clientName), writer.fN());
 
-        EventSender.A(Fp, Messages.Di(), message);
+        EventSender.Message(Socket, Messages.Di(), message);
 
         ServiceLog.DebugArgs(Messages.DJ(), new object[] { Messages.cI(), clientName, succeeded,
             !succeeded ? Messages.Dj() + errorCode : String.Empty });
@@ -856,7 +856,7 @@ public class PageCache : SioClientBase
             message[Messages.cR()] = session.ClientName;
             message[Messages.DD()] = Encrypt(session, writer.fN());
 
-            EventSender.A(Fp, Messages.DL(), message);
+            EventSender.Message(Socket, Messages.DL(), message);
 
             ServiceLog.DebugArgs(Messages.Dl(), new object[] { Messages.cI(), Messages.DM(),
                 session.ClientName, targetList, selectedIndex });
@@ -908,7 +908,7 @@ public class PageCache : SioClientBase
             message[Messages.cR()] = active.ClientName;
             message[Messages.DD()] = Encrypt(active, writer.fN());
 
-            EventSender.A(Fp, Messages.Dm(), message);
+            EventSender.Message(Socket, Messages.Dm(), message);
 
             ServiceLog.DebugArgs(Messages.DN(), new object[] { Messages.cI(), Messages.Dn(), active.ClientName, succeeded });
         }
@@ -925,7 +925,7 @@ public class PageCache : SioClientBase
             JObject message = new JObject();
             message[Messages.Da()] = identity.AccessId;
 
-            EventSender.A(Fp, Messages.DO(), message);
+            EventSender.Message(Socket, Messages.DO(), message);
         }
         catch (Exception ex)
         {
@@ -945,7 +945,7 @@ public class PageCache : SioClientBase
             message[Messages.cR()] = session.ClientName;
             message[Messages.BY()] = online;
 
-            EventSender.A(Fp, Messages.cj(), message);
+            EventSender.Message(Socket, Messages.cj(), message);
             ServiceLog.DebugArgs(Messages.DP(), new object[] { Messages.cI(), Messages.Dp(), session.ClientName });
         }
         catch (Exception ex)
@@ -961,7 +961,7 @@ public class PageCache : SioClientBase
             JObject message = new JObject();
             message[Messages.Da()] = identity.AccessId;
 
-            EventSender.A(Fp, Messages.DQ(), message);
+            EventSender.Message(Socket, Messages.DQ(), message);
         }
         catch (Exception ex)
         {
@@ -987,7 +987,7 @@ public class PageCache : SioClientBase
             message[Messages.cR()] = clientName;
             message[Messages.DD()] = Encrypt(session, writer.fN());
 
-            EventSender.A(Fp, Messages.DR(), message);
+            EventSender.Message(Socket, Messages.DR(), message);
 
             ServiceLog.DebugArgs(Messages.Dr(), new object[] { Messages.cI(), Messages.DS(), clientName, succeeded, errorCode });
         }
@@ -1033,7 +1033,7 @@ public class PageCache : SioClientBase
                 message[Messages.cR()] = session.ClientName;
                 message[Messages.DD()] = Encrypt(session, writer.fN());
 
-                EventSender.A(Fp, Messages.Ds(), message);
+                EventSender.Message(Socket, Messages.Ds(), message);
             }
 
         }
@@ -1049,7 +1049,7 @@ public class PageCache : SioClientBase
     {
         RaUaErrorCode errorCode = RaUaErrorCode.NoError;
 
-        reader = new MessageReader(Fs.A((Byte[])data));
+        reader = new MessageReader(Cipher.A((Byte[])data));
         clientName = reader.a(typeof(byte));
         session = sessions.FindByName(clientName);
 
@@ -1074,7 +1074,7 @@ public class PageCache : SioClientBase
 
     private Boolean TryReadAuthenticated(Object data, out MessageReader reader)
     {
-        reader = new MessageReader(Fs.A((Byte[])data));
+        reader = new MessageReader(Cipher.A((Byte[])data));
         String clientName = reader.a(typeof(byte));
         ClientSession session = sessions.FindByName(clientName);
         Boolean valid;
@@ -1095,7 +1095,7 @@ public class PageCache : SioClientBase
     {
         if (session == null || session.Rank < 0)
             return payload;
-        return Fs.a(payload, session.Rank);
+        return Cipher.a(payload, session.Rank);
     }
 
     private void DropSession(ClientSession session)
@@ -1115,7 +1115,7 @@ public class PageCache : SioClientBase
 
     private void SetState(SioState state, String reason)
     {
-        base.A(state, reason);
+        base.UpdateState(state, reason);
 
         ServiceLog.DebugArgs(Messages.Dt(), new object[] { identity.AccessId, state });
     }

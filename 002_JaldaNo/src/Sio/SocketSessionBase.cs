@@ -72,13 +72,8 @@ namespace GalroLio.Common
         protected virtual void OnSocketError(object args) { }
         protected virtual void OnSocketClosed(object args) { }
 
-        // The second naming style.
-        public SioState Fr => State;
-        public Socket Fp => Socket;
-        public readonly SioChannelCipher Fs = new SioChannelCipher();
-        public void B() => StartSioClient();
-        public void a(string reason) => Disconnect(reason);
-        public void A(SioState state, string reason) => State = state;
+        public readonly SioChannelCipher Cipher = new SioChannelCipher();
+        public void UpdateState(SioState state, string reason) => State = state;
         /// <summary>Called when the socket connected.</summary>
         protected virtual void OnSessionClosed() { }
         /// <summary>Called when the socket disconnected.</summary>
@@ -130,7 +125,6 @@ namespace GalroLio.Common
     public static class EventSender
     {
         public static void Message(Socket socket, string eventName, JToken data) => socket.Emit(eventName, data);
-        public static void A(Socket socket, string eventName, JObject data) => Message(socket, eventName, data);
     }
 
     public static class SessionId
