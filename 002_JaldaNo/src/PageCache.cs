@@ -31,11 +31,11 @@ public class PageCache : SioClientBase
     public PageCache() : base(false, Messages.cI())
     {
         registrar = new ServiceRegistrar(this);
-        CryptoService.B();
+        CryptoService.Initialize();
 
         InitPingScheduler();
 
-        Cipher.A();
+        Cipher.Reset();
     }
 
     public void SetAccessHandler(IDataReader f)
@@ -124,7 +124,7 @@ public class PageCache : SioClientBase
         {
             SetState(SioState.Disconnected, reason == null ? String.Empty : reason.ToString());
             sessions.RemoveByName(null);
-            Cipher.b();
+            Cipher.Reset();
             pingScheduler.Schedule(pingScheduler.NextInterval());
             registrar.B();
         }
@@ -193,12 +193,12 @@ public class PageCache : SioClientBase
             }
             else
             {
-                ((IEncryptionGate)Cipher).A(false);
+                ((IEncryptionGate)Cipher).SetDecryption(false);
 
                 Byte[] key = null;
                 if (encrypted)
                 {
-                    key = CryptoService.A(encryptedKey);
+                    key = CryptoService.UnwrapSessionKey(encryptedKey);
                     if (key == null || key.Length == 0)
                     {
                         accepted = false;
@@ -211,8 +211,8 @@ public class PageCache : SioClientBase
                     ClientSession session = sessions.FindOrCreate(clientName, providerName);
                     if (encrypted)
                     {
-                        ((IEncryptionGate)Cipher).A(true);
-                        session.Rank = Cipher.A(key, 0);
+                        ((IEncryptionGate)Cipher).SetDecryption(true);
+                        session.Rank = Cipher.AddKey(key, 0);
                     }
                 }
             }
@@ -262,7 +262,7 @@ public class PageCache : SioClientBase
                 sessions.Remove(session);
                 if (!sessions.HasSessions())
                 {
-                    Cipher.b();
+                    Cipher.Reset();
                     sysCmd.Shutdown();
                 }
             }
@@ -462,7 +462,7 @@ public class PageCache : SioClientBase
 
             String code = reader.a(typeof(byte));
             String verifyError;
-            Boolean codeValid = PasswordVerifier.A(code, out verifyError);
+            Boolean codeValid = PasswordVerifier.VerifyCode(code, out verifyError);
             Boolean banned = false;
             if (!String.IsNullOrEmpty(verifyError))
             {
@@ -521,7 +521,7 @@ public class PageCache : SioClientBase
 
         try
         {
-            MessageReader reader = new MessageReader(Cipher.A((Byte[])data));
+            MessageReader reader = new MessageReader(Cipher.Decrypt((Byte[])data));
             clientName = reader.a(typeof(byte));
             ClientSession session = sessions.FindByName(clientName);
             if (session == null)
@@ -654,7 +654,7 @@ public class PageCache : SioClientBase
             MessageWriter writer = new MessageWriter();
             writer.fO(succeeded);
 
-            String errorText = succeeded ? string.Empty : ErrorText.A(errorCode);
+            String errorText = succeeded ? string.Empty : ErrorText.ToText(errorCode);
             writer.fq(errorText, typeof(Int32));
             writer.fp((Int32)errorCode);
             writer.fq(new RaSystemInfo(false).ToString(), typeof(Int16));
@@ -1049,7 +1049,7 @@ public class PageCache : SioClientBase
     {
         RaUaErrorCode errorCode = RaUaErrorCode.NoError;
 
-        reader = new MessageReader(Cipher.A((Byte[])data));
+        reader = new MessageReader(Cipher.Decrypt((Byte[])data));
         clientName = reader.a(typeof(byte));
         session = sessions.FindByName(clientName);
 
@@ -1074,7 +1074,7 @@ public class PageCache : SioClientBase
 
     private Boolean TryReadAuthenticated(Object data, out MessageReader reader)
     {
-        reader = new MessageReader(Cipher.A((Byte[])data));
+        reader = new MessageReader(Cipher.Decrypt((Byte[])data));
         String clientName = reader.a(typeof(byte));
         ClientSession session = sessions.FindByName(clientName);
         Boolean valid;
@@ -1095,7 +1095,7 @@ public class PageCache : SioClientBase
     {
         if (session == null || session.Rank < 0)
             return payload;
-        return Cipher.a(payload, session.Rank);
+        return Cipher.Encrypt(payload, session.Rank);
     }
 
     private void DropSession(ClientSession session)

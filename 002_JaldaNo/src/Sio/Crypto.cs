@@ -9,12 +9,12 @@ namespace GalroLio.Common
     public interface IEncryptionGate
     {
         /// <summary>Switches decryption of incoming data on or off.</summary>
-        void A(bool enabled);
+        void SetDecryption(bool enabled);
     }
 
     /// <summary>
-    /// AES session keys of the relay's clients: A(key, 0) stores a key and gives its slot (the session's
-    /// rank), a(data, rank) encrypts for that client, A(data) decrypts incoming data with the latest key
+    /// AES session keys of the relay's clients: AddKey stores a key and gives its slot (the session's
+    /// rank), Encrypt encrypts for that client, Decrypt decrypts incoming data with the latest key
     /// while the gate is on. Data is IV (16 bytes) then AES-CBC ciphertext.
     /// </summary>
     public class SioChannelCipher : IEncryptionGate
@@ -22,21 +22,19 @@ namespace GalroLio.Common
         private readonly List<byte[]> keys = new List<byte[]>();
         private bool decrypting;
 
-        public void A() => b();
-
-        public void b()
+        public void Reset()
         {
             lock (keys) { keys.Clear(); decrypting = false; }
         }
 
-        void IEncryptionGate.A(bool enabled) => decrypting = enabled;
+        void IEncryptionGate.SetDecryption(bool enabled) => decrypting = enabled;
 
-        public int A(byte[] key, int unused)
+        public int AddKey(byte[] key, int unused)
         {
             lock (keys) { keys.Add(key); return keys.Count - 1; }
         }
 
-        public byte[] A(byte[] data)
+        public byte[] Decrypt(byte[] data)
         {
             byte[] key;
             lock (keys) key = decrypting && keys.Count > 0 ? keys[keys.Count - 1] : null;
@@ -47,7 +45,7 @@ namespace GalroLio.Common
                 return decryptor.TransformFinalBlock(data, 16, data.Length - 16);
         }
 
-        public byte[] a(byte[] data, int rank)
+        public byte[] Encrypt(byte[] data, int rank)
         {
             byte[] key;
             lock (keys) key = keys[rank];
@@ -78,9 +76,9 @@ namespace GalroLio.Common
     {
         private RSACryptoServiceProvider rsa;
 
-        public void B() => rsa = new RSACryptoServiceProvider();
+        public void Initialize() => rsa = new RSACryptoServiceProvider();
 
-        public byte[] A(byte[] wrappedKey)
+        public byte[] UnwrapSessionKey(byte[] wrappedKey)
         {
             rsa.FromXmlString(RaConfig.Instance.ServerConfig.RsaKeyPairXml);
             return rsa.Decrypt(wrappedKey, true);
@@ -90,7 +88,7 @@ namespace GalroLio.Common
     /// <summary>Time-based one-time codes (RFC 6238, SHA-1, 6 digits, 30 s) against the configured secret.</summary>
     public static class PasswordVerifier
     {
-        public static bool A(string code, out string error)
+        public static bool VerifyCode(string code, out string error)
         {
             error = null;
             string secret = RaConfig.Instance.ServerConfig.TwoFa.Secret;
@@ -141,6 +139,6 @@ namespace GalroLio.Common
 
     public static class ErrorText
     {
-        public static string A(RaUaErrorCode code) => code.ToString();
+        public static string ToText(RaUaErrorCode code) => code.ToString();
     }
 }
