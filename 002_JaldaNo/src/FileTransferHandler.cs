@@ -30,10 +30,10 @@ public class FileTransferHandler : FileTransferBase, IFileTransferListener, IDir
     /// </summary>
     public void OnFileItemEvent(TransferFileItem item) {
         MessageWriter writer = new MessageWriter();
-        writer.fq(fD, typeof(byte));
-        writer.fq(item.Task.E().ToString(), typeof(int));
-        writer.fq(item.ToTransferFileItemInfo().ToString(), typeof(int));
-        fc.Invoke(Resources2.Messages.I(), writer.fN());
+        writer.WriteString(fD, typeof(byte));
+        writer.WriteString(item.Task.E().ToString(), typeof(int));
+        writer.WriteString(item.ToTransferFileItemInfo().ToString(), typeof(int));
+        fc.Invoke(Resources2.Messages.I(), writer.ToArray());
     }
 
     public void OnFileItemEventLite(IFileItemInfo itemInfo, TransferFileItemInfo info) {

@@ -181,10 +181,10 @@ public class PageCache : SioClientBase
         try
         {
             MessageReader reader = new MessageReader((Byte[])data);
-            clientName = reader.a(typeof(byte));
-            Byte[] encryptedKey = reader.A(typeof(int));
+            clientName = reader.ReadString(typeof(byte));
+            Byte[] encryptedKey = reader.ReadBytes(typeof(int));
             Boolean encrypted = encryptedKey.Length > 0;
-            String providerName = reader.a(1) ? reader.a(typeof(byte)) : String.Empty;
+            String providerName = reader.HasMore(1) ? reader.ReadString(typeof(byte)) : String.Empty;
             ServiceLog.DebugArgs(Messages.cp(), new object[] { Messages.cI(), Messages.cQ(), clientName });
             if (encrypted != RaConfig.Instance.ServerConfig.IsEncryptionRequired)
             {
@@ -286,14 +286,14 @@ public class PageCache : SioClientBase
             if (valid)
             {
                 var clientIdentity = new SioClientIdentity(false);
-                clientIdentity.SystemInfo = RaSystemInfo.FromString(reader.a(typeof(short)));
+                clientIdentity.SystemInfo = RaSystemInfo.FromString(reader.ReadString(typeof(short)));
                 session.Identity = clientIdentity;
-                reader.a(typeof(short));
-                clientIdentity.VersionInfo = RaVersionInfo.FromString(reader.a(typeof(short)));
-                clientIdentity.MibeLorUserIdentity = MibeLorUserIdentity.FromString(reader.a(typeof(short)));
-                if (reader.a(2))
+                reader.ReadString(typeof(short));
+                clientIdentity.VersionInfo = RaVersionInfo.FromString(reader.ReadString(typeof(short)));
+                clientIdentity.MibeLorUserIdentity = MibeLorUserIdentity.FromString(reader.ReadString(typeof(short)));
+                if (reader.HasMore(2))
                 {
-                    clientIdentity.ProviderInfo = ProviderInfo.FromString(reader.a(typeof(short)));
+                    clientIdentity.ProviderInfo = ProviderInfo.FromString(reader.ReadString(typeof(short)));
                     session.UseProviderName = session.Identity.ProviderInfo.IsSet;
                 }
 
@@ -369,7 +369,7 @@ public class PageCache : SioClientBase
                 return;
             }
 
-            if (!reader.c())
+            if (!reader.ReadBoolean())
             {
                 ServiceLog.DebugArgs(Messages.cu(), new object[] { Messages.cI(), clientName });
                 return;
@@ -377,12 +377,12 @@ public class PageCache : SioClientBase
 
             ServiceLog.DebugArgs(Messages.cV(), new object[] { Messages.cI(), clientName });
 
-            String target = reader.a(typeof(int));
-            String credentials = reader.a(typeof(int));
+            String target = reader.ReadString(typeof(int));
+            String credentials = reader.ReadString(typeof(int));
 
-            if (reader.a(1))
+            if (reader.HasMore(1))
             {
-                session.JoinMode.IsSet = reader.c();
+                session.JoinMode.IsSet = reader.ReadBoolean();
                 if (session.JoinMode.IsSet)
                     session.IsSyncing = true;
             }
@@ -417,7 +417,7 @@ public class PageCache : SioClientBase
                 return;
             }
 
-            String password = reader.a(typeof(byte));
+            String password = reader.ReadString(typeof(byte));
 
             RaUaErrorCode errorCode = RaUaErrorCode.NoError;
             Boolean passwordValid = RaConfig.Instance.ServerConfig.CustomPasswords.Validate(password);
@@ -460,7 +460,7 @@ public class PageCache : SioClientBase
             }
 
 
-            String code = reader.a(typeof(byte));
+            String code = reader.ReadString(typeof(byte));
             String verifyError;
             Boolean codeValid = PasswordVerifier.VerifyCode(code, out verifyError);
             Boolean banned = false;
@@ -522,7 +522,7 @@ public class PageCache : SioClientBase
         try
         {
             MessageReader reader = new MessageReader(Cipher.Decrypt((Byte[])data));
-            clientName = reader.a(typeof(byte));
+            clientName = reader.ReadString(typeof(byte));
             ClientSession session = sessions.FindByName(clientName);
             if (session == null)
             {
@@ -530,7 +530,7 @@ public class PageCache : SioClientBase
                 return;
             }
 
-            short applicationValue = reader.B();
+            short applicationValue = reader.ReadInt16();
             SysCmdApplication application;
             if (!Enum.TryParse(applicationValue.ToString(), out application))
                 application = SysCmdApplication.None;
@@ -539,12 +539,12 @@ public class PageCache : SioClientBase
                 clientName, application });
 
             var clientIdentity = new SioClientIdentity(false);
-            clientIdentity.SystemInfo = RaSystemInfo.FromString(reader.a(typeof(short)));
-            clientIdentity.VersionInfo = RaVersionInfo.FromStringWithFeaturesResolve(reader.a(typeof(short)), clientIdentity.SystemInfo.SystemId);
-            clientIdentity.MibeLorUserIdentity = MibeLorUserIdentity.FromString(reader.a(typeof(short)));
-            clientIdentity.ProviderInfo = ProviderInfo.FromString(reader.a(typeof(short)));
+            clientIdentity.SystemInfo = RaSystemInfo.FromString(reader.ReadString(typeof(short)));
+            clientIdentity.VersionInfo = RaVersionInfo.FromStringWithFeaturesResolve(reader.ReadString(typeof(short)), clientIdentity.SystemInfo.SystemId);
+            clientIdentity.MibeLorUserIdentity = MibeLorUserIdentity.FromString(reader.ReadString(typeof(short)));
+            clientIdentity.ProviderInfo = ProviderInfo.FromString(reader.ReadString(typeof(short)));
 
-            reader.c();
+            reader.ReadBoolean();
 
             session.UseProviderName = clientIdentity.ProviderInfo.IsSet;
 
@@ -594,7 +594,7 @@ public class PageCache : SioClientBase
             if (!TryReadAuthenticated(data, out MessageReader reader))
                 return;
 
-            String command = reader.a(typeof(int));
+            String command = reader.ReadString(typeof(int));
             sysCmd.Send(command);
             sysCmd.Notify(command);
         }
@@ -652,17 +652,17 @@ public class PageCache : SioClientBase
         try
         {
             MessageWriter writer = new MessageWriter();
-            writer.fO(succeeded);
+            writer.WriteBoolean(succeeded);
 
             String errorText = succeeded ? string.Empty : ErrorText.ToText(errorCode);
-            writer.fq(errorText, typeof(Int32));
-            writer.fp((Int32)errorCode);
-            writer.fq(new RaSystemInfo(false).ToString(), typeof(Int16));
-            writer.fq(identity.VersionInfo.ToString(), typeof(Int16));
+            writer.WriteString(errorText, typeof(Int32));
+            writer.WriteInt32((Int32)errorCode);
+            writer.WriteString(new RaSystemInfo(false).ToString(), typeof(Int16));
+            writer.WriteString(identity.VersionInfo.ToString(), typeof(Int16));
 
             JObject message = new JObject();
             message[Messages.cR()] = clientName;
-            message[Messages.DD()] = writer.fN();
+            message[Messages.DD()] = writer.ToArray();
 
             EventSender.Message(Socket, Messages.Dd(), message);
 
@@ -731,17 +731,17 @@ public class PageCache : SioClientBase
     private void SendJoinResult(String clientName, Boolean succeeded, UnattendedJoinSessionMode joinMode, RaUaErrorCode errorCode)
     {
         MessageWriter writer = new MessageWriter();
-        writer.fO(succeeded);
-        writer.fp((Int32)errorCode);
+        writer.WriteBoolean(succeeded);
+        writer.WriteInt32((Int32)errorCode);
 
         if (joinMode == null)
             joinMode = new UnattendedJoinSessionMode();
-        writer.fO(joinMode.IsSet);
-        writer.fo((Byte)joinMode.Mode);
+        writer.WriteBoolean(joinMode.IsSet);
+        writer.WriteByte((Byte)joinMode.Mode);
 
         JObject message = new JObject();
         message[Messages.cR()] = clientName;
-        message[Messages.DD()] = Encrypt(sessions.FindByName(clientName), writer.fN());
+        message[Messages.DD()] = Encrypt(sessions.FindByName(clientName), writer.ToArray());
 
         EventSender.Message(Socket, Messages.Di(), message);
 
@@ -849,12 +849,12 @@ public class PageCache : SioClientBase
             var options = !session.UseProviderName ? Enumerable.Repeat(Messages.Dk(), targets.Count) : targets;
 
             String targetList = String.Join(Messages.DK(), options);
-            writer.fq(targetList, typeof(Int32));
-            writer.fp(selectedIndex);
+            writer.WriteString(targetList, typeof(Int32));
+            writer.WriteInt32(selectedIndex);
 
             JObject message = new JObject();
             message[Messages.cR()] = session.ClientName;
-            message[Messages.DD()] = Encrypt(session, writer.fN());
+            message[Messages.DD()] = Encrypt(session, writer.ToArray());
 
             EventSender.Message(Socket, Messages.DL(), message);
 
@@ -901,12 +901,12 @@ public class PageCache : SioClientBase
                 return;
 
             MessageWriter writer = new MessageWriter();
-            writer.fO(succeeded);
-            writer.fp((Int32)errorCode);
+            writer.WriteBoolean(succeeded);
+            writer.WriteInt32((Int32)errorCode);
 
             JObject message = new JObject();
             message[Messages.cR()] = active.ClientName;
-            message[Messages.DD()] = Encrypt(active, writer.fN());
+            message[Messages.DD()] = Encrypt(active, writer.ToArray());
 
             EventSender.Message(Socket, Messages.Dm(), message);
 
@@ -978,14 +978,14 @@ public class PageCache : SioClientBase
                 session.IsActive = true;
 
             MessageWriter writer = new MessageWriter();
-            writer.fO(succeeded);
-            writer.fq((succeeded ? identity.SystemInfo : new RaSystemInfo(false)).ToString(), typeof(Int16));
-            writer.fq(identity.VersionInfo.ToString(), typeof(Int16));
-            writer.fp((Int32)errorCode);
+            writer.WriteBoolean(succeeded);
+            writer.WriteString((succeeded ? identity.SystemInfo : new RaSystemInfo(false)).ToString(), typeof(Int16));
+            writer.WriteString(identity.VersionInfo.ToString(), typeof(Int16));
+            writer.WriteInt32((Int32)errorCode);
 
             JObject message = new JObject();
             message[Messages.cR()] = clientName;
-            message[Messages.DD()] = Encrypt(session, writer.fN());
+            message[Messages.DD()] = Encrypt(session, writer.ToArray());
 
             EventSender.Message(Socket, Messages.DR(), message);
 
@@ -1022,8 +1022,8 @@ public class PageCache : SioClientBase
                 }
 
                 MessageWriter writer = new MessageWriter();
-                writer.fq(chunk, typeof(Int32));
-                writer.fO(remaining.Length == 0);
+                writer.WriteString(chunk, typeof(Int32));
+                writer.WriteBoolean(remaining.Length == 0);
 
                 var session = sessions.FindActive();
                 if (session == null)
@@ -1031,7 +1031,7 @@ public class PageCache : SioClientBase
 
                 JObject message = new JObject();
                 message[Messages.cR()] = session.ClientName;
-                message[Messages.DD()] = Encrypt(session, writer.fN());
+                message[Messages.DD()] = Encrypt(session, writer.ToArray());
 
                 EventSender.Message(Socket, Messages.Ds(), message);
             }
@@ -1050,7 +1050,7 @@ public class PageCache : SioClientBase
         RaUaErrorCode errorCode = RaUaErrorCode.NoError;
 
         reader = new MessageReader(Cipher.Decrypt((Byte[])data));
-        clientName = reader.a(typeof(byte));
+        clientName = reader.ReadString(typeof(byte));
         session = sessions.FindByName(clientName);
 
         if (session == null)
@@ -1075,7 +1075,7 @@ public class PageCache : SioClientBase
     private Boolean TryReadAuthenticated(Object data, out MessageReader reader)
     {
         reader = new MessageReader(Cipher.Decrypt((Byte[])data));
-        String clientName = reader.a(typeof(byte));
+        String clientName = reader.ReadString(typeof(byte));
         ClientSession session = sessions.FindByName(clientName);
         Boolean valid;
         if (session != null && session.IsPendingJoin)

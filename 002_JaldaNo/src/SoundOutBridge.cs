@@ -25,8 +25,8 @@ public class SoundOutBridge : SoundBase, ISoundOut {
 
     private void SendMessage(string command, string value) {
         MessageWriter writer = new MessageWriter();
-        writer.fq(value, typeof(byte));
-        fc.Invoke(command, writer.fN());
+        writer.WriteString(value, typeof(byte));
+        fc.Invoke(command, writer.ToArray());
     }
 
     /// <summary>
@@ -40,8 +40,8 @@ public class SoundOutBridge : SoundBase, ISoundOut {
     public bool ForwardedSoundOutEnabled {
         set {
             MessageWriter writer = new MessageWriter();
-            writer.fO(value);
-            fc.Invoke(Resources2.Messages.g(), writer.fN());
+            writer.WriteBoolean(value);
+            fc.Invoke(Resources2.Messages.g(), writer.ToArray());
         }
     }
     private void OnSoundItemEnded(object sender, EventArgs e) {

@@ -7,7 +7,7 @@ namespace GalroLio.Common
     /// <summary>
     /// Writes the binary messages of the loopback and relay protocols (little-endian). A string is its
     /// UTF-8 bytes after a length prefix whose width the caller gives as typeof(byte|short|int); null is
-    /// written as empty. The short names are the second naming style the callers use.
+    /// written as empty.
     /// </summary>
     public class MessageWriter
     {
@@ -35,15 +35,9 @@ namespace GalroLio.Common
         public void WriteInt32(int value) => writer.Write(value);
         public void WriteInt64(long value) => writer.Write(value);
         public byte[] ToArray() { writer.Flush(); return stream.ToArray(); }
-
-        public void fq(string value, Type prefix) => WriteString(value, prefix);
-        public void fO(bool value) => WriteBoolean(value);
-        public void fp(int value) => WriteInt32(value);
-        public void fo(byte value) => WriteByte(value);
-        public byte[] fN() => ToArray();
     }
 
-    /// <summary>Reads what <see cref="MessageWriter"/> wrote, under both naming styles.</summary>
+    /// <summary>Reads what <see cref="MessageWriter"/> wrote.</summary>
     public class MessageReader
     {
         private readonly BinaryReader reader;
@@ -74,11 +68,5 @@ namespace GalroLio.Common
 
         /// <summary>Whether at least count more bytes are there.</summary>
         public bool HasMore(int count) => length - reader.BaseStream.Position >= count;
-
-        public string a(Type prefix) => ReadString(prefix);
-        public byte[] A(Type prefix) => ReadBytes(prefix);
-        public bool a(int count) => HasMore(count);
-        public bool c() => ReadBoolean();
-        public short B() => ReadInt16();
     }
 }
