@@ -43,7 +43,7 @@ public class PageCache : SioClientBase
         accessHandler = f;
         if (f == null)
             return;
-        registrar.A();
+        registrar.OnAccessHandlerSet();
     }
 
     private void InitPingScheduler()
@@ -104,7 +104,7 @@ public class PageCache : SioClientBase
     {
         pingScheduler.Enable();
         SetState(SioState.Connecting, String.Empty);
-        registrar.a();
+        registrar.OnConnected();
         Register();
     }
 
@@ -126,7 +126,7 @@ public class PageCache : SioClientBase
             sessions.RemoveByName(null);
             Cipher.Reset();
             pingScheduler.Schedule(pingScheduler.NextInterval());
-            registrar.B();
+            registrar.OnDisconnected();
         }
         catch (Exception ex)
         {
@@ -140,17 +140,17 @@ public class PageCache : SioClientBase
         {
             JObject response = (JObject)data;
             ServerLocation location = new ServerLocation((JObject)response[Messages.cn()]);
-            if (location.d())
+            if (location.NamesOtherServer())
             {
                 ServiceLog.DebugArgs(Messages.cO(), new object[] { Messages.cI(), Messages.co(), location.ToString() });
-                location.b(ConfigServerHostName);
+                location.BuildUri(ConfigServerHostName);
                 UpdateServerUri(location);
             }
 
             if (!(Boolean)response[Messages.Cu()])
             {
                 SioErrorCode errorCode;
-                String errorText = ErrorParser.A(response, out errorCode, Resources.strRegError_Unspecified);
+                String errorText = ErrorParser.ReadError(response, out errorCode, Resources.strRegError_Unspecified);
                 ServiceLog.DebugArgs(Messages.cP(), new object[] { Messages.cI(), Messages.co(), errorCode, errorText });
                 if (errorCode == SioErrorCode.InvalidId)
                 {

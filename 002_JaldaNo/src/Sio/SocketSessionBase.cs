@@ -102,10 +102,10 @@ namespace GalroLio.Common
         public ServerUri Uri { get; private set; }
 
         /// <summary>Whether the answer names another server.</summary>
-        public bool d() => location?["port"] != null;
+        public bool NamesOtherServer() => location?["port"] != null;
 
         /// <summary>Builds the address, on the given host unless the answer names one.</summary>
-        public void b(string defaultHost) =>
+        public void BuildUri(string defaultHost) =>
             Uri = new ServerUri(AddressFamily.Unknown, (string)location["host"] ?? defaultHost, null, (string)location["port"], (bool?)location["ssl"] ?? false);
 
         public override string ToString() => Uri?.ToString() ?? location?.ToString() ?? string.Empty;
@@ -114,7 +114,7 @@ namespace GalroLio.Common
     public static class ErrorParser
     {
         /// <summary>Reads "errorCode" and "errorText" of an answer.</summary>
-        public static string A(JObject answer, out SioErrorCode errorCode, string defaultText)
+        public static string ReadError(JObject answer, out SioErrorCode errorCode, string defaultText)
         {
             if (!Enum.TryParse((string)answer["errorCode"], out errorCode))
                 errorCode = SioErrorCode.Unknown;

@@ -154,7 +154,7 @@ namespace GalroLio.Common
         }
 
         /// <summary>An access handler was set.</summary>
-        public void A()
+        public void OnAccessHandlerSet()
         {
             ready = true;
             if (connected)
@@ -162,7 +162,7 @@ namespace GalroLio.Common
         }
 
         /// <summary>The socket connected.</summary>
-        public void a()
+        public void OnConnected()
         {
             connected = true;
             if (ready)
@@ -170,6 +170,6 @@ namespace GalroLio.Common
         }
 
         /// <summary>The socket disconnected.</summary>
-        public void B() => connected = false;
+        public void OnDisconnected() => connected = false;
     }
 }
