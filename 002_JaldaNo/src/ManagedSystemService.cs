@@ -101,7 +101,7 @@ public class ManagedSystemService : IFileTransfer
 		get
 		{
 			ManagedSystemClient currentClient = client;
-			return currentClient != null && !string.IsNullOrEmpty(currentClient.B());
+			return currentClient != null && !string.IsNullOrEmpty(currentClient.GetToken());
 		}
 	}
 
@@ -172,13 +172,13 @@ public class ManagedSystemService : IFileTransfer
 
 				try
 				{
-					loginSucceeded = await client.A(loginRequest, cancellationSource.Token);
+					loginSucceeded = await client.LoginAsync(loginRequest, cancellationSource.Token);
 				}
 				catch (LoginException ex)
 				{
-					errorMessage = ex.a();
+					errorMessage = ex.Message;
 					ServiceLog.ErrorArgs(Resources2.Messages.aS(), new object[] { statusMessage, errorMessage });
-					shouldRetry = ex.A();
+					shouldRetry = ex.IsRetryable();
 				}
 
 				// The caller is notified only once, after the first attempt, with its result;
@@ -206,7 +206,7 @@ public class ManagedSystemService : IFileTransfer
 				}
 
 				EnsureRetryHandler(ref retryHandler, shortRetryPolicy, statusMessage);
-				if (!await retryHandler.A(cancellationSource.Token))
+				if (!await retryHandler.WaitBeforeRetryAsync(cancellationSource.Token))
 				{
 					break;
 				}
@@ -250,12 +250,12 @@ public class ManagedSystemService : IFileTransfer
 
 				try
 				{
-					settingsBody = await client.A(cancellationSource.Token);
+					settingsBody = await client.GetSettingsAsync(cancellationSource.Token);
 				}
 				catch (LoginException ex)
 				{
-					ServiceLog.ErrorArgs(Resources2.Messages.aS(), new object[] { statusMessage, ex.a() });
-					isRetryable = ex.A();
+					ServiceLog.ErrorArgs(Resources2.Messages.aS(), new object[] { statusMessage, ex.Message });
+					isRetryable = ex.IsRetryable();
 				}
 
 				// An empty body covers both a login error and a cancelled request; a cancellation
@@ -280,7 +280,7 @@ public class ManagedSystemService : IFileTransfer
 				{
 					try
 					{
-						MsSettingsResponse settingsResponse = await settingsClient.A(settingsBody, cancellationSource.Token);
+						MsSettingsResponse settingsResponse = await settingsClient.ParseSettingsAsync(settingsBody, cancellationSource.Token);
 						// An empty settings response ends the loop with nothing imported and no
 						// retry.
 						if (settingsResponse == null || string.IsNullOrEmpty(settingsResponse.Body))
@@ -296,10 +296,10 @@ public class ManagedSystemService : IFileTransfer
 					}
 					catch (HttpApiException ex)
 					{
-						ServiceLog.ErrorArgs(Resources2.Messages.aS(), new object[] { statusMessage, ex.A() });
+						ServiceLog.ErrorArgs(Resources2.Messages.aS(), new object[] { statusMessage, ex.Message });
 						// A NotFound response switches to the long retry policy; any other HTTP
 						// error keeps the short one.
-						retryAllowed = ex.FM != HttpStatusCode.NotFound;
+						retryAllowed = ex.StatusCode != HttpStatusCode.NotFound;
 					}
 				}
 
@@ -307,7 +307,7 @@ public class ManagedSystemService : IFileTransfer
 				// paths leave the loop before this line.
 				RetryPolicy selectedPolicy = retryAllowed ? shortRetryPolicy : longRetryPolicy;
 				EnsureRetryHandler(ref retryHandler, selectedPolicy, statusMessage);
-				if (!await retryHandler.A(cancellationSource.Token))
+				if (!await retryHandler.WaitBeforeRetryAsync(cancellationSource.Token))
 				{
 					break;
 				}
@@ -326,7 +326,7 @@ public class ManagedSystemService : IFileTransfer
 		bool regenerated = HardwareId.Regenerate(out hardwareId);
 		if (regenerated)
 		{
-			client.c();
+			client.ForgetLogin();
 		}
 		return regenerated;
 	}
@@ -344,7 +344,7 @@ public class ManagedSystemService : IFileTransfer
 		{
 			try
 			{
-				configStore.a(client.b(), null);
+				configStore.SaveSystemId(client.GetSystemId(), null);
 				// Set only when loading succeeds, so WaitForConfigAsync keeps waiting until a load
 				// works.
 				configurationLoaded = true;
@@ -384,7 +384,7 @@ public class ManagedSystemService : IFileTransfer
 
 		try
 		{
-			await configStore.b(client.a());
+			await configStore.SaveSystemIdAsync(client.GetSystemId());
 		}
 		catch (ConfigLoadException ex)
 		{
@@ -417,12 +417,12 @@ public class ManagedSystemService : IFileTransfer
 				if (client == null)
 				{
 					client = new ManagedSystemClient();
-					client.A(new EventHandler(OnClientLoggedIn));
-					client.B(new EventHandler(OnClientSettingsChanged));
+					client.AddLoggedInHandler(new EventHandler(OnClientLoggedIn));
+					client.AddSettingsChangedHandler(new EventHandler(OnClientSettingsChanged));
 				}
 				else
 				{
-					client.A();
+					client.RequestSettingsRefresh();
 				}
 
 				// Runs on a pool thread, so connectionLock is not held while the session starts.
@@ -430,9 +430,9 @@ public class ManagedSystemService : IFileTransfer
 
 				// Registers the reconnect handler only when the timer reports none, so repeated
 				// Connect calls add no duplicate.
-				if (!reconnectTimer.A())
+				if (!reconnectTimer.IsRunning())
 				{
-					reconnectTimer.A(new ReconnectTimer.ReconnectHandler(OnReconnect));
+					reconnectTimer.Start(new ReconnectTimer.ReconnectHandler(OnReconnect));
 				}
 			}
 			catch (Exception ex)
@@ -459,7 +459,7 @@ public class ManagedSystemService : IFileTransfer
 			{
 			}
 
-			reconnectTimer.a();
+			reconnectTimer.Stop();
 			StopSession();
 
 			if (client != null)
@@ -482,7 +482,7 @@ public class ManagedSystemService : IFileTransfer
 	{
 		if (HardwareId.IsBootRestoreMode)
 		{
-			Guid? systemId = ConfigStore.a();
+			Guid? systemId = ConfigStore.ReadSystemId();
 			// The stored configuration is left as it is when the stored system id and IsActive
 			// agree: both present, or both absent.
 			if (systemId.HasValue && RaConfig.Instance.ManagedSystemConfig.IsActive)
@@ -588,7 +588,7 @@ public class ManagedSystemService : IFileTransfer
 
 	private void ResetCancellation()
 	{
-		if (connectionGate.A() && cancellationSource != null)
+		if (connectionGate.IsTaken() && cancellationSource != null)
 		{
 			if (!cancellationSource.IsCancellationRequested)
 			{
@@ -598,7 +598,7 @@ public class ManagedSystemService : IFileTransfer
 			// Polls every 200 ms until the running login or settings operation releases the gate
 			// in ReleaseCancellation, so a new operation never shares the gate or the token source
 			// with an old one.
-			while (connectionGate.A())
+			while (connectionGate.IsTaken())
 			{
 				Task.Delay(200).Wait();
 			}
@@ -611,7 +611,7 @@ public class ManagedSystemService : IFileTransfer
 
 		// Takes the gate before creating the new source; ReleaseCancellation must run on every
 		// path that called this, or the next caller waits here forever.
-		connectionGate.a();
+		connectionGate.Take();
 		cancellationSource = new CancellationTokenSource();
 	}
 
@@ -622,18 +622,18 @@ public class ManagedSystemService : IFileTransfer
 			cancellationSource.Dispose();
 			cancellationSource = null;
 		}
-		connectionGate.B();
+		connectionGate.Release();
 	}
 
 	private void EnsureRetryHandler(ref RetryHandler retryHandler, RetryPolicy policy, string contextName)
 	{
 		// Keeps the same handler, and so its retry state, while the requested policy still
 		// matches; switching between short and long policy starts a new handler.
-		if (retryHandler == null || !retryHandler.BDY.A(policy))
+		if (retryHandler == null || !retryHandler.Policy.IsSame(policy))
 		{
 			retryHandler = new RetryHandler(policy);
-			retryHandler.BDy += new RetryHandler.RetryEventHandler(args =>
-				ServiceLog.DebugArgs(Resources2.Messages.bK(), new object[] { contextName, args.A() }));
+			retryHandler.Retrying += new RetryHandler.RetryEventHandler(args =>
+				ServiceLog.DebugArgs(Resources2.Messages.bK(), new object[] { contextName, args.Delay() }));
 		}
 	}
 

@@ -31,8 +31,7 @@ namespace GalroLio.Common.ManagedSystem
             this.retryable = retryable;
         }
 
-        public string a() => Message;
-        public bool A() => retryable;
+        public bool IsRetryable() => retryable;
     }
 
     /// <summary>
@@ -59,23 +58,22 @@ namespace GalroLio.Common.ManagedSystem
             return new Uri((config.UseSsl ? "https://" : "http://") + config.Host + ":" + config.Port + "/" + path);
         }
 
-        public void A(EventHandler handler) => LoggedIn += handler;
-        public void B(EventHandler handler) => SettingsChanged += handler;
+        public void AddLoggedInHandler(EventHandler handler) => LoggedIn += handler;
+        public void AddSettingsChangedHandler(EventHandler handler) => SettingsChanged += handler;
 
         /// <summary>
         /// Asks for the settings again after a reconnect, on a pool thread: the reconnect may come from a
         /// running fetch's import, which has to end and release the connection gate first.
         /// </summary>
-        public void A() => Task.Run(() => SettingsChanged?.Invoke(this, EventArgs.Empty));
+        public void RequestSettingsRefresh() => Task.Run(() => SettingsChanged?.Invoke(this, EventArgs.Empty));
 
-        public string B() => token;
-        public string b() => systemId;
-        public string a() => systemId;
+        public string GetToken() => token;
+        public string GetSystemId() => systemId;
 
         /// <summary>Forgets the login after the hardware id changed.</summary>
-        public void c() => token = null;
+        public void ForgetLogin() => token = null;
 
-        public async Task<bool> A(LoginRequest request, CancellationToken cancel)
+        public async Task<bool> LoginAsync(LoginRequest request, CancellationToken cancel)
         {
             var body = new JObject { ["user"] = request.User, ["password"] = request.Password };
             HttpResponseMessage response = await http.PostAsync(Address("login"), new StringContent(body.ToString(), Encoding.UTF8, "application/json"), cancel);
@@ -88,7 +86,7 @@ namespace GalroLio.Common.ManagedSystem
             return true;
         }
 
-        public async Task<string> A(CancellationToken cancel)
+        public async Task<string> GetSettingsAsync(CancellationToken cancel)
         {
             if (token == null)
                 throw new LoginException("Not logged in", false);
@@ -113,19 +111,19 @@ namespace GalroLio.Common.ManagedSystem
     {
         private static string FilePath => Path.Combine(Path.GetDirectoryName(RaConfig.FilePath), "ManagedSystemId");
 
-        public static Guid? a() => File.Exists(FilePath) && Guid.TryParse(File.ReadAllText(FilePath), out Guid id) ? id : (Guid?)null;
+        public static Guid? ReadSystemId() => File.Exists(FilePath) && Guid.TryParse(File.ReadAllText(FilePath), out Guid id) ? id : (Guid?)null;
 
-        public void a(string systemId, object unused)
+        public void SaveSystemId(string systemId, object unused)
         {
             if (!Guid.TryParse(systemId, out Guid id))
                 throw new ConfigLoadException("No managed system id: " + systemId);
             File.WriteAllText(FilePath, id.ToString());
         }
 
-        public Task b(string systemId) => Task.Run(() => a(systemId, null));
+        public Task SaveSystemIdAsync(string systemId) => Task.Run(() => SaveSystemId(systemId, null));
     }
 
-    /// <summary>Lets one operation run at a time: a() takes, B() releases, A() tells whether it is taken.</summary>
+    /// <summary>Lets one operation run at a time.</summary>
     public class ConnectionGate
     {
         private int taken;
@@ -135,9 +133,9 @@ namespace GalroLio.Common.ManagedSystem
             taken = initiallyTaken ? 1 : 0;
         }
 
-        public bool A() => Volatile.Read(ref taken) == 1;
-        public void a() => Interlocked.Exchange(ref taken, 1);
-        public void B() => Interlocked.Exchange(ref taken, 0);
+        public bool IsTaken() => Volatile.Read(ref taken) == 1;
+        public void Take() => Interlocked.Exchange(ref taken, 1);
+        public void Release() => Interlocked.Exchange(ref taken, 0);
     }
 
     public class RetryPolicy
@@ -156,7 +154,7 @@ namespace GalroLio.Common.ManagedSystem
         }
 
         /// <summary>Same policy.</summary>
-        public bool A(RetryPolicy other) => ReferenceEquals(this, other);
+        public bool IsSame(RetryPolicy other) => ReferenceEquals(this, other);
     }
 
     /// <summary>Waits between attempts: 5 s doubling up to the policy's maximum; 0 attempts means no limit.</summary>
@@ -166,30 +164,30 @@ namespace GalroLio.Common.ManagedSystem
         {
             private readonly int delay;
             public RetryEventArgs(int delay) { this.delay = delay; }
-            public int A() => delay;
+            public int Delay() => delay;
         }
 
         public delegate void RetryEventHandler(RetryEventArgs args);
 
-        public readonly RetryPolicy BDY;
-        public event RetryEventHandler BDy;
+        public readonly RetryPolicy Policy;
+        public event RetryEventHandler Retrying;
         private int attempts;
         private int delay;
 
         public RetryHandler(RetryPolicy policy)
         {
-            BDY = policy;
+            Policy = policy;
             delay = Math.Max((int)policy.FirstDelay.TotalMilliseconds, 5000);
         }
 
-        public async Task<bool> A(CancellationToken cancel)
+        public async Task<bool> WaitBeforeRetryAsync(CancellationToken cancel)
         {
-            if (BDY.MaxAttempts > 0 && ++attempts > BDY.MaxAttempts)
+            if (Policy.MaxAttempts > 0 && ++attempts > Policy.MaxAttempts)
                 return false;
-            BDy?.Invoke(new RetryEventArgs(delay));
+            Retrying?.Invoke(new RetryEventArgs(delay));
             try { await Task.Delay(delay, cancel); }
             catch (TaskCanceledException) { return false; }
-            delay = Math.Min(delay * 2, BDY.MaxDelayMs);
+            delay = Math.Min(delay * 2, Policy.MaxDelayMs);
             return true;
         }
     }
@@ -201,11 +199,11 @@ namespace GalroLio.Common.ManagedSystem
 
         private Timer timer;
 
-        public bool A() => timer != null;
+        public bool IsRunning() => timer != null;
 
-        public void A(ReconnectHandler handler) => timer = new Timer(_ => handler(), null, 600000, 600000);
+        public void Start(ReconnectHandler handler) => timer = new Timer(_ => handler(), null, 600000, 600000);
 
-        public void a()
+        public void Stop()
         {
             timer?.Dispose();
             timer = null;
@@ -230,20 +228,19 @@ namespace GalroLio.Common.ManagedSystem.SettingsService
 
     public class HttpApiException : Exception
     {
-        public HttpStatusCode FM { get; }
+        public HttpStatusCode StatusCode { get; }
 
         public HttpApiException(HttpStatusCode status, string message) : base(message)
         {
-            FM = status;
+            StatusCode = status;
         }
 
-        public string A() => Message;
     }
 
     /// <summary>Reads the settings document the backend's answer names: {name, lastModified, body}.</summary>
     public class SettingsClient
     {
-        public Task<MsSettingsResponse> A(string answer, CancellationToken cancel)
+        public Task<MsSettingsResponse> ParseSettingsAsync(string answer, CancellationToken cancel)
         {
             JObject json;
             try { json = JObject.Parse(answer); }
