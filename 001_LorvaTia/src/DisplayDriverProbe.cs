@@ -15,15 +15,6 @@ public class MonitorInfo
 
     public double DpiScaleX { get { return dpiScaleX; } }
     public double DpiScaleY { get { return dpiScaleY; } }
-
-    /// <summary>The work area (WindowPlacement's name).</summary>
-    public System.Drawing.Rectangle C() { return GetWorkArea(); }
-}
-
-/// <summary>MonitorFromWindow's fallback under WindowPlacement's names.</summary>
-public static class GP
-{
-    public enum GR : uint { PRIMARY = MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY }
 }
 
 /// <summary>Monitor lookups of the window-placement code (user32/shcore).</summary>
@@ -46,26 +37,14 @@ public class DisplayDriverProbe
         return Read(MonitorHelper.MonitorFromPoint(new MonitorHelper.POINT(), MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY));
     }
 
-    /// <summary>The monitor of a window with the given fallback (WindowPlacement's name).</summary>
-    public static MonitorInfo A(IntPtr hwnd, GP.GR flags)
-    {
-        return MonitorInfoFromWindow(hwnd, (MonitorHelper.MonitorDefault)flags);
-    }
-
     /// <summary>The monitor of a window, or null.</summary>
-    public static MonitorInfo A(IntPtr hwnd)
+    public static MonitorInfo MonitorInfoFromWindow(IntPtr hwnd)
     {
         return MonitorInfoFromWindow(hwnd, MonitorHelper.MonitorDefault.MONITOR_DEFAULTTONULL);
     }
 
-    /// <summary>The primary monitor.</summary>
-    public MonitorInfo c() { return GetPrimaryScreenMonitorInfo(); }
-
-    /// <summary>The number of monitors.</summary>
-    public int C() { return GetMonitorCount(); }
-
     /// <summary>The monitor at this index of the screens Windows reports.</summary>
-    public MonitorInfo A(int index)
+    public MonitorInfo GetMonitorInfo(int index)
     {
         var bounds = System.Windows.Forms.Screen.AllScreens[index].Bounds;
         return Read(MonitorHelper.MonitorFromPoint(new MonitorHelper.POINT { x = bounds.Left, y = bounds.Top }, MonitorHelper.MonitorDefault.MONITOR_DEFAULTTONEAREST));

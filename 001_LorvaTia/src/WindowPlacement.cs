@@ -17,13 +17,13 @@ public class WindowPlacement
             MonitorInfo monitor = null;
             if (window != null)
             {
-                monitor = DisplayDriverProbe.A(WpfInterop.AsWin32Window(window).Handle, GP.GR.PRIMARY);
+                monitor = DisplayDriverProbe.MonitorInfoFromWindow(WpfInterop.AsWin32Window(window).Handle, MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY);
             }
             if ((monitor == null) && (monitor == null))
             {
-                monitor = new DisplayDriverProbe().c();
+                monitor = new DisplayDriverProbe().GetPrimaryScreenMonitorInfo();
             }
-            return monitor.C();
+            return monitor.GetWorkArea();
         }
         catch (Exception ex)
         {
@@ -36,13 +36,13 @@ public class WindowPlacement
     {
         try
         {
-            MonitorInfo monitor = DisplayDriverProbe.A(handle);
+            MonitorInfo monitor = DisplayDriverProbe.MonitorInfoFromWindow(handle);
             if (monitor == null)
             {
                 Rectangle? bounds = null;
                 return bounds;
             }
-            return monitor.C();
+            return monitor.GetWorkArea();
         }
         catch (Exception ex)
         {
@@ -70,18 +70,18 @@ public class WindowPlacement
             // Starts from the default monitor so a corner lying on no screen still gets clamped
             // somewhere.
             DisplayDriverProbe probe = new DisplayDriverProbe();
-            MonitorInfo monitor = probe.c();
+            MonitorInfo monitor = probe.GetPrimaryScreenMonitorInfo();
             System.Drawing.Point point = new System.Drawing.Point(rectangle.X, rectangle.Y);
-            for (int i = 0; i < probe.C(); i++)
+            for (int i = 0; i < probe.GetMonitorCount(); i++)
             {
-                MonitorInfo candidate = probe.A(i);
-                if (candidate.C().Contains(point))
+                MonitorInfo candidate = probe.GetMonitorInfo(i);
+                if (candidate.GetWorkArea().Contains(point))
                 {
                     monitor = candidate;
                     break;
                 }
             }
-            Rectangle screenBounds = monitor.C();
+            Rectangle screenBounds = monitor.GetWorkArea();
             ClampToBounds(ref rectangle, resizeMode, screenBounds);
         }
         catch (Exception ex)
@@ -211,7 +211,7 @@ public class WindowPlacement
             }
             if (!bounds.HasValue)
             {
-                bounds = new DisplayDriverProbe().c().C();
+                bounds = new DisplayDriverProbe().GetPrimaryScreenMonitorInfo().GetWorkArea();
             }
             rectangle.X = bounds.Value.Left + (bounds.Value.Width - rectangle.Width) / 2;
             // Unlike owner centring, an oversized window is pinned to the top-left of the bounds
