@@ -19,7 +19,7 @@ public class WindowPlacement
             {
                 monitor = DisplayDriverProbe.MonitorInfoFromWindow(WpfInterop.AsWin32Window(window).Handle, MonitorHelper.MonitorDefault.MONITOR_DEFAULTTOPRIMARY);
             }
-            if ((monitor == null) && (monitor == null))
+            if (monitor == null)
             {
                 monitor = new DisplayDriverProbe().GetPrimaryScreenMonitorInfo();
             }
@@ -39,8 +39,7 @@ public class WindowPlacement
             MonitorInfo monitor = DisplayDriverProbe.MonitorInfoFromWindow(handle);
             if (monitor == null)
             {
-                Rectangle? bounds = null;
-                return bounds;
+                return null;
             }
             return monitor.GetWorkArea();
         }
