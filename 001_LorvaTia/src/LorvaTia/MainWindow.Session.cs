@@ -24,7 +24,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.MouseMove", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.MouseMove", ClsName), ex);
             }
         }
     }

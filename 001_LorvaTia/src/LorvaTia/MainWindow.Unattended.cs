@@ -34,7 +34,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.LoginStepChanged", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.LoginStepChanged", ClsName), ex);
             }
         }
 
@@ -59,7 +59,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.LoginKeyDown", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.LoginKeyDown", ClsName), ex);
             }
         }
 

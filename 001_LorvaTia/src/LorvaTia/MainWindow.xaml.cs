@@ -31,7 +31,7 @@ namespace LorvaTia
                 }
                 catch (Exception ex)
                 {
-                    CT.b(string.Format("{0}.ResourceDictionary.Get", ClsName), ex);
+                    LogHelper.LogInfo(string.Format("{0}.ResourceDictionary.Get", ClsName), ex);
                 }
 
                 return m_resourceDictionary;
@@ -57,7 +57,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.Ctor", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.Ctor", ClsName), ex);
             }
         }
         #endregion
@@ -100,7 +100,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.Loaded", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.Loaded", ClsName), ex);
             }
         }
 
@@ -114,7 +114,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.Closing", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.Closing", ClsName), ex);
             }
         }
 
@@ -127,7 +127,7 @@ namespace LorvaTia
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.Closed", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.Closed", ClsName), ex);
             }
         }
         #endregion

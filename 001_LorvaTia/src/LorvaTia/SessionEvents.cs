@@ -16,12 +16,6 @@ namespace LorvaTia
 
 	internal delegate void OutgoingConnectionTerminateEventHandler(object sender, OutgoingConnectionTerminateEventArgs e);
 
-	/// <summary>Short logging call of the connection-parameters control.</summary>
-	internal static class GH
-	{
-		public static void b(string text, Exception ex) { LogHelper.LogInfo(text, ex); }
-	}
-
 	/// <summary>Error log of the session-window helpers.</summary>
 	internal static class ExceptionLogger
 	{
@@ -34,7 +28,7 @@ namespace LorvaTia
 		public static void SetText(string text) { System.Windows.Clipboard.SetText(text ?? string.Empty); }
 
 		/// <summary>Reads the clipboard's text; false (and null) when it holds none or cannot be read.</summary>
-		public static bool A(out string text, bool trim)
+		public static bool TryGetText(out string text, bool trim)
 		{
 			text = null;
 			try
@@ -48,7 +42,7 @@ namespace LorvaTia
 			}
 			catch (Exception ex)
 			{
-				LogHelper.LogInfo("ClipboardHelper.A", ex);
+				LogHelper.LogInfo("ClipboardHelper.TryGetText", ex);
 				return false;
 			}
 		}

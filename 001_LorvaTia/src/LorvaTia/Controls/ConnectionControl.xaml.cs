@@ -33,7 +33,7 @@ namespace LorvaTia.Controls
             }
             catch (Exception ex)
             {
-                CT.b(string.Format("{0}.Ctor", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.Ctor", ClsName), ex);
             }
         }
         #endregion

@@ -329,7 +329,7 @@ namespace LorvaTia.Controls
                 string clipboardContents;
                 // The boolean argument's meaning is not shown here; the text is trimmed down to an
                 // ID before comparison.
-                ClipboardHelper.A(out clipboardContents, true);
+                ClipboardHelper.TryGetText(out clipboardContents, true);
                 clipboardContents = RaServerConfig.ExtractIdFromFormattedString(clipboardContents);
 
                 //Make sure this content was not pasted before

@@ -61,7 +61,7 @@ namespace LorvaTia.Controls
             {
                 // Errors while syncing the view model are logged and swallowed so that a property
                 // change never throws into the binding engine.
-                GH.b(string.Format("{0}.AdjustControl", ClsName), ex);
+                LogHelper.LogInfo(string.Format("{0}.AdjustControl", ClsName), ex);
             }
         }
 

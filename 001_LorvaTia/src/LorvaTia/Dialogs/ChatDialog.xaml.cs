@@ -52,7 +52,7 @@ namespace LorvaTia.Dialogs
             }
             catch (Exception ex)
             {
-                CT.I(string.Format("{0}.{1}", ClsName, "AdjustControl"), ex); //$NON-NLS-1$ //$NON-NLS-2$
+                LogHelper.LogWarning(string.Format("{0}.{1}", ClsName, "AdjustControl"), ex); //$NON-NLS-1$ //$NON-NLS-2$
             }
         }
 
@@ -70,7 +70,7 @@ namespace LorvaTia.Dialogs
             }
             catch (Exception ex)
             {
-                CT.I(string.Format("{0}.{1}", ClsName, "Ctor"), ex); //$NON-NLS-1$ //$NON-NLS-2$
+                LogHelper.LogWarning(string.Format("{0}.{1}", ClsName, "Ctor"), ex); //$NON-NLS-1$ //$NON-NLS-2$
             }
         }
         private void ChatDialog_OnLoaded(object sender, RoutedEventArgs e)
