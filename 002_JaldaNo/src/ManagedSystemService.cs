@@ -642,7 +642,7 @@ public class ManagedSystemService : IFileTransfer
 		// Configuration is loaded before the external request is sent, so waiting operations can
 		// continue after login.
 		LoadConfiguration();
-		ExternalRequests.A((ExternalRequestType)10, null);
+		ExternalRequests.Send(ExternalRequestType.ManagedSystemLoggedIn, null);
 	}
 
 	private void OnClientSettingsChanged(object sender, EventArgs e)

@@ -56,11 +56,11 @@ public class UpdateScheduler {
     private bool IsAutoUpdateEnabled() => RaConfig.Instance.AppFeaturesConfig.UpdateConfig.ModeAuto && !GalroLioConfig.IsQuickSupport && !RaConfigStatic.IsDesignTime();
     private void OnTimer(object d) {
         try {
-            InstallRunner.UpdateCheckResult updateData = InstallRunner.A((InstallRunner.UpdateCheckOptions)null);
-            if (updateData.hA && updateData.a()) {
+            InstallRunner.UpdateCheckResult updateData = InstallRunner.CheckForUpdate(null);
+            if (updateData.HasProductInfo && updateData.CheckVersion()) {
                 // Any active session token or either named process running skips the install
                 // entirely; the next attempt is a day later.
-                if (!string.IsNullOrEmpty(UnattendedAccessService.GetInstance().GetSessionToken()) || ProcessChecker.A(ProcessNames.a(), 0) || ProcessChecker.A(ProcessNames.B(), 0)) {
+                if (!string.IsNullOrEmpty(UnattendedAccessService.GetInstance().GetSessionToken()) || ProcessChecker.IsRunningExcept(ProcessNames.a(), 0) || ProcessChecker.IsRunningExcept(ProcessNames.B(), 0)) {
                     ServiceLog.DebugArgs(Resources2.Messages.A(), new object[] { Resources2.Messages.a() });
                     return;
                 }
@@ -73,17 +73,17 @@ public class UpdateScheduler {
                 // notified instead.
                 if (consoleRunning) {
                     ServiceLog.DebugArgs(Resources2.Messages.B(), new object[] { Resources2.Messages.a() });
-                    ExternalRequests.A(consoleProcess[0].Id);
+                    ExternalRequests.RequestRestart(consoleProcess[0].Id);
                     return;
                 }
                 else {
                     ServiceLog.DebugArgs(Resources2.Messages.b(), new object[] { Resources2.Messages.a() });
                     InstallRequest installRequest = new InstallRequest {
-                        LinkToSetup = updateData.ha.downloadUrl
+                        LinkToSetup = updateData.ProductInfo.downloadUrl
                     };
                     // The install context receives the unattended access service's Pause, so the
                     // installer can suspend that service.
-                    new InstallRunner().A(new InstallRunner.InstallContext(UnattendedAccessService.GetInstance().Pause), installRequest);
+                    new InstallRunner().RunInstall(new InstallRunner.InstallContext(UnattendedAccessService.GetInstance().Pause), installRequest);
                 }
             }
         }

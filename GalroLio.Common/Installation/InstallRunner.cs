@@ -25,7 +25,7 @@ namespace GalroLio.Common
         }
     }
 
-    /// <summary>Checks for a newer version and runs its setup. Short names are the callers' second naming style.</summary>
+    /// <summary>Checks for a newer version and runs its setup.</summary>
     public class InstallRunner
     {
         public class UpdateCheckOptions
@@ -37,15 +37,13 @@ namespace GalroLio.Common
             public ProductInformation ProductInfo { get; set; }
 
             /// <summary>Whether product information was had.</summary>
-            public bool hA => ProductInfo != null;
-            public ProductInformation ha => ProductInfo;
+            public bool HasProductInfo => ProductInfo != null;
 
             /// <summary>Whether the offered version is newer than this one.</summary>
             public bool CheckVersion() => Version.TryParse(ProductInfo?.lastVersion, out Version offered) && offered > RaConfigStatic.ProductVersion;
-            public bool a() => CheckVersion();
 
             /// <summary>The same result under the update dialog's names (UpdateService).</summary>
-            public bool checkForUpdateResult => hA;
+            public bool checkForUpdateResult => HasProductInfo;
             public string checkForUpdateErrorMessage { get; set; }
             public bool isNewVersion => CheckVersion();
             public ProductInformation _rvInfo => ProductInfo;
@@ -65,7 +63,7 @@ namespace GalroLio.Common
         }
 
         /// <summary>Asks the update service (setting ProductInfoUrl) for the product's latest version; no answer gives no product information.</summary>
-        public static UpdateCheckResult A(UpdateCheckOptions options) => new UpdateCheckResult
+        public static UpdateCheckResult CheckForUpdate(UpdateCheckOptions options) => new UpdateCheckResult
         {
             ProductInfo = ProductInformation.GetProductInfo(new ProductInfoParameters { ProductId = RaLicenseActivation.ProductId, Alias = LicenseProvider.Get().GetProductAlias() })
         };
@@ -73,11 +71,9 @@ namespace GalroLio.Common
         /// <summary>Without a request, the setup of the latest version is run.</summary>
         public void RunInstall(InstallContext context, InstallRequest request = null)
         {
-            request = request ?? new InstallRequest { LinkToSetup = A(null).ProductInfo.downloadUrl };
+            request = request ?? new InstallRequest { LinkToSetup = CheckForUpdate(null).ProductInfo.downloadUrl };
             StartInstall(context, request);
         }
-
-        public void A(InstallContext context, InstallRequest request) => RunInstall(context, request);
 
         /// <summary>Downloads the setup, pauses the service's sessions when a context is given, and starts it.</summary>
         public void StartInstall(InstallContext context, InstallRequest request)

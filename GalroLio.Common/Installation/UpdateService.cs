@@ -28,7 +28,7 @@ public class UpdateService : InstallRunner
         UpdateCheckResult result;
         try
         {
-            result = A(new UpdateCheckOptions());
+            result = CheckForUpdate(new UpdateCheckOptions());
             if (!result.checkForUpdateResult)
                 result.checkForUpdateErrorMessage = "The update server gave no version information.";
         }

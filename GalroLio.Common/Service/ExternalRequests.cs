@@ -25,10 +25,8 @@ namespace GalroLio.Common
             }
         }
 
-        public static void A(ExternalRequestType type, object data) => Send(type, data);
-
         /// <summary>Asks one client process to restart (an update waits for it).</summary>
-        public static void A(int processId) => SendTo(Path.Combine(Folder, processId.ToString()), ExternalRequestType.RestartApplication, null);
+        public static void RequestRestart(int processId) => SendTo(Path.Combine(Folder, processId.ToString()), ExternalRequestType.RestartApplication, null);
 
         private static void SendTo(string file, ExternalRequestType type, object data)
         {

@@ -36,7 +36,7 @@ namespace GalroLio.Common
     public static class ProcessChecker
     {
         /// <summary>Whether a process of that name runs, other than the one with the given id.</summary>
-        public static bool A(string processName, int exceptProcessId)
+        public static bool IsRunningExcept(string processName, int exceptProcessId)
         {
             foreach (Process process in Process.GetProcessesByName(processName))
                 if (process.Id != exceptProcessId)
