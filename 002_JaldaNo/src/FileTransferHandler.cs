@@ -18,22 +18,22 @@ public class FileTransferHandler : FileTransferBase, IFileTransferListener, IDir
         SetTransferService(service);
         // Only the directory listener is registered here, and it must follow setting the service
         // because the getter is used.
-        GetTransferService().CN((IDirectoryListener)this);
+        GetTransferService().AddDirectoryListener((IDirectoryListener)this);
     }
 
     public void OnDirectoryList(string path, Guid requestId, FileTransferEnums.ErrorCode errorCode, string message, List<FileSystemItem> items) {
     }
 
     /// <summary>
-    /// Each event is sent as three serialized values: fD, the task's E() value, and the item info
+    /// Each event is sent as three serialized values: the name, the task's id, and the item info
     /// text.
     /// </summary>
     public void OnFileItemEvent(TransferFileItem item) {
         MessageWriter writer = new MessageWriter();
-        writer.WriteString(fD, typeof(byte));
-        writer.WriteString(item.Task.E().ToString(), typeof(int));
+        writer.WriteString(name, typeof(byte));
+        writer.WriteString(item.Task.GetTaskId().ToString(), typeof(int));
         writer.WriteString(item.ToTransferFileItemInfo().ToString(), typeof(int));
-        fc.Invoke(Resources2.Messages.I(), writer.ToArray());
+        sendMessage.Invoke(Resources2.Messages.I(), writer.ToArray());
     }
 
     public void OnFileItemEventLite(IFileItemInfo itemInfo, TransferFileItemInfo info) {

@@ -13,9 +13,9 @@ public class SoundOutBridge : SoundBase, ISoundOut {
     public void AddSoundItem(SoundItem item) {
         soundItem = item;
         // Data and end events from the item are forwarded over the channel as they arrive.
-        soundItem.Ca(new SoundItemHandler(OnSoundData));
-        soundItem.Cb(new EventHandler(OnSoundItemEnded));
-        SendMessage(Resources2.Messages.f(), item.bx());
+        soundItem.AddDataHandler(new SoundItemHandler(OnSoundData));
+        soundItem.AddEndedHandler(new EventHandler(OnSoundItemEnded));
+        SendMessage(Resources2.Messages.f(), item.Name);
     }
     public void RemoveSoundItem(string name) {
         // The local reference is cleared regardless of the name, since only one item is held.
@@ -26,7 +26,7 @@ public class SoundOutBridge : SoundBase, ISoundOut {
     private void SendMessage(string command, string value) {
         MessageWriter writer = new MessageWriter();
         writer.WriteString(value, typeof(byte));
-        fc.Invoke(command, writer.ToArray());
+        sendMessage.Invoke(command, writer.ToArray());
     }
 
     /// <summary>
@@ -34,30 +34,30 @@ public class SoundOutBridge : SoundBase, ISoundOut {
     /// </summary>
     public void SetAudioParameters(string name, RaAudioParameters parameters) {
         if (soundItem != null) {
-            soundItem.bz(parameters);
+            soundItem.SetParameters(parameters);
         }
     }
     public bool ForwardedSoundOutEnabled {
         set {
             MessageWriter writer = new MessageWriter();
             writer.WriteBoolean(value);
-            fc.Invoke(Resources2.Messages.g(), writer.ToArray());
+            sendMessage.Invoke(Resources2.Messages.g(), writer.ToArray());
         }
     }
     private void OnSoundItemEnded(object sender, EventArgs e) {
-        fc.Invoke(Resources2.Messages.H(), (byte[])null);
+        sendMessage.Invoke(Resources2.Messages.H(), null);
     }
     private void OnSoundData(SoundItem item, SoundData data) {
-        fc.Invoke(Resources2.Messages.h(), data.A());
+        sendMessage.Invoke(Resources2.Messages.h(), data.GetBytes());
     }
     public void StartPlayback() {
         if (soundItem != null) {
-            soundItem.bY();
+            soundItem.Start();
         }
     }
     public void StopPlayback() {
         if (soundItem != null) {
-            soundItem.by();
+            soundItem.Stop();
             // Dropping the item after stopping makes later playback and write calls do nothing
             // until a new item is added.
             this.soundItem = null;
@@ -66,7 +66,7 @@ public class SoundOutBridge : SoundBase, ISoundOut {
 
     public void WriteSoundData(byte[] data) {
         if (soundItem != null) {
-            soundItem.CA(SoundData.A(data));
+            soundItem.Write(SoundData.FromBytes(data));
         }
     }
 }

@@ -10,11 +10,11 @@ namespace GalroLio.Common
         /// <summary>Sends one message (text and optional data) to the client.</summary>
         public delegate bool SoundBaseOptions(string text, byte[] data);
 
-        protected readonly SoundBaseOptions fc;
+        protected readonly SoundBaseOptions sendMessage;
 
         protected SoundBase(SoundBaseOptions options)
         {
-            fc = options;
+            sendMessage = options;
         }
     }
 
@@ -35,11 +35,11 @@ namespace GalroLio.Common
     {
         private readonly byte[] bytes;
         private SoundData(byte[] bytes) { this.bytes = bytes; }
-        public byte[] A() => bytes;
-        public static SoundData A(byte[] bytes) => new SoundData(bytes);
+        public byte[] GetBytes() => bytes;
+        public static SoundData FromBytes(byte[] bytes) => new SoundData(bytes);
     }
 
-    /// <summary>One audio stream of the engine: Ca/Cb add data/end handlers, bx name, bz parameters, bY/by start/stop, CA write.</summary>
+    /// <summary>One audio stream of the engine.</summary>
     public class SoundItem
     {
         private event SoundItemHandler DataAvailable;
@@ -48,13 +48,12 @@ namespace GalroLio.Common
         public RaAudioParameters Parameters { get; private set; }
         public bool Playing { get; private set; }
 
-        public void Ca(SoundItemHandler handler) => DataAvailable += handler;
-        public void Cb(EventHandler handler) => Ended += handler;
-        public string bx() => Name;
-        public void bz(RaAudioParameters parameters) => Parameters = parameters;
-        public void bY() => Playing = true;
-        public void by() { Playing = false; Ended?.Invoke(this, EventArgs.Empty); }
-        public void CA(SoundData data) => DataAvailable?.Invoke(this, data);
+        public void AddDataHandler(SoundItemHandler handler) => DataAvailable += handler;
+        public void AddEndedHandler(EventHandler handler) => Ended += handler;
+        public void SetParameters(RaAudioParameters parameters) => Parameters = parameters;
+        public void Start() => Playing = true;
+        public void Stop() { Playing = false; Ended?.Invoke(this, EventArgs.Empty); }
+        public void Write(SoundData data) => DataAvailable?.Invoke(this, data);
     }
 }
 
@@ -98,7 +97,6 @@ namespace GalroLio.FileTransfer
     public class TransferTask
     {
         public Guid Id { get; set; }
-        public Guid E() => Id;
         public bool Cancelled { get; set; }
         /// <summary>Percent of the task's bytes done.</summary>
         public int Progress { get; set; }
@@ -109,7 +107,7 @@ namespace GalroLio.FileTransfer
     public class TransferJob
     {
         public TransferTask TransferTask { get; set; } = new TransferTask();
-        public Guid E() => TransferTask.Id;
+        public Guid GetTaskId() => TransferTask.Id;
     }
 
     /// <summary>One file of a task, with its progress.</summary>
@@ -153,19 +151,19 @@ namespace GalroLio.FileTransfer
     public interface ITransferService
     {
         /// <summary>Registers a directory listener.</summary>
-        void CN(IDirectoryListener listener);
+        void AddDirectoryListener(IDirectoryListener listener);
         void OpenConversation(bool? addToList, List<Guid> ticketIds);
     }
 
     public abstract class FileTransferBase
     {
-        protected readonly string fD;
-        protected readonly GalroLio.Common.SoundBase.SoundBaseOptions fc;
+        protected readonly string name;
+        protected readonly GalroLio.Common.SoundBase.SoundBaseOptions sendMessage;
 
         protected FileTransferBase(string name, GalroLio.Common.SoundBase.SoundBaseOptions options)
         {
-            fD = name;
-            fc = options;
+            this.name = name;
+            sendMessage = options;
         }
     }
 }
