@@ -657,11 +657,11 @@ public class SlideOutPanelController
     }
 
 
-    Task HideAsyncAction = (Task)null;
+    Task HideAsyncAction = null;
 
     private bool isHiddenToExpand;
 
-    Task ShowAsyncAction = (Task)null;
+    Task ShowAsyncAction = null;
 
     private bool isShownToRoolup;
 

@@ -621,7 +621,7 @@ public class RaServerHost : IMainService, IServiceDelegate
             // Period Timeout.Infinite makes the timer fire once; rescheduling happens only through
             // Send.
             this.heartbeatTimer = new Timer(this.OnHeartbeat, null, 
-                (int) HeartbeatDelay, Timeout.Infinite);
+                HeartbeatDelay, Timeout.Infinite);
         }
     }
 

@@ -26,7 +26,7 @@ public class UpdateScheduler {
         if (RaConfig.Instance.AppFeaturesConfig.UpdateConfig.IsDebug) {
             d = 30000;
         }
-        timer = new Timer(OnTimer, (object)null, d, 86400000);
+        timer = new Timer(OnTimer, null, d, 86400000);
     }
     public void Stop() {
         StopTimer();

@@ -98,9 +98,9 @@ namespace LorvaTia.Shared.WPF.Controls
                 // value and stops there. Changing the minimum or maximum does not re-clamp; the
                 // new bound applies on the next value change.
                 if (vl_UpDownNum < _this.UpDownNumMinimum)
-                    _this.UpDownNum = (long)_this.UpDownNumMinimum;
+                    _this.UpDownNum = _this.UpDownNumMinimum;
                 if (vl_UpDownNum > _this.UpDownNumMaximum)
-                    _this.UpDownNum = (long)_this.UpDownNumMaximum;
+                    _this.UpDownNum = _this.UpDownNumMaximum;
             }
         }
         #endregion

@@ -201,7 +201,7 @@ namespace TorbeRo.Shared.WPF.Controls
 			}
 			set
 			{
-				DateTime dt = (DateTime)value;
+				DateTime dt = value;
 				this.Hours = dt.Hour;
 				this.Minutes = dt.Minute;
 				this.Seconds = dt.Second;
@@ -523,9 +523,9 @@ namespace TorbeRo.Shared.WPF.Controls
 		{
 			// The fields may have been set in XAML before Loaded, while Value still holds its
 			// type-wide default, so Value is resynchronised here.
-			if (this.Value != new TimeSpan(0, (int)this.Hours, (int)this.Minutes, (int)this.Seconds))
+			if (this.Value != new TimeSpan(0, this.Hours, this.Minutes, this.Seconds))
 			{
-				this.Value = new TimeSpan(0, (int)this.Hours, (int)this.Minutes, (int)this.Seconds);
+				this.Value = new TimeSpan(0, this.Hours, this.Minutes, this.Seconds);
 			}
 		}
 
