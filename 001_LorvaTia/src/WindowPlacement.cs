@@ -46,8 +46,7 @@ public class WindowPlacement
         catch (Exception ex)
         {
             LogHelper.LogInfo(string.Format(Localization.ActivationMessages.aI(), Localization.ActivationMessages.ai()), ex);
-            Rectangle? bounds = null;
-            return bounds;
+            return null;
         }
     }
 

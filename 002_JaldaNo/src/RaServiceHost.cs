@@ -104,8 +104,7 @@ public class RaServiceHost : IRaService
     /// </summary>
     public MbsAccessResponse MbsAccessRequestExt(string args)
     {
-        var parsedArgs = AccessRequestArgs.FromArgs(args);
-        return MbsAccessRequest(parsedArgs);
+        return MbsAccessRequest(AccessRequestArgs.FromArgs(args));
     }
 
     private MbsAccessResponse MbsAccessRequest(AccessRequestArgs requestArgs)

@@ -126,8 +126,7 @@ namespace GalroLio.CorpServices.Feedback
             FillManagedReportRequest(request, config);
             request.Data = attachmentsData;
 
-            ReportIssueSubmitResponse response = _reportManaged.ReportIssue(request);
-            return response.Result;
+            return _reportManaged.ReportIssue(request).Result;
         }
 
         /// <summary>

@@ -18,8 +18,7 @@ namespace LorvaTia.Controls
             }
             else if (value != null)
             {
-                string s = value.ToString();
-                int.TryParse(s, out num);
+                int.TryParse(value.ToString(), out num);
             }
 
             // Zero or negative counts show the plain header; 3 gives "Participants (3)".

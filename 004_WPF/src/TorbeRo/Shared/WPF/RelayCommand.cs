@@ -72,9 +72,7 @@ namespace TorbeRo.Shared.WPF
             }
 
             // The parameter is not passed on; the evaluator takes no arguments.
-            bool result = canExecuteEvaluator();
-
-            return result;
+            return canExecuteEvaluator();
         }
 
 

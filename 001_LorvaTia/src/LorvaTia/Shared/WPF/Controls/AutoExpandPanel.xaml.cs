@@ -686,9 +686,7 @@ namespace LorvaTia.Shared.WPF.Controls
         {
             var userCException = p_element as UserControl;
             if (userCException == null) return null;
-            var panelRotate = userCException.Content as StackPanel;
-
-            return panelRotate;
+            return userCException.Content as StackPanel;
         }
 
         private void DragWin()

@@ -127,8 +127,7 @@ namespace LorvaTia.Shared.WPF.Controls
         private static void ValueChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             TextBoxIP self = obj as TextBoxIP;
-            string value = (string)e.NewValue;
-            self.ParseToIntIp(value);
+            self.ParseToIntIp((string)e.NewValue);
         }
 
         private void ParseToIntIp(string value)

@@ -152,8 +152,7 @@ namespace TorbeRo.Shared.WPF.Controls
         private static void IsEnabledPassChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             PasswordEye passwordEye = obj as PasswordEye;
-            bool isEnabled = (bool)e.NewValue;
-            passwordEye.IsEnabledControl = isEnabled;
+            passwordEye.IsEnabledControl = (bool)e.NewValue;
         }
         private bool m_IsEnabledControl;
         public bool IsEnabledControl
@@ -1010,8 +1009,7 @@ namespace TorbeRo.Shared.WPF.Controls
         /// </summary>
         private void UserControl_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool isEnabled = (bool)e.NewValue;
-            IsEnabledControl = isEnabled;
+            IsEnabledControl = (bool)e.NewValue;
 
         }
     }

@@ -196,8 +196,7 @@ namespace TorbeRo.Shared.WPF.Controls
 				// DateTime requires an hour of 0–23 and a minute and second of 0–59, otherwise it
 				// throws ArgumentOutOfRangeException, so hours are taken modulo 24. The date part
 				// is always 1/1/0001.
-				DateTime dt = new DateTime(1, 1, 1, this.Hours % 24, this.Minutes, this.Seconds);
-				return (dt);
+				return new DateTime(1, 1, 1, this.Hours % 24, this.Minutes, this.Seconds);
 			}
 			set
 			{
