@@ -361,7 +361,7 @@ public class SlideOutPanelController
 
                 // Add horizontal collapse animation to storyboard
 
-                TimeSpan duration1 = TimeSpan.FromSeconds(0);
+                TimeSpan duration1 = TimeSpan.Zero;
 
                 var animationWidth = new DoubleAnimation
                 {

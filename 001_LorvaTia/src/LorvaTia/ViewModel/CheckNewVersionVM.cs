@@ -176,9 +176,9 @@ namespace LorvaTia.ViewModel
 
         private void StartAutoCompleteTimer()
         {
-            // One-shot: a period of -1 fires once, AutoCompleteParams.milliseconds after the check
+            // One-shot: an infinite period fires once, AutoCompleteParams.milliseconds after the check
             // finishes.
-            _autoCompleteTimer = new Timer(new TimerCallback(AutoCompleteTimerCallbackProc), null, AutoCompleteParams.milliseconds, -1);
+            _autoCompleteTimer = new Timer(new TimerCallback(AutoCompleteTimerCallbackProc), null, AutoCompleteParams.milliseconds, Timeout.Infinite);
         }
 
         private void TerminateAutoCompleteTimer()

@@ -585,7 +585,7 @@ namespace LorvaTia.ViewModel
                     })
                     , null // state to pass to the ThreadPool
                     , AutoCompleteMs  // delay
-                    , -1 // period = -1 = no period
+                    , System.Threading.Timeout.Infinite // no period
                 );
 
             // Only dialogs that show the countdown get the second timer.
