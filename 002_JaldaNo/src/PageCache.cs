@@ -100,7 +100,7 @@ public class PageCache : SioClientBase
 
     #region Connection handlers
 
-    protected override void OnSessionClosed()
+    protected override void OnOpened()
     {
         pingScheduler.Enable();
         SetState(SioState.Connecting, String.Empty);
@@ -108,12 +108,12 @@ public class PageCache : SioClientBase
         Register();
     }
 
-    protected override void OnRegistered(object reason)
+    protected override void OnSocketClosed(object reason)
     {
         HandleDisconnect(reason);
     }
 
-    protected override void OnError(object error)
+    protected override void OnSocketError(object error)
     {
         HandleDisconnect(error);
     }

@@ -26,8 +26,7 @@ namespace GalroLio.Common
     }
 
     /// <summary>
-    /// A socket.io client session (over SocketIoClientDotNet). The descriptive names serve MbsSession, the
-    /// short ones (B, a, A, Fr, Fp, Fs and the OnSessionClosed/OnRegistered/OnError overrides) PageCache.
+    /// A socket.io client session (over SocketIoClientDotNet), the base of MbsSession and PageCache.
     /// </summary>
     public abstract class SocketSessionBase
     {
@@ -56,9 +55,9 @@ namespace GalroLio.Common
                 Transports = System.Collections.Immutable.ImmutableList.Create(Quobject.EngineIoClientDotNet.Client.Transports.WebSocket.NAME) };
             Socket = IO.Socket(serverUri.ToString(), options);
             // Emits made inside the library's connect callback are held back for up to a minute: run them after it.
-            Socket.On(Socket.EVENT_CONNECT, () => System.Threading.Tasks.Task.Run(() => { OnOpened(); OnSessionClosed(); }));
-            Socket.On(Socket.EVENT_DISCONNECT, reason => { OnSocketClosed(reason); OnRegistered(reason); });
-            Socket.On(Socket.EVENT_CONNECT_ERROR, error => { OnSocketError(error); OnError(error); });
+            Socket.On(Socket.EVENT_CONNECT, () => System.Threading.Tasks.Task.Run(() => OnOpened()));
+            Socket.On(Socket.EVENT_DISCONNECT, reason => OnSocketClosed(reason));
+            Socket.On(Socket.EVENT_CONNECT_ERROR, error => OnSocketError(error));
         }
 
         public void Disconnect(string reason)
@@ -74,11 +73,6 @@ namespace GalroLio.Common
 
         public readonly SioChannelCipher Cipher = new SioChannelCipher();
         public void UpdateState(SioState state, string reason) => State = state;
-        /// <summary>Called when the socket connected.</summary>
-        protected virtual void OnSessionClosed() { }
-        /// <summary>Called when the socket disconnected.</summary>
-        protected virtual void OnRegistered(object reason) { }
-        protected virtual void OnError(object error) { }
     }
 
     public abstract class SioClientBase : SocketSessionBase
