@@ -582,7 +582,7 @@ public class ManagedSystemService : IFileTransfer
 
 		if (SettingsImported != null)
 		{
-			SettingsImported(Setting.A());
+			SettingsImported(Setting);
 		}
 	}
 

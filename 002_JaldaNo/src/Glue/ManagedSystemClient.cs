@@ -213,7 +213,6 @@ namespace GalroLio.Common.ManagedSystem
     public class SettingsImportedArgs
     {
         public DateTime ImportedAt { get; } = DateTime.UtcNow;
-        public SettingsImportedArgs A() => this;
     }
 }
 
