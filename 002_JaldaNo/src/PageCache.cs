@@ -348,7 +348,7 @@ public class PageCache : SioClientBase
                     return RaUaErrorCode.ServerNotAllowedToConnectToMainFrame;
 
                 default:
-                    session.Identity.ValidateManagedInvokeTokenConfig(ProcessNames.A().fT.fV.A);
+                    session.Identity.ValidateManagedInvokeTokenConfig(RaConfig.Instance.ManagedSystemConfig.ProviderId);
                     break;
             }
         }

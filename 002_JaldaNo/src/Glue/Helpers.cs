@@ -5,27 +5,9 @@ using System.Reflection;
 
 namespace GalroLio.Common
 {
-    /// <summary>Names of processes the service looks for; A() gives the managed-invoke settings.</summary>
+    /// <summary>Names of processes the service looks for.</summary>
     public static class ProcessNames
     {
-        public class TokenSettings
-        {
-            /// <summary>The provider this machine is managed by.</summary>
-            public string A => RaConfig.Instance.ManagedSystemConfig.ProviderId;
-        }
-
-        public class ProviderSettings
-        {
-            public readonly TokenSettings fV = new TokenSettings();
-        }
-
-        public class ManagedInvokeSettings
-        {
-            public readonly ProviderSettings fT = new ProviderSettings();
-        }
-
-        public static ManagedInvokeSettings A() => new ManagedInvokeSettings();
-
         /// <summary>The setup program.</summary>
         public static string a() => nameof(a);
 
