@@ -70,17 +70,15 @@ namespace GalroLio.Server
         }
 
         /// <summary>
-        /// Sends a request whose data starts with the name of its answer, followed by what fill writes; null when
-        /// the service can't be reached.
+        /// Sends a request whose data is the name of its answer; null when the service can't be reached.
         /// </summary>
-        public MessageReader Request(string text, Action<MessageWriter> fill = null)
+        public MessageReader Request(string text)
         {
             if (!Connect())
                 return null;
             string requestId = ChannelRequests.NewRequestId();
             var request = new MessageWriter();
             request.WriteString(ChannelRequests.ResponseText(requestId), typeof(byte));
-            fill?.Invoke(request);
             byte[] answer = m_requests.SendRequest(text, requestId, request.ToArray(), RequestTimeout);
             return answer == null ? null : new MessageReader(answer);
         }

@@ -161,18 +161,16 @@ namespace GalroLio.Server
 
         public void Start() => new Thread(ReadLoop) { IsBackground = true, Name = "PartnerLink" }.Start();
 
-        /// <summary>False when the link is closed.</summary>
-        public bool Send(string text, MessageWriter data = null)
+        /// <summary>Does nothing when the link is closed.</summary>
+        public void Send(string text, MessageWriter data = null)
         {
             try
             {
                 lock (m_sync)
                     NetworkListener.WriteFrame(m_client.GetStream(), 0, new ListenerMessage { Text = text, Data = data?.ToArray() });
-                return true;
             }
             catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is ObjectDisposedException)
             {
-                return false;
             }
         }
 
