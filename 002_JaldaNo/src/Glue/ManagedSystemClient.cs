@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -55,7 +56,7 @@ namespace GalroLio.Common.ManagedSystem
         private static Uri Address(string path)
         {
             RaConnectConfig config = RaConfig.Instance.AppConfig.ManagedConfig.ConnectConfig;
-            return new Uri((config.UseSsl ? "https://" : "http://") + config.Host + ":" + config.Port + "/" + path);
+            return new Uri(new ServerUri(AddressFamily.Unknown, config.Host, null, config.Port.ToString(), config.UseSsl) + "/" + path);
         }
 
         public void AddLoggedInHandler(EventHandler handler) => LoggedIn += handler;
