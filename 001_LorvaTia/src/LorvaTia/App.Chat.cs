@@ -10,9 +10,9 @@ using LorvaTia.ViewModel;
 namespace LorvaTia
 {
 	/// <summary>
-	/// The chat of the outgoing sessions: one ChatManager fed by the sessions' chat events, shown in
-	/// one ChatDialog (ChatControl with ChatControlVM) that the session window's chat menu or an
-	/// incoming line opens.
+	/// The chat of the outgoing sessions and of the partners connected here: one ChatManager fed by
+	/// the sessions' and the service's chat events, shown in one ChatDialog (ChatControl with
+	/// ChatControlVM) that the session window's chat menu or an incoming line opens.
 	/// </summary>
 	public partial class App
 	{

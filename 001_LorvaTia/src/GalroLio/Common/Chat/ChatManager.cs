@@ -74,9 +74,9 @@ namespace GalroLio.Common.Chat
     }
 
     /// <summary>
-    /// The chats of the outgoing sessions, one per partner (chat id = the partner's server id). Sent
-    /// lines and typing notices go out through the senders the owner sets; lines from a partner
-    /// come in through ReceiveMessage.
+    /// The chats with partners, one per partner (chat id = the partner's id). Sent lines and typing
+    /// notices go out through the senders the owner sets; a partner's lines and typing notices come
+    /// in through ReceiveMessage and ReceiveTypeNotification.
     /// </summary>
     public class ChatManager
     {
