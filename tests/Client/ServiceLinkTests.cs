@@ -6,6 +6,7 @@ using GalroLio.Client;
 using GalroLio.Common;
 using GalroLio.Server;
 using GalroLio.Tests.Service;
+using static GalroLio.Tests.Service.SioBackendFixture;
 using Xunit;
 
 namespace GalroLio.Tests.Client
@@ -40,13 +41,6 @@ namespace GalroLio.Tests.Client
 
             public void OnConnectionStateChanged() { }
             public void OnChatData(RaChatMessage message) { lock (Chat) Chat.Add(message.Text); }
-        }
-
-        private static void WaitUntil(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(200);
-            Assert.True(condition());
         }
 
         private static void RunService(Action<CoreServer> steps)

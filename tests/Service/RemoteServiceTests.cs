@@ -9,6 +9,7 @@ using GalroLio.Common;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Messages = Resources2.Messages;
+using static GalroLio.Tests.Service.SioBackendFixture;
 
 namespace GalroLio.Tests.Service
 {
@@ -30,13 +31,6 @@ namespace GalroLio.Tests.Service
 
         private JToken Answer(ref int cursor, int requestId) =>
             backend.Next(ref cursor, Messages.SioEventAppAnswer(), a => (int)a[Messages.RequestIdProperty()] == requestId);
-
-        private static void WaitUntil(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(200);
-            Assert.True(condition());
-        }
 
         [Fact]
         public void ManagedSystemRegistersAnswersPingsAndExecutesRemoteCommands()

@@ -27,6 +27,14 @@ namespace GalroLio.Tests.Service
         private Process node;
         private readonly StubServer web;
 
+        /// <summary>Waits up to 20 s for the condition, then asserts it.</summary>
+        public static void WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+                Thread.Sleep(200);
+            Assert.True(condition());
+        }
+
         public SioBackendFixture()
         {
             string updates = Path.Combine(Folder, "updates");
